@@ -1,0 +1,11 @@
+using System;
+using System.ComponentModel;
+
+namespace FenviDex
+{
+    [Serializable]
+    [TypeConverter(typeof(ExpandableObjectConverter))]
+    public class BaseProgramCallbacks
+    {
+    }
+}

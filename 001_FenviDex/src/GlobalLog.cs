@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.Diagnostics;
+
+namespace FenviDex
+{
+	///<summary>
+	///Prints values to log file, if GlobalVariables.fullLogging is set to true or another path is given.<para/>
+	///The log file is cleared once it exceeds 1mb when eraseOldBlock is set
+	///</summary>
+    public class GlobalLog
+    {
+		public static int failedHttpRequests = 0;
+        public static string defaultPath = Application.StartupPath + @"\programLog.txt";
+        public static void Log(string text, bool eraseOldBlock = false, string path = null)
+        {
+            // Every exception in here is caught and discarded, so a failed log write never reaches
+            // the caller.
+            try
+            {
+				if(path == null)
+				{
+					path = defaultPath;
+				}
+				DateTime rightNow = DateTime.Now;
+				text = rightNow.ToString() + "\t" + text;
+				// The timestamp is added first. The default log file is written only when
+				// fullLogging is on, but any other path is always written.
+				if (!GlobalVariables.fullLogging && path == defaultPath)
+                {
+                    return;
+                }
+				else if (eraseOldBlock && File.Exists(path) && new FileInfo(path).Length > 1048576)
+		        {
+			        // Files over 1048576 bytes (1 MB) are emptied before the append, and only when
+			        // eraseOldBlock is set.
+			        File.WriteAllText(path, String.Empty);
+		        }
+		        using (StreamWriter logWriter = File.AppendText(path))
+		        {
+			        logWriter.WriteLine(text + "\n"); // extra space is desired
+		        }
+            }
+			catch(Exception)
+			{ }
+        }
+
+		public static void Log(StackFrame frame)
+		{
+			string method = frame.GetMethod().ToString();
+			int lineNum = frame.GetFileLineNumber();
+			// This overload ignores fullLogging, catches nothing, and uses a path relative to the
+			// current directory rather than defaultPath.
+			using(StreamWriter sw = File.AppendText("programLog.txt"))
+			{
+				sw.WriteLine(method + "\nline: " + lineNum + "\n\n");
+			}
+		}
+    }
+}
