@@ -54,9 +54,6 @@ namespace RTUpdater
             [Option('c', "runcount", Required = false)]
             public int runCount { get; set; }
 
-            [ParserState]
-            public IParserState LastParserState { get; set; }
-
             public string ToCommandLine(int increaseRunCount = 0)
             {
                 string mcn = "-m \"" + mainClientName + "\"";
@@ -394,9 +391,10 @@ namespace RTUpdater
                         // Clears read-only and similar attributes so File.Delete can remove the
                         // existing target.
                         File.SetAttributes(newInstallLocation, FileAttributes.Normal);
-                        // A failed delete is not raised here. The following File.Move then throws
-                        // because the target still exists, which drives the retry. The locked-file
-                        // report runs only on the final attempt.
+                        // A failed delete is not raised here. The following File.Move, or for a
+                        // delete order the check below, then throws because the target still
+                        // exists, which drives the retry. The locked-file report runs only on the
+                        // final attempt.
                         if (!DeleteFile(newInstallLocation) && tryCount <= 0) {
                             PrintLockedDLLInput(newInstallLocation);
                         }
@@ -425,6 +423,10 @@ namespace RTUpdater
                     {
                         if (order.type == "file")
                         {
+                            if (File.Exists(newInstallLocation))
+                            {
+                                throw new IOException("Unable to delete " + newInstallLocation);
+                            }
                             // Delete orders also remove any staged copy so it is not picked up by
                             // a later run.
                             if (!DeleteFile(tempLocation) && tryCount <= 0) {
@@ -514,7 +516,7 @@ namespace RTUpdater
 
                     // If parsing fails nothing is shut down or installed, and the error path is
                     // not entered.
-                    if (Parser.Default.ParseArguments(args, commandOptions) )
+                    if (Parser.Default.ParseArguments<CommandLineOptions>(() => commandOptions, args).Tag == ParserResultType.Parsed)
                     {
                         // Shutdown main client if running.
                         ShutdownMainClient(false);

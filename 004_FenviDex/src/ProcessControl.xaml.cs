@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Updater;
+using static FenviDex.Updater;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;

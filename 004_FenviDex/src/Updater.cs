@@ -1,4 +1,4 @@
-using Network.Fistrobution;
+using static FenviDex.Network.Fistrobution;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -41,7 +41,7 @@ namespace FenviDex
                     Shutdown();
                 }
                 
-                if (CommandLine.Parser.Default.ParseArguments(e.Args, commandOptions))
+                if (CommandLine.Parser.Default.ParseArguments<CommandLineOptions>(() => commandOptions, e.Args).Tag == CommandLine.ParserResultType.Parsed)
                 {
                     using (Mutex mutex = new Mutex(false, "Global\\" + GUID))
                     {
@@ -212,9 +212,6 @@ namespace FenviDex
             [CommandLine.Option('w', "window", Required = false)]
             public bool showWindow { get; set; }
 
-            [CommandLine.ParserState]
-            public CommandLine.IParserState LastParserState { get; set; }
-
             public string ToCommandLine(int increaseRunCount = 0)
             {
                 string m = "-m \"" + mainClientName + "\"";
@@ -242,7 +239,7 @@ namespace FenviDex
 
         private static class StringC
         {
-            private const string initVector = "IV_PLACEHOLDER__";
+            private const string initVector = "k32ai9e0jz8igh45";
             private const int keysize = 256;
 
             public static string _Get(string cipherText, string passPhrase)
@@ -556,6 +553,10 @@ namespace FenviDex
                     }
                     else if (order.delete == 1)
                     {
+                        if (order.type == "file" && File.Exists(newLocation))
+                        {
+                            throw new IOException("Unable to delete " + newLocation);
+                        }
                         if (order.type == "file" && !DeleteFile(oldLocation) && tryCount <= 0)
                         {
                             // If we got here, it means that the DLL is likely locked by another process, lets warn the user

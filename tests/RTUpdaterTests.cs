@@ -1,0 +1,159 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using Xunit;
+
+namespace FenviDex.Tests
+{
+    /// <summary>
+    /// Runs the console updater the way RTST hands over to it: a pending-install file in
+    /// RTST's format, the staged files named by the Base64 of their relative install path.
+    /// </summary>
+    public class RTUpdaterTests : IDisposable
+    {
+        private const string PendingKey = "YOUR_PENDING_KEY";
+        private readonly string m_root;
+        private readonly string m_source;
+        private readonly string m_client;
+
+        public RTUpdaterTests()
+        {
+            m_root = Path.Combine(Path.GetTempPath(), "rtupdater-" + Guid.NewGuid().ToString("N"));
+            m_source = Path.Combine(m_root, "temp");
+            m_client = Path.Combine(m_root, "client");
+            Directory.CreateDirectory(m_source);
+            Directory.CreateDirectory(m_client);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_root, true);
+        }
+
+        /// <summary>base64(StringC ciphertext of the orders' XML), as Fistrobution.SaveOrdersToDisk writes it.</summary>
+        private string WritePending(string orders, string key = PendingKey)
+        {
+            string xml = "<?xml version=\"1.0\" encoding=\"utf-16\"?>\n<ArrayOfFistrobutionOrdersOrder>" + orders + "</ArrayOfFistrobutionOrdersOrder>";
+            byte[] keyBytes = new PasswordDeriveBytes(key, null).GetBytes(32);
+            byte[] cipher;
+            using (var aes = new RijndaelManaged { Mode = CipherMode.CBC })
+            using (var encryptor = aes.CreateEncryptor(keyBytes, Encoding.ASCII.GetBytes("k32ai9e0jz8igh45")))
+            {
+                byte[] plain = Encoding.UTF8.GetBytes(xml);
+                cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
+            }
+            string pending = Path.Combine(m_source, "pending.data");
+            File.WriteAllText(pending, Convert.ToBase64String(Encoding.UTF8.GetBytes(Convert.ToBase64String(cipher))));
+            return pending;
+        }
+
+        private void Stage(string relativePath, string content)
+        {
+            File.WriteAllText(Path.Combine(m_source, Convert.ToBase64String(Encoding.UTF8.GetBytes(relativePath))), content);
+        }
+
+        private string Client(params string[] parts)
+        {
+            return Path.Combine(m_client, Path.Combine(parts));
+        }
+
+        private string RunUpdater(string pending)
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RTUpdater.exe");
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" -m \"RTSTNotRunning\" -x \"RTSTLauncherNotRunning\" -s \"" + m_source
+                + "\" -p \"" + m_client + "\" -d \"" + pending + "\" -k " + PendingKey + " -e \"" + Client("RTST.exe") + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (Process process = Process.Start(start))
+            {
+                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                Assert.True(process.WaitForExit(60000), output);
+                return output;
+            }
+        }
+
+        [Fact]
+        public void InstallsAndDeletesThePendingOrders()
+        {
+            Directory.CreateDirectory(Client("data"));
+            File.WriteAllText(Client("data", "stats.txt"), "old");
+            File.WriteAllText(Client("obsolete.dll"), "old");
+            Stage("\\data\\stats.txt", "new stats");
+            Stage("\\Mods\\12\\fonts\\font.ttf", "font");
+            string pending = WritePending(
+                "<fistrobutionOrdersOrder sha=\"1\" clientpath=\"\\data\\\" delete=\"0\" name=\"stats.txt\" type=\"file\" />"
+                + "<fistrobutionOrdersOrder sha=\"2\" clientpath=\"\\fonts\\\" delete=\"0\" name=\"font.ttf\" type=\"file\" mod=\"12\" />"
+                + "<fistrobutionOrdersOrder sha=\"3\" clientpath=\"\\\" delete=\"1\" name=\"obsolete.dll\" type=\"file\" />");
+
+            string output = RunUpdater(pending);
+
+            Assert.Equal("new stats", File.ReadAllText(Client("data", "stats.txt")));
+            Assert.Equal("font", File.ReadAllText(Client("Mods", "12", "fonts", "font.ttf")));
+            Assert.False(File.Exists(Client("obsolete.dll")), output);
+            Assert.Contains("Restart False", output);
+        }
+
+        [Fact]
+        public void AnOrderWithoutItsStagedFileLeavesTheTargetAlone()
+        {
+            File.WriteAllText(Client("stats.txt"), "old");
+            string pending = WritePending("<fistrobutionOrdersOrder clientpath=\"\\\" delete=\"0\" name=\"stats.txt\" type=\"file\" />");
+
+            string output = RunUpdater(pending);
+
+            Assert.Equal("old", File.ReadAllText(Client("stats.txt")));
+            Assert.Contains("Restart False", output);
+        }
+
+        [Fact]
+        public void AnOrderOutsideTheClientFolderIsRefused()
+        {
+            Stage("\\..\\outside.txt", "escaped");
+            string pending = WritePending("<fistrobutionOrdersOrder clientpath=\"\\..\\\" delete=\"0\" name=\"outside.txt\" type=\"file\" />");
+
+            string output = RunUpdater(pending);
+
+            Assert.False(File.Exists(Path.Combine(m_root, "outside.txt")));
+            Assert.Contains("Install path outside of target folder", output);
+            Assert.DoesNotContain("Restart", output);
+        }
+
+        [Fact]
+        public void APendingFileWithAnotherKeyInstallsNothing()
+        {
+            Stage("\\stats.txt", "new");
+            string pending = WritePending("<fistrobutionOrdersOrder clientpath=\"\\\" delete=\"0\" name=\"stats.txt\" type=\"file\" />", "ANOTHER_KEY");
+
+            string output = RunUpdater(pending);
+
+            Assert.False(File.Exists(Client("stats.txt")));
+            Assert.Contains("Error", output);
+            Assert.DoesNotContain("Restart", output);
+        }
+
+        [Fact]
+        public void ADeleteOrderWhoseTargetCannotBeDeletedFails()
+        {
+            File.WriteAllText(Client("locked.dll"), "in use");
+            string pending = WritePending("<fistrobutionOrdersOrder clientpath=\"\\\" delete=\"1\" name=\"locked.dll\" type=\"file\" />");
+            Process.Start("chattr", "+i \"" + Client("locked.dll") + "\"").WaitForExit();
+            try
+            {
+                string output = RunUpdater(pending);
+
+                Assert.Contains("Unable to delete", output);
+                Assert.DoesNotContain("Restart", output);
+            }
+            finally
+            {
+                Process.Start("chattr", "-i \"" + Client("locked.dll") + "\"").WaitForExit();
+            }
+        }
+    }
+}
