@@ -76,7 +76,7 @@ namespace FenviDex
             m_webSocket.MessageReceived += new EventHandler<WebSocket4Net.MessageReceivedEventArgs>(webSocket_MessageReceived);
 
             // Server certificates must validate for the connection to succeed.
-            m_webSocket.AllowUnstrustedCertificate = false;
+            m_webSocket.Security.AllowUnstrustedCertificate = false;
 
             // Open is asynchronous. Returning true means an attempt has started, not that the
             // socket is connected.
