@@ -24,11 +24,11 @@ namespace FenviDex
         float m_pan;
 
         /// <summary>
-        /// Guids of WaveOut outputs that are playing and not yet stopped. The WaveOut stop handler
+        /// WaveOut outputs that are playing and not yet stopped. The WaveOut stop handler
         /// acts only for an output still in this list, so a stop event from an output already torn
         /// down does not stop a newer sound.
         /// </summary>
-        static readonly List<Guid> m_previousSoundGuids = new List<Guid>();
+        static readonly List<WaveOutEvent> m_previousSoundGuids = new List<WaveOutEvent>();
         static readonly object m_mutex = new object();
 
 
@@ -228,9 +228,9 @@ namespace FenviDex
             m_waveOutEvent.DeviceNumber = ValidateWaveOutSoundDeviceNumber(GlobalVariables.waveOutSoundDevice);
             m_waveOutEvent.PlaybackStopped += WaveOutSoundStopHandler;
             m_waveOutEvent.Init(m_waveStream);
-            // The guid is recorded before Play, so the stop handler can recognise this output even
+            // The output is recorded before Play, so the stop handler can recognise this output even
             // if playback ends at once.
-            m_previousSoundGuids.Add(m_waveOutEvent.Guid);
+            m_previousSoundGuids.Add(m_waveOutEvent);
             m_waveOutEvent.Play();
         }
 
@@ -238,7 +238,7 @@ namespace FenviDex
         {
             try
             {
-                if (m_previousSoundGuids.Contains(((WaveOutEvent)sender).Guid))
+                if (m_previousSoundGuids.Contains((WaveOutEvent)sender))
                 {
                     StopSound();
                 }
@@ -268,9 +268,9 @@ namespace FenviDex
                 if (m_waveOutEvent != null)
                 {
                     m_waveOutEvent.PlaybackStopped -= WaveOutSoundStopHandler;
-                    // The handler is unhooked and the guid removed before disposal, so this
+                    // The handler is unhooked and the output removed before disposal, so this
                     // output's own stop event cannot reach StopSound again.
-                    m_previousSoundGuids.Remove(m_waveOutEvent.Guid);
+                    m_previousSoundGuids.Remove(m_waveOutEvent);
                     m_waveOutEvent.Dispose();
                     m_waveOutEvent = null;
                 }
