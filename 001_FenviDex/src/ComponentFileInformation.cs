@@ -1,4 +1,4 @@
-using FenviDex.Network.Fistrobution;
+using static FenviDex.Network.Fistrobution;
 using System;
 
 namespace FenviDex

@@ -1,4 +1,4 @@
-using Network;
+using static FenviDex.Network;
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;

@@ -8,7 +8,8 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.ComponentModel;
 using Microsoft.CSharp;
-using FenviDex.Network.Fistrobution;
+using static FenviDex.Network;
+using static FenviDex.Network.Fistrobution;
 
 namespace FenviDex
 {

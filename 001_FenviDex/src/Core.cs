@@ -1,7 +1,5 @@
-using JRPC_Client;
-using Neo.Lua;
 using Newtonsoft.Json;
-using FenviDex.Network;
+using static FenviDex.Network;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -439,7 +437,7 @@ namespace FenviDex
                 LoadComponents(true);
                 GlobalLog.Log("Loaded components.", false, null);
 
-                if (GlobalVariables.network.fistrobution.LoadAndVerifyUserConfig() == UpdaterConfigStatus.Valid)
+                if (GlobalVariables.network.fistrobution.LoadAndVerifyUserConfig() == Fistrobution.FistroConfigReturnCode.Success)
                 {
                     GlobalVariables.network.fistrobution.RequestConfig(GlobalVariables.betaParticipate, false, true);
                     GlobalVariables.network.fistrobution.CheckForModsToEnable(false);
@@ -583,14 +581,14 @@ namespace FenviDex
             GlobalVariables.pluginManager.OnAllComponentsLoaded();
             IntegrateComponents();
             LoadInputTriggers();
-            GlobalVariables.componentManager.ActivateAllMenuComponents(m_d3d, m_statTracker, m_guinan);
+            GlobalVariables.componentManager.ActivateAllMenuComponents(m_d3d, m_statTracker, m_guinan, false);
             if (m_guiMain.IsNotNullOrDisposed())
             {
                 var menu = m_guiMain.GetMainMenu();
                 if (menu.IsNotNullOrDisposed())
                 {
                     // The menu refresh is marshalled onto the form's own thread.
-                    menu.TSExecuteMethod(() => menu.VisualRefreshMods());
+                    menu.TSExecuteMethod(new MethodInvoker(() => menu.VisualRefreshMods()));
                 }
             }
         }
@@ -617,6 +615,7 @@ namespace FenviDex
 
         public void OnGameEnd()
         {
+            GlobalVariables.gameConnected = false;
            m_d3d.GetHost().Restart();
             if (GlobalVariables.wasVisibleBeforeGameStart)
                 OpenGUIMain();
@@ -670,13 +669,13 @@ namespace FenviDex
 
             if (m_guiMain.IsNotNullOrDisposed())
             {
-                m_guiMain.TSExecuteMethod(() => { m_guiMain.Close(); });
+                m_guiMain.TSExecuteMethod(new MethodInvoker(() => { m_guiMain.Close(); }));
                 Application.DoEvents();
             }
 
             if (m_guiLogin.IsNotNullOrDisposed())
             {
-                m_guiLogin.TSExecuteMethod(() => { m_guiLogin.Close(); });
+                m_guiLogin.TSExecuteMethod(new MethodInvoker(() => { m_guiLogin.Close(); }));
                 Application.DoEvents();
             }
 
@@ -1041,7 +1040,7 @@ namespace FenviDex
         {
             GlobalVariables.gameDeviceReset = true;
             GlobalVariables.componentManager.DeactivateComponents();
-            GlobalVariables.componentManager.ActivateAllMenuComponents(m_d3d, m_statTracker, m_guinan);
+            GlobalVariables.componentManager.ActivateAllMenuComponents(m_d3d, m_statTracker, m_guinan, false);
             Thread.Sleep(10);
             GlobalVariables.componentSettings.CheckComponentTriggers(m_statTracker, m_guinan, m_d3d,
                 GlobalVariables.componentSettings.triggers);
@@ -1118,7 +1117,7 @@ namespace FenviDex
             object obj = null;
             object myVal = null;
 
-            if (libraryItem.scoping != ExposedLibrary.VariableScoping.Core)
+            if (libraryItem.scoping != VariableScope.Core)
             {
                 myVal = GetScriptLocalOrGlobalVariable(libraryItem);
             }

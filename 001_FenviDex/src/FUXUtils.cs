@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Linq;
 using System.IO;
 using System.Data;
-using FenviDex.Settings;
 using System.Drawing;
 using MetroFramework.Controls;
 using MetroFramework;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Neo.Lua;
 using MetroFramework.Controls;
 
 

@@ -6,7 +6,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using FenviDex.Theme;
+using static FenviDex.Theme;
 
 namespace FenviDex
 {

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using FenviDex.Theme;
+using static FenviDex.Theme;
 
 namespace FenviDex
 {
@@ -88,7 +88,7 @@ namespace FenviDex
 
 		public void ShowMainMenu()
 		{
-			if (!this.IsNotNullOrDisposed(m_mainMenu))
+			if (!m_mainMenu.IsNotNullOrDisposed())
 			{
 				return;
 			}
@@ -105,7 +105,7 @@ namespace FenviDex
 
 		private void SetMainMenuVisibility()
 		{
-			if (this.IsNotNullOrDisposed(m_mainMenu))
+			if (m_mainMenu.IsNotNullOrDisposed())
 			{
 				m_mainMenu.Visible = m_mouseHover;
 			}
@@ -123,7 +123,7 @@ namespace FenviDex
 		public void SetMainMenuStats(bool forceUpdate = false)
 		{
 			GUIMainMenu mainMenu = GetMainMenu();
-			if (this.IsNotNullOrDisposed(mainMenu))
+			if (mainMenu.IsNotNullOrDisposed())
 			{
 				mainMenu.FullOpenedWidth = this.Width;
 				mainMenu.FullOpenedHeight = this.Height;

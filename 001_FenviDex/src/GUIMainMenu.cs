@@ -281,7 +281,7 @@ namespace FenviDex
 
         private void OpenOptions()
         {
-            RecursionMain rm = RecursionMain.GetCore();
+            Core rm = RecursionMain.GetCore();
             rm.OpenConfigurationMenu(null);
         }
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Threading.Tasks;
 using System.Drawing;
 using FenviDex.Plugins;
-using MetroFramework.Forms;
 
 namespace FenviDex
 {
@@ -318,7 +317,7 @@ namespace FenviDex
                     modView.AddMouseClickAllControls(Mod_Click, m_controlsToIgnoreInitialize);
 
                     modView.availableComponentsListBox.SelectedIndexChanged += new EventHandler(modSpecificAvailableComponentListBox_SelectedIndexChanged);
-                    TSAddControlToPanel(browserLayoutPanel, modView);
+                    this.TSAddControlToPanel(browserLayoutPanel, modView);
 
                     if (!GlobalVariables.network.fistrobution.AreAllModFilesInstalled(m.Value.id))
                     {
@@ -327,7 +326,7 @@ namespace FenviDex
                         ShowLoadingBarForMiniView(modView);
                     }
 
-                    TSShowControl(modView);
+                    this.TSShowControl(modView);
                 }
             }
             catch (Exception ex)
@@ -441,7 +440,7 @@ namespace FenviDex
                     m_guiComponentMini.EnterDockMode();
                     m_guiComponentMini.Parent = m_modFullView;
                     m_guiComponentMini.BringToFront();
-                    TSShowControl(m_guiComponentMini);
+                    this.TSShowControl(m_guiComponentMini);
                 }
             }
         }
@@ -575,7 +574,7 @@ namespace FenviDex
 
                 // The action follows the current state: an installed mod is removed and any other
                 // mod is added. The list is refreshed only when the request succeeds.
-                if (await GlobalVariables.network.fistrobution.ConfigureMod(modData, modData.added ? Network.Fistrobution.ModActions.removemod : Network.Fistrobution.ModActions.addmod))
+                if (await GlobalVariables.network.fistrobution.ConfigureMod(modData, modData.added ? Network.Fistrobution.ModActions.del : Network.Fistrobution.ModActions.add))
                 {
                     // Mods are not checked for enabling while an update is running.
                     if (!GlobalVariables.network.fistrobution.IsUpdateInProgress())
@@ -931,7 +930,7 @@ namespace FenviDex
                 m_guiComponentDev.SetListBox(installedComponentListBox);
                 m_guiComponentDev.EnterDockMode();
                 m_guiComponentDev.Parent = componentInformationPanel;
-                TSShowControl(m_guiComponentDev);
+                this.TSShowControl(m_guiComponentDev);
             }
         }
 

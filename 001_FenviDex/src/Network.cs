@@ -24,7 +24,7 @@ namespace FenviDex
     /// </summary>
     public sealed class Network
     {
-        const string SERVER = "https://stats.example/";
+        static readonly string SERVER = FenviDex.Properties.Settings.Default.ServerAddress;
         const string LOGIN_ADDRESS = "?p=login";
         const string LOGOUT_ADDRESS = "?p=logout";
         public const string ERROR_ADDRESS = "?p=shit";
@@ -32,7 +32,7 @@ namespace FenviDex
         public const string RELEASE_UPDATE_ADDRESS = "?p=update";
         public const string BETA_UPDATE_ADDRESS = "?p=update&beta=true";
 
-        const string m_s = "YOUR_HANDSHAKE_KEY";
+        static readonly string m_s = FenviDex.Properties.Settings.Default.HandshakeKey;
 
         private string m_q;
 
@@ -637,7 +637,7 @@ namespace FenviDex
 
                 if (GlobalVariables.enableD3D)
                 {
-                    RecursionMain.GetCore()?.EnableOrDisableD3DOverlay();
+                    RecursionMain.GetCore()?.EnableOrDisableD3DOverlay(GlobalVariables.enableD3D);
                 }
                 bool pluginsActivated = GlobalVariables.pluginManager.ActivateOfflinePlugins();
 
@@ -911,7 +911,7 @@ namespace FenviDex
                 // Public RSA key that VerifyConfig checks signatures against, with exponent 65537.
                 // m_rsaKeyInfo is empty until this runs, so Initialize has to come before any
                 // config is verified.
-                BigInteger modulus = new BigInteger("27072575313012655803824108736063369580820887349044541598529846157736928618495057438046057641327159153938004722299899396651189647943627846837657481472459233257067912031271244785131760368181329632112139594541313207400587099060948899357339654008719765269459965220858552199294873540352485801072795954122416062830939321006030828886964560977815424325511420316073490784385061234148130986333509083593853723539771838063972262142434423374569887979566664192780851815482804570788444922345455930859119187820688941437772025536659902042517517881439359219290811141455735184149748824742747148042228955602077634444080905193153782667213", 10);
+                BigInteger modulus = new BigInteger(FenviDex.Properties.Settings.Default.RsaModulus, 10);
                 m_rsaKeyInfo.Modulus = modulus.getBytes();
                 BigInteger exponent = new BigInteger("65537", 10);
                 m_rsaKeyInfo.Exponent = exponent.getBytes();

@@ -5,8 +5,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Network;
-using Network.Fistrobution;
+using static FenviDex.Network;
+using static FenviDex.Network.Fistrobution;
 using FenviDex.Plugins;
 
 namespace FenviDex

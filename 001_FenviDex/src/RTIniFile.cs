@@ -7,7 +7,6 @@ using System.Drawing.Design;
 using System.Xml.Serialization;
 using Polenter.Serialization;
 using SerializationMode = Polenter.Serialization.SerializationMode;
-using FenviDex.Tools;
 using System.ComponentModel;
 
 namespace FenviDex

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using Microsoft.Win32;
-using Network.Fistrobution;
+using static FenviDex.Network.Fistrobution;
 
 namespace FenviDex
 {

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using FenviDex.Network;
+using static FenviDex.Network;
 
 namespace FenviDex
 {

@@ -218,7 +218,7 @@ namespace FenviDex
             if (GlobalVariables.guid != Guid.Empty)
                 address += $"&gid={GlobalVariables.guid}";
 
-            address += $"&ver=" + GlobalVariables.currentVersion;
+            address += $"&ver=" + GlobalVariables.VERSION_NUM;
 
             string fileInfo = "";
             bool success = false;
@@ -245,7 +245,7 @@ namespace FenviDex
             if(success)
             {
                 string[] serverVersionInfo = fileInfo.Split('\n');
-                var versionCurrent = new Version(GlobalVariables.currentVersion);
+                var versionCurrent = new Version(GlobalVariables.VERSION_NUM);
                 var serverVersion = new Version(serverVersionInfo[versionField]);
                 int result = serverVersion.CompareTo(versionCurrent);
                 if (result > 0)

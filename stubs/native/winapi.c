@@ -8,7 +8,11 @@
  *                                 and when there is no display. Known codes: letters, digits,
  *                                 F1-F12, Escape, Enter, Space, arrows, Shift, Control, Alt and
  *                                 their left/right codes; any other code reads 0.
- *               SendMessage(A)    WM_SETREDRAW and the caption drag: does nothing, returns 0.
+ *               SendMessage       the caption drag (WM_NCLBUTTONDOWN, HT_CAPTION): the form's
+ *                                 top-level X window follows the pointer until button 1 is up,
+ *                                 as the Windows move loop does. Other messages (WM_SETREDRAW):
+ *                                 nothing. Returns 0.
+ *               SendMessageA      (WM_SETREDRAW only) does nothing, returns 0.
  *               ReleaseCapture    does nothing, returns TRUE.
  *   gdi32.dll   CreateRoundRectRgn  Mono's Region.FromHrgn reads the handle as a libgdiplus
  *                                 GpRegion, so the region is built with libgdiplus's flat API.
@@ -91,8 +95,51 @@ int GetAsyncKeyState(int vk)
     return held ? 0x8000 : 0;
 }
 
+#define WM_NCLBUTTONDOWN 0xA1
+#define HT_CAPTION       2
+
+/*
+ * The Windows move loop of a caption drag. Mono's X11 driver gives a form's client X window as
+ * its Handle; the window Mono moves is the top-level one above it (its whole window, below the
+ * root). That window follows the pointer until button 1 is up. Mono holds the pointer grab (the
+ * control's Capture), so the pointer is polled on a connection of our own rather than grabbed.
+ * Mono reads its events again once the form's handler returns: the motion, the ConfigureNotify
+ * of the moves (which gives the form its new Location) and the release, which ends its Capture
+ * and raises the control's MouseUp and Click.
+ */
+static void caption_drag(Window client)
+{
+    Display *display = XOpenDisplay(NULL);
+    Window root, parent, child, *children, top = client;
+    int x, y, startX, startY, pointerX, pointerY, winX, winY;
+    unsigned int n, width, height, border, depth, mask;
+
+    if (display == NULL)
+        return;
+    for (;;) {
+        XQueryTree(display, top, &root, &parent, &children, &n);
+        if (children != NULL)
+            XFree(children);
+        if (parent == root)
+            break;
+        top = parent;
+    }
+    XGetGeometry(display, top, &root, &x, &y, &width, &height, &border, &depth);
+    XQueryPointer(display, root, &root, &child, &startX, &startY, &winX, &winY, &mask);
+    while (mask & Button1Mask) {
+        struct timespec pause = { 0, 10000000 };   /* 10 ms */
+        nanosleep(&pause, NULL);
+        XQueryPointer(display, root, &root, &child, &pointerX, &pointerY, &winX, &winY, &mask);
+        XMoveWindow(display, top, x + pointerX - startX, y + pointerY - startY);
+        XFlush(display);
+    }
+    XCloseDisplay(display);
+}
+
 int SendMessage(void *hwnd, int msg, int wparam, int lparam)
 {
+    if (msg == WM_NCLBUTTONDOWN && wparam == HT_CAPTION)
+        caption_drag((Window)hwnd);
     return 0;
 }
 
