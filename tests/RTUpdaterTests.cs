@@ -1,15 +1,15 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 using Xunit;
 
 namespace FenviDex.Tests
 {
     /// <summary>
-    /// Runs the console updater the way RTST hands over to it: a pending-install file in
-    /// RTST's format, the staged files named by the Base64 of their relative install path.
+    /// Runs the console updater the way RTST hands over to it: the pending-install file written by
+    /// RTST, the staged files named by the Base64 of their relative install path.
     /// </summary>
     public class RTUpdaterTests : IDisposable
     {
@@ -32,21 +32,17 @@ namespace FenviDex.Tests
             Directory.Delete(m_root, true);
         }
 
-        /// <summary>base64(StringC ciphertext of the orders' XML), as Fistrobution.SaveOrdersToDisk writes it.</summary>
-        private string WritePending(string orders, string key = PendingKey)
+        /// <summary>The pending-install file as RTST hands it over (Fistrobution.SaveOrdersToDisk).</summary>
+        private string WritePending(params Network.Fistrobution.fistrobutionOrdersOrder[] orders)
         {
-            string xml = "<?xml version=\"1.0\" encoding=\"utf-16\"?>\n<ArrayOfFistrobutionOrdersOrder>" + orders + "</ArrayOfFistrobutionOrdersOrder>";
-            byte[] keyBytes = new PasswordDeriveBytes(key, null).GetBytes(32);
-            byte[] cipher;
-            using (var aes = new RijndaelManaged { Mode = CipherMode.CBC })
-            using (var encryptor = aes.CreateEncryptor(keyBytes, Encoding.ASCII.GetBytes("k32ai9e0jz8igh45")))
-            {
-                byte[] plain = Encoding.UTF8.GetBytes(xml);
-                cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
-            }
             string pending = Path.Combine(m_source, "pending.data");
-            File.WriteAllText(pending, Convert.ToBase64String(Encoding.UTF8.GetBytes(Convert.ToBase64String(cipher))));
+            new Network.Fistrobution().SaveOrdersToDisk(pending, new BindingList<Network.Fistrobution.fistrobutionOrdersOrder>(orders));
             return pending;
+        }
+
+        private static Network.Fistrobution.fistrobutionOrdersOrder Order(string clientpath, string name, byte delete = 0, string mod = null)
+        {
+            return new Network.Fistrobution.fistrobutionOrdersOrder { clientpath = clientpath, name = name, delete = delete, type = "file", mod = mod };
         }
 
         private void Stage(string relativePath, string content)
@@ -59,11 +55,11 @@ namespace FenviDex.Tests
             return Path.Combine(m_client, Path.Combine(parts));
         }
 
-        private string RunUpdater(string pending)
+        private string RunUpdater(string pending, string key = PendingKey)
         {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RTUpdater.exe");
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" -m \"RTSTNotRunning\" -x \"RTSTLauncherNotRunning\" -s \"" + m_source
-                + "\" -p \"" + m_client + "\" -d \"" + pending + "\" -k " + PendingKey + " -e \"" + Client("RTST.exe") + "\"")
+                + "\" -p \"" + m_client + "\" -d \"" + pending + "\" -k " + key + " -e \"" + Client("RTST.exe") + "\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -86,10 +82,7 @@ namespace FenviDex.Tests
             File.WriteAllText(Client("obsolete.dll"), "old");
             Stage("\\data\\stats.txt", "new stats");
             Stage("\\Mods\\12\\fonts\\font.ttf", "font");
-            string pending = WritePending(
-                "<fistrobutionOrdersOrder sha=\"1\" clientpath=\"\\data\\\" delete=\"0\" name=\"stats.txt\" type=\"file\" />"
-                + "<fistrobutionOrdersOrder sha=\"2\" clientpath=\"\\fonts\\\" delete=\"0\" name=\"font.ttf\" type=\"file\" mod=\"12\" />"
-                + "<fistrobutionOrdersOrder sha=\"3\" clientpath=\"\\\" delete=\"1\" name=\"obsolete.dll\" type=\"file\" />");
+            string pending = WritePending(Order("\\data\\", "stats.txt"), Order("\\fonts\\", "font.ttf", mod: "12"), Order("\\", "obsolete.dll", 1));
 
             string output = RunUpdater(pending);
 
@@ -103,7 +96,7 @@ namespace FenviDex.Tests
         public void AnOrderWithoutItsStagedFileLeavesTheTargetAlone()
         {
             File.WriteAllText(Client("stats.txt"), "old");
-            string pending = WritePending("<fistrobutionOrdersOrder clientpath=\"\\\" delete=\"0\" name=\"stats.txt\" type=\"file\" />");
+            string pending = WritePending(Order("\\", "stats.txt"));
 
             string output = RunUpdater(pending);
 
@@ -115,7 +108,7 @@ namespace FenviDex.Tests
         public void AnOrderOutsideTheClientFolderIsRefused()
         {
             Stage("\\..\\outside.txt", "escaped");
-            string pending = WritePending("<fistrobutionOrdersOrder clientpath=\"\\..\\\" delete=\"0\" name=\"outside.txt\" type=\"file\" />");
+            string pending = WritePending(Order("\\..\\", "outside.txt"));
 
             string output = RunUpdater(pending);
 
@@ -128,9 +121,9 @@ namespace FenviDex.Tests
         public void APendingFileWithAnotherKeyInstallsNothing()
         {
             Stage("\\stats.txt", "new");
-            string pending = WritePending("<fistrobutionOrdersOrder clientpath=\"\\\" delete=\"0\" name=\"stats.txt\" type=\"file\" />", "ANOTHER_KEY");
+            string pending = WritePending(Order("\\", "stats.txt"));
 
-            string output = RunUpdater(pending);
+            string output = RunUpdater(pending, "ANOTHER_KEY");
 
             Assert.False(File.Exists(Client("stats.txt")));
             Assert.Contains("Error", output);
@@ -141,7 +134,7 @@ namespace FenviDex.Tests
         public void ADeleteOrderWhoseTargetCannotBeDeletedFails()
         {
             File.WriteAllText(Client("locked.dll"), "in use");
-            string pending = WritePending("<fistrobutionOrdersOrder clientpath=\"\\\" delete=\"1\" name=\"locked.dll\" type=\"file\" />");
+            string pending = WritePending(Order("\\", "locked.dll", 1));
             Process.Start("chattr", "+i \"" + Client("locked.dll") + "\"").WaitForExit();
             try
             {

@@ -641,6 +641,9 @@ namespace FenviDex
             m_guiLogin = new GUILogin(this);
             m_guiLogin.Initialize();
             Application.Run();
+            // Under Mono the ended loop leaves a plain context behind; the awaits of the start-up
+            // must still come back to this UI thread.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             m_loggedIn = m_guiLogin.Succeeded();
             // Clearing the login form ends its fade animation in Frame and lets triggers and
             // plugins run.
