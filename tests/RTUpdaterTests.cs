@@ -11,6 +11,7 @@ namespace FenviDex.Tests
     /// Runs the console updater the way RTST hands over to it: the pending-install file written by
     /// RTST, the staged files named by the Base64 of their relative install path.
     /// </summary>
+    [Collection("RTST")]
     public class RTUpdaterTests : IDisposable
     {
         private const string PendingKey = "YOUR_PENDING_KEY";
