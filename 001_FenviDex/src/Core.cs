@@ -266,12 +266,12 @@ namespace FenviDex
                 ErrorHandling.HandleException(ex, "Load globals from disk error.", true);
             }
 
-            // Runs after soundType is loaded because the device list depends on it. An index past
-            // the end of the list becomes -1; for example, a stored 3 with only 2 devices becomes
-            // -1.
+            // The stored WaveOut device is checked against the WaveOut devices, whichever output
+            // is selected. An index past the end of the list becomes -1; for example, a stored 3
+            // with only 2 devices becomes -1.
             try
             {
-                if (GlobalVariables.waveOutSoundDevice >= m_soundPlayer.ListSoundDevices(GlobalVariables.soundType).Count)
+                if (GlobalVariables.waveOutSoundDevice >= m_soundPlayer.ListSoundDevices(SoundType.WaveOut).Count)
                     GlobalVariables.waveOutSoundDevice = -1;
             }
             catch (Exception ex)
@@ -434,10 +434,13 @@ namespace FenviDex
                 }
 
                 OpenTrayIcon().Initialize();
+                // The saved config is verified first: its permissions (local file access) decide
+                // whether LoadComponents reads Settings\Components.xml.
+                Fistrobution.FistroConfigReturnCode configStatus = GlobalVariables.network.fistrobution.LoadAndVerifyUserConfig();
                 LoadComponents(true);
                 GlobalLog.Log("Loaded components.", false, null);
 
-                if (GlobalVariables.network.fistrobution.LoadAndVerifyUserConfig() == Fistrobution.FistroConfigReturnCode.Success)
+                if (configStatus == Fistrobution.FistroConfigReturnCode.Success)
                 {
                     GlobalVariables.network.fistrobution.RequestConfig(GlobalVariables.betaParticipate, false, true);
                     GlobalVariables.network.fistrobution.CheckForModsToEnable(false);

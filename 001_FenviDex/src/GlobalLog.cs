@@ -13,6 +13,8 @@ namespace FenviDex
     {
 		public static int failedHttpRequests = 0;
         public static string defaultPath = Application.StartupPath + @"\programLog.txt";
+        // Pool threads log at the same time (script errors); one writer at a time, or a line is lost.
+        private static readonly object m_writeLock = new object();
         public static void Log(string text, bool eraseOldBlock = false, string path = null)
         {
             // Every exception in here is caught and discarded, so a failed log write never reaches
@@ -31,7 +33,9 @@ namespace FenviDex
                 {
                     return;
                 }
-				else if (eraseOldBlock && File.Exists(path) && new FileInfo(path).Length > 1048576)
+				lock (m_writeLock)
+				{
+				if (eraseOldBlock && File.Exists(path) && new FileInfo(path).Length > 1048576)
 		        {
 			        // Files over 1048576 bytes (1 MB) are emptied before the append, and only when
 			        // eraseOldBlock is set.
@@ -41,6 +45,7 @@ namespace FenviDex
 		        {
 			        logWriter.WriteLine(text + "\n"); // extra space is desired
 		        }
+				}
             }
 			catch(Exception)
 			{ }

@@ -163,7 +163,8 @@ namespace FenviDex
             m_d3dPtr = d3d;
             //We did not deactivate this prior or we're calling this method right after setting visibility. Either way, this method should set the hidden flags
             bool isActivated = m_activated;
-            if (!base.Activate(d3d, statTracker, guinan, fullReset) || !GlobalVariables.gameConnected)
+            // The connection is tested first, so a menu that cannot be sent is not marked active.
+            if (!GlobalVariables.gameConnected || !base.Activate(d3d, statTracker, guinan, fullReset))
             {
                 return false;
             }

@@ -332,7 +332,7 @@ namespace FenviDex
             if (!expectPlainText)
             {
                 ResponseState state = VerifyResponse(resultJson);
-                if (address == LOGIN_ADDRESS && state != ResponseState.SUCCESS)
+                if (address == SERVER + LOGIN_ADDRESS + "&jsin=1" && state != ResponseState.SUCCESS)
                 {
                     return null;
                 }
@@ -1128,7 +1128,10 @@ namespace FenviDex
                 string tempFolderLocation = "-s \"" + FISTRO_TEMP_CACHE + "\"";
                 string startUpFolder = "-p \"" + Application.StartupPath + "\"";
                 string pendingOrders = "-d \"" + FISTRO_PENDING_FILES + "\"";
-                string trackerFileName = "-e \"" + Process.GetCurrentProcess().MainModule.FileName + "\"";
+                // Mono-only bridge: under Mono the process's main module is the runtime, which the
+                // updater would start without the program; the program's own file is the same on
+                // Windows.
+                string trackerFileName = "-e \"" + Application.ExecutablePath + "\"";
                 string consoleOutput = m_guiFistroLink.IsNotNullOrDisposed() && m_guiFistroLink.updateConsoleCheckBox.Checked ? "-w " : "";
 
                 string restartSwitch = restart ? " -r " : "";

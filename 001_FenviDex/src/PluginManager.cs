@@ -387,7 +387,9 @@ namespace FenviDex
 							}
 							else
 							{
-                                m_plugins.Add(id, new PluginContainer { Plugin = plg, Assembly = asm, Order = order, Enabled = true });
+                                // A plugin loaded from a file keeps no order (its temporary order
+                                // only carries the path), so DeactivateOfflinePlugins keeps it.
+                                m_plugins.Add(id, new PluginContainer { Plugin = plg, Assembly = asm, Order = buildFullPath ? order : null, Enabled = true });
 							}
 							plg.LinkHost(core);
 							plg.Load();

@@ -413,8 +413,9 @@ namespace FenviDex
             {
                 settings = new ComponentExposedOptions();
 
+                // The relative form, as ComponentManager.AddComponents compares and stores it.
                 if(components.componentInformation != null && components.componentInformation.order != null)
-                    settings.uniquePath = Network.Fistrobution.BuildCorrectInstallLocation(components.componentInformation.order);
+                    settings.uniquePath = Network.Fistrobution.BuildCorrectInstallLocation(components.componentInformation.order, false);
             }
 
             // Every live global variable that references this component is merged in. Exposed ones
@@ -779,7 +780,7 @@ namespace FenviDex
                 {
                     BaseComponents component = GlobalVariables.componentManager.GetCursor();
 
-                    if (component.IsActive())
+                    if (component != null && component.IsActive())
                         component.Deactivate();
                 }
             }

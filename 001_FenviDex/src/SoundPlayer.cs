@@ -173,8 +173,9 @@ namespace FenviDex
                     // The first failure under WaveOut permanently switches the global sound type
                     // to DirectSound and retries once. The error flag is set before the retry, so
                     // a second failure is reported instead of retried again. Failures under
-                    // DirectSound are always reported.
-                    if (GlobalVariables.hasHadSoundError || GlobalVariables.soundType == SoundType.DirectSound)
+                    // DirectSound are always reported, and so is data that could not be read as
+                    // Ogg Vorbis (no reader was made): that is no fault of the output.
+                    if (GlobalVariables.hasHadSoundError || GlobalVariables.soundType == SoundType.DirectSound || m_reader == null)
                     {
                         HandleSoundError(e);
                     }

@@ -61,13 +61,17 @@ namespace FenviDex
             consecutive = total = best = val;
         }
 
+        /// <summary>
+        /// Each tracked counter is compared with its target itself (a negative mod), so a target
+        /// of 0 is a count of 0, not a divisor.
+        /// </summary>
         public StatCompareResult IsMatch(StatTrackType targetTrack, StatTrackType compareTrack, bool exactMatchRequired)
         {
             return GlobalFunctions.IsMatch(targetTrack.GetMemberVariables(),
                     GetMemberVariables(),
                     compareTrack.GetMemberVariables(),
                     exactMatchRequired,
-                    0,
+                    -1,
                     Conditions.Equal);
         }
 
