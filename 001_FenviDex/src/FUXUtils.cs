@@ -578,7 +578,9 @@ namespace FenviDex
 				b = false;
 				// Only subdirectories of MODS_PATH are searched, not MODS_PATH itself. The first
 				// match in enumeration order wins.
-				string[] modFilePaths = Directory.EnumerateDirectories(GlobalVariables.MODS_PATH, "*.*", SearchOption.AllDirectories).ToArray();
+				// Mono-only bridge: Mono asks this handler for a plugin loaded from a file before it
+				// uses the file's own path, also while no mod has made the Mods folder yet.
+				string[] modFilePaths = Directory.Exists(GlobalVariables.MODS_PATH) ? Directory.EnumerateDirectories(GlobalVariables.MODS_PATH, "*.*", SearchOption.AllDirectories).ToArray() : new string[0];
 				foreach (string modFilePath in modFilePaths)
 				{
 					string potentialAssemblyPath = modFilePath + "\\" + assemblyPath;

@@ -228,7 +228,10 @@ namespace FenviDex
 				// Bound to the whole Value, so the label text follows the XmlFont assigned by the
 				// font dialog. It is also registered, which lets its context menu map back to this
 				// variable.
-				buttonFontLabel.DataBindings.Add( "Text", editVariable, "Value", false, DataSourceUpdateMode.OnPropertyChanged );
+				// Mono: a label bound OnPropertyChanged writes its own text back into Value, which
+				// turns the XmlFont into a string; the label only shows the value, so it never
+				// writes back.
+				buttonFontLabel.DataBindings.Add( "Text", editVariable, "Value", false, DataSourceUpdateMode.Never );
 
 				Button buttonFont				= CreateButton();
 				buttonFont.Text					= "...";

@@ -17,9 +17,13 @@ namespace FenviDex
 
 		private bool m_allowAutomaticMenuUpdates = true;
 
+		// Mono bridge (see ShowUpdateText): the update label's distance from the bottom-right corner.
+		private readonly Size m_updatingLabelDistance;
+
 		public GUIMain(Core core)
 		{
 			InitializeComponent();
+			m_updatingLabelDistance = new Size(this.ClientSize.Width - updatingLabel.Right, this.ClientSize.Height - updatingLabel.Bottom);
 			DrawPrettySubControls();
 
 			// Some color schemes specify showing this margin, we want to remove it.
@@ -401,6 +405,9 @@ namespace FenviDex
 			else if (this.IsNotNullOrDisposed())
 			{
 				updatingLabel.Text = text;
+				// Mono moves no hidden anchored control when the window is resized (Windows does),
+				// so the label is put back in its bottom-right place before it shows.
+				updatingLabel.Location = new Point(this.ClientSize.Width - m_updatingLabelDistance.Width - updatingLabel.Width, this.ClientSize.Height - m_updatingLabelDistance.Height - updatingLabel.Height);
 				updatingLabel.Visible = true;
 			}
 		}

@@ -40,6 +40,13 @@ namespace FenviDex
             {
                 SetTileLayout();
             }
+            else
+            {
+                // The mod manager collapses a row through StopAnimatedSizeChange, which snaps it
+                // to the target of its last size animation, (0, 0) if it never had one, and then
+                // sets the height back. The minimum size keeps the row's width.
+                MinimumSize = Size;
+            }
 
             Initialize();
         }

@@ -381,7 +381,10 @@ namespace FenviDex
       if (path != null && File.Exists(path))
       {
         // A bitmap built from a path keeps that file open for its lifetime.
-        newImage = new Bitmap(path);
+        // Mono: libgdiplus opens a path itself, without MONO_IOMAP's mapping of the backslashes
+        // the program joins paths with (StartupPath + "\" + ...), so the file is opened as a
+        // stream, which the bitmap keeps open in the same way.
+        newImage = new Bitmap(File.OpenRead(path));
       }
       else if (useEmbeddedResources)
       {
