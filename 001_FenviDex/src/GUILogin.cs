@@ -87,8 +87,7 @@ namespace FenviDex
 
 		/// <summary>
 		/// Signs in with the entered name and password, or with the saved session when automatic
-		/// is set. A refused sign-in shows the server's reason and leaves the window open for
-		/// another try.
+		/// is set. A refused sign-in says why and leaves the window open for another try.
 		/// </summary>
 		private async void SignIn(bool automatic)
 		{
@@ -114,23 +113,18 @@ namespace FenviDex
 					return;
 				}
 
-				// Only a reply that carries the handshake answer counts: the response state is
-				// SUCCESS for that reply alone.
-				if (result != null && result.success
-					&& GlobalVariables.network.GetResponseState() == ResponseState.SUCCESS)
+				// Network hands back only a login reply that carries the handshake answer; a
+				// refused, unverified or missing reply comes back as null.
+				if (result != null && result.success)
 				{
 					OnSignedIn(result.user);
 					return;
 				}
 
-				if (result != null && !string.IsNullOrEmpty(result.error))
-					statusLabel.Text = result.error;
-				else if (result != null && result.success)
-					statusLabel.Text = "The server's reply could not be verified.";
-				else if (automatic)
+				if (automatic)
 					statusLabel.Text = "The saved session has ended. Please log in.";
 				else
-					statusLabel.Text = "Login failed. The server could not be reached or refused the login.";
+					statusLabel.Text = "Login failed: wrong user name or password, or the server could not be reached.";
 
 				passwordTextBox.Clear();
 				SetInputEnabled(true);
