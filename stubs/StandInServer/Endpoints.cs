@@ -244,8 +244,12 @@ namespace StandInServer
                     return Reply.Failure("Wrong user name or password.", "login refused: " + (user == null ? "unknown user " : "wrong password for ") + login);
                 }
 
+                // The session keeps the cookie value the client already holds. The client saves its
+                // cookies to ses.bin and reads them back with an explicit domain; Mono's container
+                // then keeps a reloaded cookie beside a newly set one of the same name and, on the
+                // next load, the one read last wins. With one value, that is always the live one.
                 m_data.EndSession(cookie);
-                token = m_data.StartSession(user.name, remember, q);
+                token = m_data.StartSession(user.name, remember, q, cookie);
                 session = m_data.GetSession(token);
                 how = "login ";
             }

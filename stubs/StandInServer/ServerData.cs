@@ -124,10 +124,10 @@ namespace StandInServer
             return token != null && m_sessions.TryGetValue(token, out session) ? session : null;
         }
 
-        /// <summary>Starts a session for the user and returns its cookie value.</summary>
-        public string StartSession(string user, bool remember, string q)
+        /// <summary>Starts a session for the user under the given cookie value, or a new one, and returns it.</summary>
+        public string StartSession(string user, bool remember, string q, string token)
         {
-            string token = Guid.NewGuid().ToString("N");
+            token = token ?? Guid.NewGuid().ToString("N");
             m_sessions[token] = new Session { user = user, remember = remember, q = q };
             SaveSessions();
             return token;
