@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using FenviDex.Plugins;
+using Xunit;
+
+namespace FenviDex.Tests
+{
+    /// <summary>
+    /// The stand-in's plugin mod (104, stubs/StandInServer/SamplePlugin) delivered as an enabled,
+    /// auto-load order and then disabled.
+    /// </summary>
+    [Collection("RTST")]
+    public class PluginTests : IDisposable
+    {
+        private static readonly Guid SamplePlugin = new Guid("5a3c1e0e-6b1f-4c57-9d2a-0c9e6f5d1041");
+        private readonly StandInServerFixture m_server;
+
+        public PluginTests(StandInServerFixture server)
+        {
+            m_server = server;
+        }
+
+        public void Dispose()
+        {
+            Served.CleanUp();
+        }
+
+        /// <summary>
+        /// Installed, the plugin is loaded and linked, runs, gets frames and adds a Tools menu item
+        /// to the main window; disabling its mod shuts it down and the item goes.
+        /// </summary>
+        [Fact]
+        public void AnEnabledPluginOrderIsLoadedAndItsDisabledModShutsItDown()
+        {
+            Core core = Served.Ready(m_server);
+            Served.SetChoices("{ \"104\": { \"added\": true, \"enabled\": 1 } }");
+            Served.ForgetPluginAtTheEnd(SamplePlugin);
+            GUIMain main = null;
+            List<string> calls = null;
+            string[] toolsWhileRunning = null, toolsAfterDisabling = null;
+
+            Served.Loop(
+                () => Served.Later(() => main = core.OpenGUIMain()),
+                () => main != null && Served.Later(async () => await Served.Fistro.RequestConfig(false, false, false)),
+                () => Served.Frame() && (calls = Calls()) != null && calls.Contains("Run"),
+                () => Served.Later(async () => await GlobalVariables.pluginManager.PluginsFrame(16)),
+                () => calls.Contains("Frame") && (toolsWhileRunning = Tools(main)) != null,
+                () => Served.Later(async () =>
+                {
+                    Dictionary<string, modPropsJson> mods = await Served.Fistro.GetInstalledModList();
+                    await Served.Fistro.ConfigureMod(mods["104"], Network.Fistrobution.ModActions.disablemod);
+                }),
+                () => Served.Frame() && calls.Last() == "Shutdown" && (toolsAfterDisabling = Tools(main)) != null,
+                () => Served.Close(main));
+
+            Assert.Equal(new[] { "LinkHost", "Load", "OnMainFormLoad", "Run", "Frame", "Shutdown" }, calls);
+            Assert.Contains("Sample Plugin", toolsWhileRunning);
+            Assert.DoesNotContain("Sample Plugin", toolsAfterDisabling);
+        }
+
+        /// <summary>The calls the loaded sample plugin noted, or null while it is not loaded.</summary>
+        private static List<string> Calls()
+        {
+            PluginManager.PluginContainer container;
+            if (!GlobalVariables.pluginManager.GetPlugins().TryGetValue(SamplePlugin, out container))
+                return null;
+            return (List<string>)container.Plugin.GetType().GetField("Calls").GetValue(container.Plugin);
+        }
+
+        private static string[] Tools(GUIMain main)
+        {
+            var tools = (ToolStripMenuItem)Ui.Find<MenuStrip>(main, "mainMenuStrip").Items.Find("toolsToolStripMenuItem", false).Single();
+            return tools.DropDownItems.Cast<ToolStripItem>().Select(item => item.Text).ToArray();
+        }
+    }
+}
