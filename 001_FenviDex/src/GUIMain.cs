@@ -33,6 +33,10 @@ namespace FenviDex
 			((ToolStripDropDownMenu)helpToolStripMenuItem.DropDown).ShowImageMargin = false;
 
 			this.mainMenuStrip.Renderer = new CustomToolStripRenderer();
+			// Mono bridge: Mono's drop-downs keep the default renderer rather than their menu's
+			// (Windows hands it on), which leaves the themed light item text on a light background.
+			foreach (ToolStripMenuItem item in mainMenuStrip.Items)
+				item.DropDown.Renderer = mainMenuStrip.Renderer;
 
 			m_corePtr = core;
 			// Overwrites the designer's placeholder version text.
