@@ -104,8 +104,16 @@ namespace FenviDex.Tests
         {
             core.EnableOrDisableD3DOverlay(true);
             var game = new StandInGame(core);
-            game.WaitFor("connected to RTST");
-            game.Frames(() => GlobalVariables.gameConnected);
+            try
+            {
+                game.WaitFor("connected to RTST");
+                game.Frames(() => GlobalVariables.gameConnected);
+            }
+            catch
+            {
+                game.Dispose();
+                throw;
+            }
             return game;
         }
 

@@ -76,6 +76,9 @@ namespace FenviDex
                         StartConnectionThread();
 
                         Application.ApplicationExit += new EventHandler(Application_ApplicationExit);
+                        // Mono-only bridge: Exit called inside a modal window's loop (the update window's
+                        // Install Files) ends only that loop under Mono; the main loop ends here once idle.
+                        Application.Idle += (sender, e) => { if (RecursionMain.IsShuttingDown()) Application.Exit(); };
                         // Blocks until the application exits; the logout handling below runs only
                         // after the message loop ends.
                         Application.Run(); // run main application loop
