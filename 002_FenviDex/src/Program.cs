@@ -78,7 +78,10 @@ namespace FenviDex
                         Application.ApplicationExit += new EventHandler(Application_ApplicationExit);
                         // Mono-only bridge: Exit called inside a modal window's loop (the update window's
                         // Install Files) ends only that loop under Mono; the main loop ends here once idle.
-                        Application.Idle += (sender, e) => { if (RecursionMain.IsShuttingDown()) Application.Exit(); };
+                        // Mono raises Idle on every thread with a loop (the pipe thread's error box), so
+                        // only this thread's counts.
+                        Thread mainThread = Thread.CurrentThread;
+                        Application.Idle += (sender, e) => { if (RecursionMain.IsShuttingDown() && Thread.CurrentThread == mainThread) Application.Exit(); };
                         // Blocks until the application exits; the logout handling below runs only
                         // after the message loop ends.
                         Application.Run(); // run main application loop
