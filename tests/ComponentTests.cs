@@ -83,7 +83,7 @@ namespace FenviDex.Tests
                     return true;
                 }, () =>
                 {
-                    List<Control> edits = Descendants(options).ToList();
+                    List<Control> edits = Ui.Descendants(options).ToList();
                     showTitle = edits.OfType<CheckBox>().Single(c => c.Text == "Show title");
                     showTitle.Checked = false;
                     edits.OfType<TextBox>().Single(t => t.Text == "Sample").Text = "Edited";
@@ -172,16 +172,6 @@ namespace FenviDex.Tests
             Assert.Same(second, GlobalVariables.componentManager.GetMenuComponentsByMenuID(1));
             Assert.Equal(3, GlobalVariables.componentManager.GetHighestOrderLoaded());
             TestWorld.Restart();
-        }
-
-        static IEnumerable<Control> Descendants(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Descendants(child))
-                    yield return grandChild;
-            }
         }
     }
 

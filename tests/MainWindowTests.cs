@@ -53,7 +53,7 @@ namespace FenviDex.Tests
                     GUIMainMenu menu = main.GetMainMenu();
                     Button arrow = Ui.Find<Button>(menu, "openCloseButton");
                     Ui.Steps(
-                        () => Descendants(menu).OfType<GUIModCompactView>().Any(v => v.ModData?.title == "Kill Streak Notes"),
+                        () => Ui.Descendants(menu).OfType<GUIModCompactView>().Any(v => v.ModData?.title == "Kill Streak Notes"),
                         () => arrow.Visible && menu.Width > 200 && Click(arrow),
                         () => arrow.Visible && menu.Width <= menu.ClosedWidth && Click(arrow),
                         () => arrow.Visible && menu.Width > 200,
@@ -226,7 +226,7 @@ namespace FenviDex.Tests
                     () => Ui.Find<RadioButton>(menu, "newsRadioButton").Checked = true,
                     () =>
                     {
-                        news = Descendants(menu).OfType<GUINews>().Select(n => Ui.Find<RichTextBox>(n, "newsRichTextBox").Text).FirstOrDefault();
+                        news = Ui.Descendants(menu).OfType<GUINews>().Select(n => Ui.Find<RichTextBox>(n, "newsRichTextBox").Text).FirstOrDefault();
                         main.Close();
                         Application.ExitThread();
                         return true;
@@ -288,18 +288,6 @@ namespace FenviDex.Tests
             }
 
             throw new ArgumentException("No menu item " + name);
-        }
-
-        private static IEnumerable<Control> Descendants(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Descendants(child))
-                {
-                    yield return grandChild;
-                }
-            }
         }
 
         private static bool Click(Button button)

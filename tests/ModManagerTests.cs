@@ -53,7 +53,7 @@ namespace FenviDex.Tests
                 () => List(manager, "lap", lists, 1) && Type(manager, "la", ""),
                 () => Titles(manager).Length == 4 && Select(manager, "Sample Menu"),
                 () => View(manager, "Sample Menu").availableComponentsListBox.Items.Count == 1
-                    && Served.Later(() => View(manager, "Sample Menu").availableComponentsListBox.SelectedIndex = 0),
+                    && Ui.Later(() => View(manager, "Sample Menu").availableComponentsListBox.SelectedIndex = 0),
                 () => (preview = Label<GUIComponent>(full)) != null && Click(full.modConfigureButton),
                 () => (options = Label<GUIModOptions>(full)) != null && full.enableButton.Text == "Disable" && Click(full.enableButton),
                 () => Served.Frame() && !Loaded() && (full.Visible || Select(manager, "Sample Menu")) && full.Visible
@@ -92,7 +92,7 @@ namespace FenviDex.Tests
             ListBox components = null;
 
             Served.Loop(
-                () => Served.Later(async () => await Served.Fistro.RequestConfig(false, false, false)),
+                () => Ui.Later(async () => await Served.Fistro.RequestConfig(false, false, false)),
                 () => Served.Fistro.GetUser().HasLocalFileAccess() && Ui.Later(() => core.OpenModManager()),
                 () => (manager = Ui.Open<GUIModManager>()) != null && (tabs = Tabs(manager)) != null
                     && ClickOnTab(manager, 1, "loadComponentButton"),
@@ -142,10 +142,10 @@ namespace FenviDex.Tests
             GUIModManager manager = null;
 
             Served.Loop(
-                () => Served.Later(async () => checkedAlice = await SignIn("alice")),
+                () => Ui.Later(async () => checkedAlice = await SignIn("alice")),
                 () => checkedAlice && Ui.Later(() => core.OpenModManager()),
                 () => (manager = Ui.Open<GUIModManager>()) != null && (tabs = Tabs(manager)) != null && Served.Close(manager),
-                () => Served.Later(async () => checkedAlice = !await SignIn("devon")),
+                () => Ui.Later(async () => checkedAlice = !await SignIn("devon")),
                 () => !checkedAlice);
 
             Assert.Equal(new[] { "Available Mods" }, tabs);
@@ -179,7 +179,7 @@ namespace FenviDex.Tests
         /// </summary>
         private static bool Type(GUIModManager manager, params string[] texts)
         {
-            return Served.Later(() => Array.ForEach(texts, text => Ui.Find<TextBox>(manager, "searchTextBox").Text = text));
+            return Ui.Later(() => Array.ForEach(texts, text => Ui.Find<TextBox>(manager, "searchTextBox").Text = text));
         }
 
         private static GUIModCompactView View(GUIModManager manager, string title)
@@ -189,7 +189,7 @@ namespace FenviDex.Tests
 
         private static bool Select(GUIModManager manager, string title)
         {
-            return Served.Later(() => manager.SelectMod(View(manager, title).ModData));
+            return Ui.Later(() => manager.SelectMod(View(manager, title).ModData));
         }
 
         private static GUIModFullView Full(GUIModManager manager)
@@ -199,7 +199,7 @@ namespace FenviDex.Tests
 
         private static bool Filter(GUIModManager manager, string radioButton)
         {
-            return Served.Later(() => Ui.Find<RadioButton>(manager, radioButton).Checked = true);
+            return Ui.Later(() => Ui.Find<RadioButton>(manager, radioButton).Checked = true);
         }
 
         private static bool Loaded()
@@ -209,12 +209,12 @@ namespace FenviDex.Tests
 
         private static bool Click(Button button)
         {
-            return Served.Later(button.PerformClick);
+            return Ui.Later(button.PerformClick);
         }
 
         private static bool Click(ToolStripItem item)
         {
-            return Served.Later(item.PerformClick);
+            return Ui.Later(item.PerformClick);
         }
 
         /// <summary>Shows the tab, then clicks the button on it (hidden buttons take no clicks).</summary>
@@ -239,22 +239,17 @@ namespace FenviDex.Tests
         private static string Label<T>(GUIModFullView full) where T : Form
         {
             T window = full.Controls.OfType<T>().FirstOrDefault(w => w.Visible);
-            return window == null ? null : All(window).OfType<Label>().Select(l => l.Text).FirstOrDefault(t => t.StartsWith("Sample Menu"));
+            return window == null ? null : Ui.Descendants(window).OfType<Label>().Select(l => l.Text).FirstOrDefault(t => t.StartsWith("Sample Menu"));
         }
 
         /// <summary>Picks the file in the open file dialog, as a user types its path and presses Open.</summary>
         private static bool OpenFile(string path)
         {
-            Form dialog = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.Visible && All(f).OfType<Button>().Any(b => b.Text.Replace("&", "") == "Open"));
+            Form dialog = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.Visible && Ui.Descendants(f).OfType<Button>().Any(b => b.Text.Replace("&", "") == "Open"));
             if (dialog == null)
                 return false;
-            All(dialog).OfType<ComboBox>().First(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-            return Served.Later(All(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick);
-        }
-
-        private static IEnumerable<Control> All(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+            Ui.Descendants(dialog).OfType<ComboBox>().First(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            return Ui.Later(Ui.Descendants(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick);
         }
     }
 }

@@ -42,12 +42,12 @@ namespace FenviDex.Tests
             string[] toolsWhileRunning = null, toolsAfterDisabling = null;
 
             Served.Loop(
-                () => Served.Later(() => main = core.OpenGUIMain()),
-                () => main != null && Served.Later(async () => await Served.Fistro.RequestConfig(false, false, false)),
+                () => Ui.Later(() => main = core.OpenGUIMain()),
+                () => main != null && Ui.Later(async () => await Served.Fistro.RequestConfig(false, false, false)),
                 () => Served.Frame() && (calls = Calls()) != null && calls.Contains("Run"),
-                () => Served.Later(async () => await GlobalVariables.pluginManager.PluginsFrame(16)),
+                () => Ui.Later(async () => await GlobalVariables.pluginManager.PluginsFrame(16)),
                 () => calls.Contains("Frame") && (toolsWhileRunning = Tools(main)) != null,
-                () => Served.Later(async () =>
+                () => Ui.Later(async () =>
                 {
                     Dictionary<string, modPropsJson> mods = await Served.Fistro.GetInstalledModList();
                     await Served.Fistro.ConfigureMod(mods["104"], Network.Fistrobution.ModActions.disablemod);

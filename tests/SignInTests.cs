@@ -340,6 +340,12 @@ namespace FenviDex.Tests
             return (T)parent.Controls.Find(name, true).Single();
         }
 
+        /// <summary>Every control inside parent, at any depth.</summary>
+        public static IEnumerable<Control> Descendants(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
         /// <summary>Clicks the button of an open message box; false while none is open.</summary>
         public static bool AnswerMessageBox(string button, List<string> captions = null)
         {

@@ -19,15 +19,7 @@ namespace FenviDex.Tests
 
         public StandInServerFixture()
         {
-            // Mono's settings provider finds no config inside the test host's domain, so the
-            // application settings of the tests' config (stubs/RTST.exe.config) are applied by hand,
-            // before Network reads them.
-            var section = (ClientSettingsSection)ConfigurationManager.GetSection("applicationSettings/FenviDex.Properties.Settings");
-            foreach (SettingElement setting in section.Settings)
-            {
-                Settings.Default[setting.Name] = setting.Value.ValueXml.InnerText;
-            }
-
+            ApplySettings();
             DataFolder = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N"));
             CopyFolder(Path.Combine(RepositoryFolder, "stubs", "StandInServer", "data"), DataFolder);
             Port = new Uri(Settings.Default.ServerAddress).Port;
@@ -44,6 +36,20 @@ namespace FenviDex.Tests
         }
 
         public int Port { get; private set; }
+
+        /// <summary>
+        /// Mono's settings provider finds no config inside the test host's domain, so the
+        /// application settings of the tests' config (stubs/RTST.exe.config) are applied by hand,
+        /// before Network reads them.
+        /// </summary>
+        public static void ApplySettings()
+        {
+            var section = (ClientSettingsSection)ConfigurationManager.GetSection("applicationSettings/FenviDex.Properties.Settings");
+            foreach (SettingElement setting in section.Settings)
+            {
+                Settings.Default[setting.Name] = setting.Value.ValueXml.InnerText;
+            }
+        }
 
         /// <summary>The server's own data folder: users, secret, key, catalogue, files, state.</summary>
         public string DataFolder { get; private set; }

@@ -188,10 +188,10 @@ namespace FenviDex.Tests
             string staged = null;
 
             Served.Loop(
-                () => Served.Later(async () => code = await Served.Fistro.RequestConfig(false, false, false)),
+                () => Ui.Later(async () => code = await Served.Fistro.RequestConfig(false, false, false)),
                 () => Served.Fistro.ReadyToInstall()
-                    && Served.Later(() => File.WriteAllText(staged = Network.Fistrobution.BuildCorrectTempLocation(Served.Fistro.GetPendingInstalls()[0]), "corrupted")),
-                () => Served.Later(() => Served.Fistro.BeginInstall(RecursionMain.GetCore().GetD3D())),
+                    && Ui.Later(() => File.WriteAllText(staged = Network.Fistrobution.BuildCorrectTempLocation(Served.Fistro.GetPendingInstalls()[0]), "corrupted")),
+                () => Ui.Later(() => Served.Fistro.BeginInstall(RecursionMain.GetCore().GetD3D())),
                 () => Served.Frame() && !Served.Fistro.IsUpdateInProgress());
 
             Assert.Equal(Network.Fistrobution.FistroConfigReturnCode.Success, code);
@@ -213,16 +213,16 @@ namespace FenviDex.Tests
             bool developer = false, asked = false;
 
             Served.Loop(
-                () => Served.Later(async () => accepted = await Served.Fistro.RequestConfig(false, false, false)),
+                () => Ui.Later(async () => accepted = await Served.Fistro.RequestConfig(false, false, false)),
                 () => Served.Frame() && !Served.Fistro.IsUpdateInProgress() && Served.Fistro.ReadyToVerify()
-                    && Served.Later(() => developer = Served.Fistro.GetUser().HasLocalFileAccess()),
-                () => Served.Later(() =>
+                    && Ui.Later(() => developer = Served.Fistro.GetUser().HasLocalFileAccess()),
+                () => Ui.Later(() =>
                 {
                     Served.RewriteSavedConfig(text => text.Replace("<acl>100</acl>", "<acl>1</acl>"));
                     tampered = Served.Fistro.LoadAndVerifyUserConfig();
                 }),
                 () => !Served.Fistro.IsUpdateRequired() && !Served.Fistro.IsUpdateInProgress() && Served.Frame(),
-                () => Served.Later(async () =>
+                () => Ui.Later(async () =>
                 {
                     Served.Fistro.SetUserName("alice");
                     foreign = await Served.Fistro.RequestConfig(false, false, false);
@@ -270,8 +270,7 @@ namespace FenviDex.Tests
             s_undo.Add(() => Directory.Delete(Scratch, true));
             SetChoices("{}");
             // The stand-in's key as the tests' config gives it (a settings Reload elsewhere drops it).
-            var settings = (System.Configuration.ClientSettingsSection)System.Configuration.ConfigurationManager.GetSection("applicationSettings/FenviDex.Properties.Settings");
-            Properties.Settings.Default["RsaModulus"] = settings.Settings.Get("RsaModulus").Value.ValueXml.InnerText;
+            StandInServerFixture.ApplySettings();
             // The downloads start from nothing, whatever an earlier run left beside the test host.
             RemoveFromStartup("temp", "Mods", "Data", "changelog.txt");
             Fistro.CancelDownloads();
@@ -444,7 +443,7 @@ namespace FenviDex.Tests
         /// </summary>
         public static bool Frame()
         {
-            return Later(() => Fistro.FinishDownloads());
+            return Ui.Later(() => Fistro.FinishDownloads());
         }
 
         /// <summary>The progress rows of the update window, total first, as "name: position".</summary>
@@ -466,12 +465,6 @@ namespace FenviDex.Tests
         {
             window.Close();
             return true;
-        }
-
-        /// <summary>Runs the action from the message loop, where the program's own code runs.</summary>
-        public static bool Later(Action action)
-        {
-            return Ui.Later(action);
         }
 
         public static bool WaitFor(Func<bool> condition)
