@@ -124,7 +124,81 @@ namespace FenviDex.Tests
                 () => Served.Close(window));
 
             Assert.Equal(new[] { "" }, captions);
-            Assert.Contains("update check from 0.11.0.9: No new version", m_server.Output.ToString());
+            Assert.Contains("update check from 0.11.0.9: newest 0.11.0.9", m_server.Output.ToString());
+        }
+
+        /// <summary>
+        /// A newer version at the stand-in is offered with its notes; confirmed, its installer is
+        /// downloaded, matches the reply's MD5, is kept and started. Mono cannot start an .msi
+        /// (README's limits), so the start fails here.
+        /// </summary>
+        [Fact]
+        public void ANewerVersionIsOfferedAndItsInstallerDownloadedAndChecked()
+        {
+            Served.Ready(m_server);
+            Served.ChangeServed("program.json", text => text.Replace("0.11.0.9", "0.12.0.0"));
+            string offer = null;
+            Exception start = null;
+            bool done = false;
+
+            Served.Loop(
+                () => Ui.Later(async () =>
+                {
+                    try
+                    {
+                        await new UpdateChecker().CheckAndDownloadNewVersion(true, null, null, null, null, true);
+                    }
+                    catch (Exception ex)
+                    {
+                        start = ex;
+                    }
+                    done = true;
+                }),
+                () => ConfirmUpdate(confirm => offer = Ui.Find<RichTextBox>(confirm, "textBox").Text),
+                () => done);
+
+            Assert.StartsWith("Version 0.12.0.0 was found!", offer);
+            Assert.Contains("Program update served by the stand-in server.", offer);
+            Assert.Equal(File.ReadAllBytes(Served.DataFile("files/installer/FenviDex.msi")), File.ReadAllBytes(Path.Combine(Application.StartupPath, "rtstupdate.msi")));
+            Assert.IsType<System.ComponentModel.Win32Exception>(start);
+        }
+
+        /// <summary>
+        /// An installer that differs from the MD5 of the check (changed at the stand-in after the
+        /// check) is refused with a message and removed.
+        /// </summary>
+        [Fact]
+        public void AnInstallerWhoseMd5DiffersIsRefusedAndRemoved()
+        {
+            Served.Ready(m_server);
+            Served.ChangeServed("program.json", text => text.Replace("0.11.0.9", "0.12.0.0"));
+            int downloads = Served.Gets(m_server, "FenviDex.msi");
+            var captions = new List<string>();
+            bool done = false;
+
+            Served.Loop(
+                () => Ui.Later(async () =>
+                {
+                    await new UpdateChecker().CheckAndDownloadNewVersion(true, null, null, null, null, true);
+                    done = true;
+                }),
+                () => ConfirmUpdate(confirm => Served.ChangeServed("files/installer/FenviDex.msi", text => text + "changed after the check")),
+                () => Ui.AnswerMessageBox("OK", captions),
+                () => done);
+
+            Assert.Equal(downloads + 1, Served.Gets(m_server, "FenviDex.msi"));
+            Assert.Equal(new[] { "" }, captions);
+            Assert.False(File.Exists(Path.Combine(Application.StartupPath, "rtstupdate.msi")));
+        }
+
+        /// <summary>Once the update prompt shows, looks at it and confirms it; false while none shows.</summary>
+        private static bool ConfirmUpdate(Action<GUIConfirm> look)
+        {
+            GUIConfirm confirm = Ui.Open<GUIConfirm>();
+            if (confirm == null)
+                return false;
+            look(confirm);
+            return Ui.Later(() => Ui.Find<Button>(confirm, "confirmButton").PerformClick());
         }
 
         /// <summary>
@@ -326,6 +400,21 @@ namespace FenviDex.Tests
             });
         }
 
+        /// <summary>A file of the stand-in's data folder, by its path there.</summary>
+        public static string DataFile(string relativePath)
+        {
+            return Path.Combine(s_server.DataFolder, relativePath.Replace('/', Path.DirectorySeparatorChar));
+        }
+
+        /// <summary>Changes a file of the stand-in's data folder for this test.</summary>
+        public static void ChangeServed(string relativePath, Func<string, string> change)
+        {
+            string file = DataFile(relativePath);
+            string before = File.ReadAllText(file);
+            File.WriteAllText(file, change(before));
+            s_undo.Add(() => File.WriteAllText(file, before));
+        }
+
         /// <summary>Puts a program file beside the test host: as served, or with other content.</summary>
         public static void InstallAsServed(string relativePath, string otherContent = null)
         {
@@ -480,7 +569,7 @@ namespace FenviDex.Tests
             }
             s_undo.Clear();
 
-            RemoveFromStartup("changelog.txt", "RTSTUpdater.exe", "RTST.sh", "Data", "Mods", "temp");
+            RemoveFromStartup("changelog.txt", "RTSTUpdater.exe", "RTST.sh", "Data", "Mods", "temp", "rtstupdate.msi");
             TestCore.CleanUp();
         }
 

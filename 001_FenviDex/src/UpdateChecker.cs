@@ -234,7 +234,7 @@ namespace FenviDex
             else
             {
                 var networkMessage = GlobalVariables.network.CreateNetworkMessage();
-                var data = await GlobalVariables.network.ServerPostJSON(networkMessage, address);
+                var data = await GlobalVariables.network.ServerPostJSON(networkMessage, address, false, 0, 30, true);
                 if (data != null && data.success)
                 {
                     fileInfo = data.plainText;

@@ -33,10 +33,14 @@ namespace StandInServer
         public string manload = "1";
     }
 
-    /// <summary>program.json: the program's own distributed files and its newest version.</summary>
+    /// <summary>program.json: the program's newest version with its installer and notes, and its distributed files.</summary>
     public class ProgramEntry
     {
         public string version;
+        /// <summary>Served path (under files/) of the newest version's installer.</summary>
+        public string installer;
+        /// <summary>What the newest version brings, one line each.</summary>
+        public List<string> notes = new List<string>();
         public List<FileEntry> files = new List<FileEntry>();
     }
 

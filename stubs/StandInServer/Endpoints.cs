@@ -299,15 +299,26 @@ namespace StandInServer
             return Reply.Xml(config, "config for " + user.name + (request.QueryString["v"] == "beta" ? " (beta)" : ""), config);
         }
 
-        /// <summary>L6: the client's version against program.json's; this stand-in serves no installer.</summary>
+        /// <summary>
+        /// L6: plain text for the client to compare: program.json's version, the address of its
+        /// installer, the installer's MD5 (hex, from the file) and the notes, one per line.
+        /// </summary>
         Reply Update(HttpListenerRequest request)
         {
-            string latest = m_data.LoadProgram().version;
-            string ver = request.QueryString["ver"];
-            Version client, newest;
-            bool newer = Version.TryParse(ver, out client) && Version.TryParse(latest, out newest) && newest > client;
-            string error = newer ? "Version " + latest + " is out, but no installer is served here." : "No new version: " + latest + " is the newest.";
-            return Reply.Failure(error, "update check from " + ver + (request.QueryString["beta"] == "true" ? " (beta)" : "") + ": " + error);
+            ProgramEntry program = m_data.LoadProgram();
+            string md5;
+            using (MD5 hash = MD5.Create())
+            {
+                md5 = BitConverter.ToString(hash.ComputeHash(File.ReadAllBytes(m_data.LocalFile(program.installer)))).Replace("-", string.Empty).ToLowerInvariant();
+            }
+
+            string text = string.Join("\n", new[] { program.version, m_data.FileUrl(program.installer), md5 }.Concat(program.notes));
+            return new Reply
+            {
+                contentType = "text/plain; charset=utf-8",
+                body = Encoding.UTF8.GetBytes(text),
+                log = "update check from " + request.QueryString["ver"] + (request.QueryString["beta"] == "true" ? " (beta)" : "") + ": newest " + program.version + ", installer MD5 " + md5,
+            };
         }
 
         /// <summary>

@@ -5,9 +5,9 @@
 // data/key.xml          the RSA key pair that signs the config, as RSA.ToXmlString(true); made at the
 //                       first start when missing (2048 bits, e = 65537)
 // data/modulus.txt      its modulus in decimal digits, for RTST's setting; written from key.xml
-// data/program.json     the program's newest version and its distributed files
+// data/program.json     the program's newest version with its installer and notes, and its distributed files
 // data/catalogue.json   games and mods, each mod with its files
-// data/files/           everything served by GET /files/...: program/, mods/<id>/, screens/
+// data/files/           everything served by GET /files/...: program/, installer/, mods/<id>/, screens/
 // data/state/           written while running: sessions.json, choices/<user>.json, settings/<user>.json
 
 using System;
