@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
+using FenviDex.Properties;
 using Xunit;
 
 namespace FenviDex.Tests
@@ -166,20 +166,16 @@ namespace FenviDex.Tests
             }
         }
 
-        /// <summary>
-        /// Help > About shows the title and version; the "Updated to version" balloon opens the
-        /// patch notes. Xvfb has no tray to click the balloon in, so its click handler is called.
-        /// </summary>
+        /// <summary>Help > About shows the title and version.</summary>
         [Fact]
-        public void AboutAndPatchNotesOpenFromTheirMenuAndBalloon()
+        public void AboutOpensFromItsMenu()
         {
             Core core = TestCore.SignedIn();
-            string title = null, version = null, notes = null;
+            string title = null, version = null;
 
             Ui.Run(() =>
             {
                 GUIMain main = core.OpenGUIMain();
-                TrayIcon tray = core.OpenTrayIcon();
                 Ui.Steps(
                     () => Ui.Later(() => MenuItem(main, "aboutToolStripMenuItem").PerformClick()),
                     () => Close(Ui.Open<GUIAbout>(), about =>
@@ -187,13 +183,6 @@ namespace FenviDex.Tests
                         title = Ui.Find<Label>(about, "titleLabel").Text;
                         version = Ui.Find<Label>(about, "versionLabel").Text;
                     }),
-                    () => Ui.Later(() =>
-                    {
-                        tray.DisplayNewInstalledVersion();
-                        typeof(TrayIcon).GetMethod("notifyIcon_BalloonTipClicked", BindingFlags.Instance | BindingFlags.NonPublic)
-                            .Invoke(tray, new object[] { null, EventArgs.Empty });
-                    }),
-                    () => Close(Ui.Open<GUIChangelog>(), log => notes = Ui.Find<RichTextBox>(log, "notesRichTextBox").Text),
                     () =>
                     {
                         main.Close();
@@ -205,6 +194,54 @@ namespace FenviDex.Tests
 
             Assert.Equal("FenviDex", title);
             Assert.Equal("Version 0.11.0.9", version);
+        }
+
+        /// <summary>
+        /// Signed in after an update (LastVersion older than this version), the "Updated to
+        /// version" balloon is still up once the login loop has ended, and a click on it opens the
+        /// patch notes; signed in at this version, no balloon shows.
+        /// </summary>
+        [Fact]
+        public void SigningInAfterAnUpdateShowsTheBalloonThatOpensThePatchNotes()
+        {
+            Core core = TestCore.Started();
+            string lastVersion = Settings.Default.LastVersion;
+            string notes = null;
+
+            try
+            {
+                Ui.Run(() =>
+                {
+                    core.OpenTrayIcon();
+                    Settings.Default.LastVersion = "0.11.0.9";
+                    TestCore.SignIn(core);
+                    Assert.Null(Balloon());
+                    Settings.Default.LastVersion = "0.10.0.0";
+                    TestCore.SignIn(core);
+                    Form updated = Balloon();
+                    Assert.NotNull(updated);
+                    Ui.Steps(
+                        () =>
+                        {
+                            Rectangle bounds = updated.Bounds;
+                            using (var xdotool = System.Diagnostics.Process.Start("xdotool", "mousemove " + (bounds.X + bounds.Width / 2) + " " + (bounds.Y + bounds.Height / 2) + " click 1"))
+                                xdotool.WaitForExit();
+                            return true;
+                        },
+                        () => Close(Ui.Open<GUIChangelog>(), log => notes = Ui.Find<RichTextBox>(log, "notesRichTextBox").Text),
+                        () =>
+                        {
+                            Application.ExitThread();
+                            return true;
+                        });
+                    Application.Run();
+                });
+            }
+            finally
+            {
+                Settings.Default.LastVersion = lastVersion;
+            }
+
             Assert.Contains("0.11.0.9", notes);
         }
 
@@ -294,6 +331,12 @@ namespace FenviDex.Tests
         {
             button.PerformClick();
             return true;
+        }
+
+        /// <summary>The tray icon's balloon, if one shows (Mono shows it as a window of its own).</summary>
+        private static Form Balloon()
+        {
+            return Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.GetType().Name == "BalloonWindow" && f.Visible);
         }
 
         private static bool Close<T>(T form, Action<T> read) where T : Form

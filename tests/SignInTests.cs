@@ -161,28 +161,34 @@ namespace FenviDex.Tests
             Core core = Started();
             if (!core.IsUserLoggedIn())
             {
-                GlobalVariables.autoLogin = false;
                 Ui.Run(() =>
                 {
                     core.OpenTrayIcon();
-                    Ui.Steps(() =>
-                    {
-                        GUILogin login = Ui.Open<GUILogin>();
-                        if (login == null)
-                        {
-                            return false;
-                        }
-
-                        Ui.Find<TextBox>(login, "userNameTextBox").Text = "devon";
-                        Ui.Find<TextBox>(login, "passwordTextBox").Text = "devon-pass";
-                        Ui.Find<Button>(login, "loginButton").PerformClick();
-                        return true;
-                    });
-                    Assert.True(core.HandleLogin());
+                    SignIn(core);
                 });
             }
 
             return core;
+        }
+
+        /// <summary>Signs in as devon through the login window of HandleLogin, on the UI thread.</summary>
+        public static void SignIn(Core core)
+        {
+            GlobalVariables.autoLogin = false;
+            Ui.Steps(() =>
+            {
+                GUILogin login = Ui.Open<GUILogin>();
+                if (login == null)
+                {
+                    return false;
+                }
+
+                Ui.Find<TextBox>(login, "userNameTextBox").Text = "devon";
+                Ui.Find<TextBox>(login, "passwordTextBox").Text = "devon-pass";
+                Ui.Find<Button>(login, "loginButton").PerformClick();
+                return true;
+            });
+            Assert.True(core.HandleLogin());
         }
 
         /// <summary>Removes what RTST wrote beside the test host: its session, log and settings folder.</summary>

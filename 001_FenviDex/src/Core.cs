@@ -648,6 +648,11 @@ namespace FenviDex
             // must still come back to this UI thread.
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             m_loggedIn = m_guiLogin.Succeeded();
+            // Shown once the login loop has ended (under Mono its ExitThread closes the thread's
+            // windows, the balloon too), and before anything saves the settings, because saving
+            // overwrites LastVersion with this version.
+            if (m_loggedIn)
+                RecursionMain.HandleNewVersionChanges();
             // Clearing the login form ends its fade animation in Frame and lets triggers and
             // plugins run.
             m_guiLogin = null;

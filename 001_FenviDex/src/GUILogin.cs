@@ -152,9 +152,6 @@ namespace FenviDex
 			GlobalVariables.network.fistrobution.SetUserName(accountName);
 
 			m_corePtr.GetSoundPlayer().PlayOnline();
-			// Runs before anything saves the settings, because saving overwrites LastVersion with
-			// this version.
-			RecursionMain.HandleNewVersionChanges();
 
 			m_succeeded = true;
 			this.Close();
