@@ -102,6 +102,9 @@ namespace FenviDex.Tests
 
         public static StandInGame Start(Core core)
         {
+            // Turned on from off, as in Options: the overlay may still count as on while its link
+            // is closed (on by default, then the program's shutdown in an earlier test).
+            core.EnableOrDisableD3DOverlay(false);
             core.EnableOrDisableD3DOverlay(true);
             var game = new StandInGame(core);
             try
