@@ -43,15 +43,15 @@ namespace FenviDex.Tests
 
             Served.Loop(
                 () => Ui.Later(() => core.OpenModManager()),
-                () => (manager = Ui.Open<GUIModManager>()) != null && List(manager, "all", lists, 4) && Select(manager, "Sample Menu"),
+                () => (manager = Ui.Open<GUIModManager>()) != null && List(manager, "all", lists, 5) && Select(manager, "Sample Menu"),
                 () => (full = Full(manager)).avatarImage.Image != null && (shown = full.titleLabel.Text + ", " + full.installRemoveButton.Text) != null
                     && Click(full.installRemoveButton),
                 () => Served.Frame() && Loaded() && Filter(manager, "showInstalledRadioButton"),
                 () => List(manager, "installed", lists, 1) && Filter(manager, "showAvailableRadioButton"),
-                () => List(manager, "available", lists, 3) && Filter(manager, "showAllRadioButton")
+                () => List(manager, "available", lists, 4) && Filter(manager, "showAllRadioButton")
                     && Type(manager, "la", "lap"),
                 () => List(manager, "lap", lists, 1) && Type(manager, "la", ""),
-                () => Titles(manager).Length == 4 && Select(manager, "Sample Menu"),
+                () => Titles(manager).Length == 5 && Select(manager, "Sample Menu"),
                 () => View(manager, "Sample Menu").availableComponentsListBox.Items.Count == 1
                     && Ui.Later(() => View(manager, "Sample Menu").availableComponentsListBox.SelectedIndex = 0),
                 () => (preview = Label<GUIComponent>(full)) != null && Click(full.modConfigureButton),
@@ -60,9 +60,9 @@ namespace FenviDex.Tests
                     && full.installRemoveButton.Text == "Uninstall" && Click(full.installRemoveButton),
                 () => Served.Frame() && !File.Exists(Path.Combine(Application.StartupPath, Package)) && Served.Close(manager));
 
-            Assert.Equal(new[] { "Kill Streak Notes", "Lap Colours", "Sample Menu", "Sample Plugin" }, lists["all"]);
+            Assert.Equal(new[] { "Kill Streak Notes", "Lap Colours", "Sample Menu", "Sample Plugin", "Arena Stats" }, lists["all"]);
             Assert.Equal(new[] { "Sample Menu" }, lists["installed"]);
-            Assert.Equal(new[] { "Kill Streak Notes", "Lap Colours", "Sample Plugin" }, lists["available"]);
+            Assert.Equal(new[] { "Kill Streak Notes", "Lap Colours", "Sample Plugin", "Arena Stats" }, lists["available"]);
             Assert.Equal(new[] { "Lap Colours" }, lists["lap"]);
             Assert.Equal("Sample Menu, Install", shown);
             Assert.Equal("Sample Menu", preview);

@@ -12,18 +12,22 @@ namespace FenviDex.Tests
     public class StatTests : IDisposable
     {
         /// <summary>
-        /// The game plugin of tests/data/stats/GamePlugin, as the build leaves it.
+        /// The game plugin (stubs/GamePlugin) as the stand-in serves it, mod 105.
         /// </summary>
-        static readonly string s_plugin = Path.Combine(StandInServerFixture.RepositoryFolder, "tests", "data", "stats", "GamePlugin", "bin",
-            new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name, "net48", "GamePlugin.dll");
+        readonly string m_plugin;
 
-        static string Events
+        public StatTests(StandInServerFixture server)
         {
-            get { return Path.Combine(Path.GetDirectoryName(s_plugin), "events.txt"); }
+            m_plugin = Path.Combine(server.DataFolder, "files", "mods", "105", "Plugins", "GamePlugin.dll");
+        }
+
+        string Events
+        {
+            get { return Path.Combine(Path.GetDirectoryName(m_plugin), "events.txt"); }
         }
 
         /// <summary>
-        /// The plugin's Guid (GamePlugin.cs).
+        /// The plugin's Guid (stubs/GamePlugin/GamePlugin.cs).
         /// </summary>
         static readonly Guid s_pluginId = new Guid("8d3c1f52-6a0e-4b7e-9f21-3c5d7e9a1b40");
 
@@ -58,7 +62,7 @@ namespace FenviDex.Tests
         {
             Core core = await TestWorld.Start();
             Directory.CreateDirectory(GlobalVariables.MODS_PATH);
-            Assert.True(GlobalVariables.pluginManager.LoadPlugin(s_plugin));
+            Assert.True(GlobalVariables.pluginManager.LoadPlugin(m_plugin));
             MenuElement.MenuItem board = ((MenuComponents)GlobalVariables.componentManager.GetComponent(TestPackages.StatBoard)).GetElementByName("boardText").content.Single();
 
             File.WriteAllText(Events, "kill rifle\nkill rifle\nkill pistol\n");

@@ -1,7 +1,8 @@
-// A small game plugin for the stat tests (tests/StatTests.cs) and for trying the stats by hand: it
-// gives the program the game's StatTracker and Guinan types and feeds them the game's events. The
-// events are the lines a game would log, "kill <weapon>" or "death", read each frame from
-// events.txt beside this DLL. Load it as a user does: Mod Manager, Manage Plugins, Load.
+// Stand-in for a game's plugin, the outside code that gives the program a game's StatTracker and
+// Guinan types and feeds them the game's events (PLAN D10). It is no part of RTST. The events are the
+// lines a game would log, "kill <weapon>" or "death", read each frame from events.txt beside this
+// DLL. The stand-in server's catalogue serves it as mod 105 (installed to Mods\105\Plugins\);
+// tests/StatTests.cs loads it from there.
 using System;
 using System.IO;
 using System.Text;
