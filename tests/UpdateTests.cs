@@ -70,7 +70,7 @@ namespace FenviDex.Tests
         {
             Core core = Served.Ready(m_server);
             Served.InstallAsServed("changelog.txt", "an older changelog");
-            Served.AddProgramFile(m_server, "restart.txt", "installed by the updater", 4);
+            Served.AddProgramFile("restart.txt", "installed by the updater", 4);
             string argsFile = Served.StandIn("RTSTUpdater.exe");
             var captions = new List<string>();
             string[] pending = null;
@@ -386,18 +386,12 @@ namespace FenviDex.Tests
         }
 
         /// <summary>Adds a program file to the stand-in's program.json for this test.</summary>
-        public static void AddProgramFile(StandInServerFixture server, string name, string content, int restart)
+        public static void AddProgramFile(string name, string content, int restart)
         {
-            string program = Path.Combine(server.DataFolder, "program.json");
-            string before = File.ReadAllText(program);
-            string file = Path.Combine(server.DataFolder, "files", "program", "Data", name);
+            string file = DataFile("files/program/Data/" + name);
             File.WriteAllText(file, content);
-            File.WriteAllText(program, before.Replace("\"files\": [", "\"files\": [ { \"name\": \"" + name + "\", \"clientpath\": \"\\\\Data\\\\\", \"restart\": " + restart + " },"));
-            s_undo.Add(() =>
-            {
-                File.WriteAllText(program, before);
-                File.Delete(file);
-            });
+            s_undo.Add(() => File.Delete(file));
+            ChangeServed("program.json", text => text.Replace("\"files\": [", "\"files\": [ { \"name\": \"" + name + "\", \"clientpath\": \"\\\\Data\\\\\", \"restart\": " + restart + " },"));
         }
 
         /// <summary>A file of the stand-in's data folder, by its path there.</summary>

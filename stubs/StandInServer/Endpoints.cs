@@ -306,12 +306,7 @@ namespace StandInServer
         Reply Update(HttpListenerRequest request)
         {
             ProgramEntry program = m_data.LoadProgram();
-            string md5;
-            using (MD5 hash = MD5.Create())
-            {
-                md5 = BitConverter.ToString(hash.ComputeHash(File.ReadAllBytes(m_data.LocalFile(program.installer)))).Replace("-", string.Empty).ToLowerInvariant();
-            }
-
+            string md5 = Md5Hex(File.ReadAllBytes(m_data.LocalFile(program.installer)));
             string text = string.Join("\n", new[] { program.version, m_data.FileUrl(program.installer), md5 }.Concat(program.notes));
             return new Reply
             {
@@ -502,9 +497,14 @@ namespace StandInServer
         /// <summary>Lowercase hex MD5 of the ASCII bytes, as the client's GlobalFunctions.GetMD5.</summary>
         static string Md5Hex(string text)
         {
+            return Md5Hex(Encoding.ASCII.GetBytes(text));
+        }
+
+        static string Md5Hex(byte[] bytes)
+        {
             using (MD5 md5 = MD5.Create())
             {
-                return BitConverter.ToString(md5.ComputeHash(Encoding.ASCII.GetBytes(text))).Replace("-", string.Empty).ToLowerInvariant();
+                return BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", string.Empty).ToLowerInvariant();
             }
         }
     }
