@@ -24,10 +24,10 @@ namespace FenviDex
         public void AddOpenProcess(Process process, string moduleName)
         {
             Updater.OpenProcess p;
-            if (!m_openProcesses.TryGetValue(process.ProcessName, out p))
+            if (!m_openProcesses.TryGetValue(process.Id.ToString(), out p))
             {
                 p = new Updater.OpenProcess();
-                m_openProcesses.Add(process.ProcessName, p);
+                m_openProcesses.Add(process.Id.ToString(), p);
             }
 
             p.process = process;

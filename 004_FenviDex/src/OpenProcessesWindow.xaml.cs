@@ -43,9 +43,9 @@ namespace FenviDex
             if (openProcess == null)
                 return;
 
-            // Taken before Kill, because the dictionary is keyed by process name and the entry is
+            // Taken before Kill, because the dictionary is keyed by process id and the entry is
             // removed under this key.
-            var key = openProcess.process.ProcessName;
+            var key = openProcess.process.Id.ToString();
 
             try
             {

@@ -25,6 +25,7 @@ namespace FenviDex
         private const string UPDATER_X64PATH = "RTSTUpdater_x64.exe";
 
         private bool m_isRunning;
+        private Mutex m_instanceMutex;
 
         private const int exitWaitTime = 5000;
         private const string EXPECTED_EXE = "RTST.exe";
@@ -43,23 +44,23 @@ namespace FenviDex
                 
                 if (CommandLine.Parser.Default.ParseArguments<CommandLineOptions>(() => commandOptions, e.Args).Tag == CommandLine.ParserResultType.Parsed)
                 {
-                    using (Mutex mutex = new Mutex(false, "Global\\" + GUID))
+                    // Kept for the life of the process: Retry returns at its first await, while the
+                    // install goes on in the background.
+                    m_instanceMutex = new Mutex(false, "Global\\" + GUID);
+                    if (!m_instanceMutex.WaitOne(0, false))
                     {
-                        if (!mutex.WaitOne(0, false))
-                        {
-                            // another instance is already running.
-                            Shutdown();
-                        }
-                        GC.Collect();
-                        m_args = e.Args;
-
-                        if (commandOptions.showWindow)
-                        {
-                            m_mainWindow.Show();
-                        }
-
-                        Retry();
+                        // another instance is already running.
+                        Shutdown();
                     }
+                    GC.Collect();
+                    m_args = e.Args;
+
+                    if (commandOptions.showWindow)
+                    {
+                        m_mainWindow.Show();
+                    }
+
+                    Retry();
                 }
                 else
                 {
@@ -389,6 +390,7 @@ namespace FenviDex
             for (int i = 0; i < proc.Length; i++)
             {
                 Process process = proc[i];
+                GCHandle gch = default(GCHandle);
                 try
                 {
                     if (process.ProcessName == fileNameNoExt)
@@ -401,7 +403,7 @@ namespace FenviDex
                         UpdateLog(process.ProcessName + " is open and needs to be shut down " + filePath, true);
                     }
                     IntPtr[] modules = new IntPtr[1024];
-                    GCHandle gch = GCHandle.Alloc(modules, GCHandleType.Pinned);
+                    gch = GCHandle.Alloc(modules, GCHandleType.Pinned);
                     IntPtr pModules = gch.AddrOfPinnedObject();
                     uint uiSize = (uint)(Marshal.SizeOf(typeof(IntPtr)) * (modules.Length));
                     uint cbNeeded = 0;
@@ -430,7 +432,8 @@ namespace FenviDex
                 }
                 catch (Exception)
                 {
-
+                    if (gch.IsAllocated)
+                        gch.Free();
                 }
             }
             deleteFailedPrinted = true;
@@ -559,8 +562,8 @@ namespace FenviDex
                         }
                         if (order.type == "file" && !DeleteFile(oldLocation) && tryCount <= 0)
                         {
-                            // If we got here, it means that the DLL is likely locked by another process, lets warn the user
-                            PrintLockedDLLInput(newLocation);
+                            // If we got here, it means that the staged file is likely locked by another process, lets warn the user
+                            PrintLockedDLLInput(oldLocation);
                         }
                     }
                 }
