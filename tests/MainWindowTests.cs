@@ -300,6 +300,37 @@ namespace FenviDex.Tests
             Assert.Equal(errors, m_server.Output.ToString());
         }
 
+        /// <summary>
+        /// The tray menu, shown, keeps the background image it is given (and so does a custom
+        /// drop-down); a custom menu that has none paints without it.
+        /// </summary>
+        [Fact]
+        public void TrayMenuKeepsItsBackgroundAndAMenuWithoutOnePaints()
+        {
+            Core core = TestCore.Started();
+            Image background = null, dropDownBackground = null;
+
+            Ui.Run(() =>
+            {
+                ContextMenuStrip menu = TrayMenu(core.OpenTrayIcon());
+                menu.Show(new Point(40, 40));
+                background = menu.BackgroundImage;
+                menu.Close();
+                using (var image = new Bitmap(8, 8))
+                using (var dropDown = new CustomToolStripDropDown { BackgroundImage = image })
+                    dropDownBackground = dropDown.BackgroundImage;
+                using (var bare = new CustomContextMenuStrip())
+                using (var bitmap = new Bitmap(100, 50))
+                {
+                    bare.Items.Add("Open");
+                    bare.DrawToBitmap(bitmap, new Rectangle(0, 0, 100, 50));
+                }
+            });
+
+            Assert.NotNull(background);
+            Assert.NotNull(dropDownBackground);
+        }
+
         /// <summary>The tray icon's menu strip, reached as a plugin reaches it: through an item it adds.</summary>
         internal static ContextMenuStrip TrayMenu(TrayIcon tray)
         {

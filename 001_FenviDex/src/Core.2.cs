@@ -208,6 +208,7 @@ namespace FenviDex
             }
             set
             {
+                base.BackgroundImage = value;
                 ((CustomRenderer)this.Renderer).backgroundImage = value;
             }
         }
@@ -244,6 +245,7 @@ namespace FenviDex
             }
             set
             {
+                base.BackgroundImage = value;
                 ((CustomRenderer)this.Renderer).backgroundImage = value;
             }
         }
@@ -288,15 +290,16 @@ namespace FenviDex
 
         protected override void OnRenderToolStripBackground(ToolStripRenderEventArgs e)
         {
-            // backgroundImage must be set before the strip paints, because Graphics.DrawImage
-            // throws on a null image.
-            e.Graphics.DrawImage(this.backgroundImage, e.AffectedBounds);
+            // Without a background image nothing is drawn here.
+            if (this.backgroundImage != null)
+                e.Graphics.DrawImage(this.backgroundImage, e.AffectedBounds);
         }
 
         protected override void OnRenderDropDownButtonBackground(ToolStripItemRenderEventArgs e)
         {
             // The image is stretched to the bounds of each drop-down button.
-            e.Graphics.DrawImage(this.backgroundImage, e.Item.Bounds);
+            if (this.backgroundImage != null)
+                e.Graphics.DrawImage(this.backgroundImage, e.Item.Bounds);
         }
 
         protected override void OnRenderItemText(ToolStripItemTextRenderEventArgs e)
