@@ -331,6 +331,31 @@ namespace FenviDex.Tests
             Assert.NotNull(dropDownBackground);
         }
 
+        /// <summary>
+        /// A mouse handler added over a tree of controls (as the side menu adds its click to each
+        /// mod view) is kept off the ignored controls at any depth.
+        /// </summary>
+        [Fact]
+        public void MouseHandlersSkipIgnoredControlsAtAnyDepth()
+        {
+            int clicks = 0;
+
+            Ui.Run(() =>
+            {
+                var ignored = new Button();
+                var inner = new Panel();
+                var outer = new Panel();
+                inner.Controls.Add(ignored);
+                outer.Controls.Add(inner);
+                outer.AddMouseClickAllControls((sender, e) => clicks++, new List<Control> { ignored });
+                typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(ignored, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                outer.Dispose();
+            });
+
+            Assert.Equal(0, clicks);
+        }
+
         /// <summary>The tray icon's menu strip, reached as a plugin reaches it: through an item it adds.</summary>
         internal static ContextMenuStrip TrayMenu(TrayIcon tray)
         {

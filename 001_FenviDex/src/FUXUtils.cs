@@ -230,7 +230,7 @@ namespace FenviDex
 			control.MouseClick += handler;
 			foreach (Control c in control.Controls)
 			{
-				AddMouseClickAllControls(c, handler);
+				AddMouseClickAllControls(c, handler, controlsToIgnore);
 			}
 		}
 
@@ -243,7 +243,7 @@ namespace FenviDex
 			control.MouseDown += handler;
 			foreach (Control c in control.Controls)
 			{
-				AddMouseDownAllControls(c, handler);
+				AddMouseDownAllControls(c, handler, controlsToIgnore);
 			}
 		}
 
@@ -256,7 +256,7 @@ namespace FenviDex
 			control.MouseUp += handler;
 			foreach (Control c in control.Controls)
 			{
-				AddMouseUpAllControls(c, handler);
+				AddMouseUpAllControls(c, handler, controlsToIgnore);
 			}
 		}
 
@@ -269,7 +269,7 @@ namespace FenviDex
 			control.MouseEnter += handler;
 			foreach (Control c in control.Controls)
 			{
-				AddMouseEnterAllControls(c, handler);
+				AddMouseEnterAllControls(c, handler, controlsToIgnore);
 			}
 		}
 
@@ -282,7 +282,7 @@ namespace FenviDex
 			control.MouseLeave += handler;
 			foreach (Control c in control.Controls)
 			{
-				AddMouseLeaveAllControls(c, handler);
+				AddMouseLeaveAllControls(c, handler, controlsToIgnore);
 			}
 		}
 
@@ -295,7 +295,7 @@ namespace FenviDex
 			control.MouseMove += handler;
 			foreach (Control c in control.Controls)
 			{
-				AddMouseMoveAllControls(c, handler);
+				AddMouseMoveAllControls(c, handler, controlsToIgnore);
 			}
 		}
 
