@@ -173,6 +173,22 @@ namespace FenviDex.Tests
             Assert.Equal(3, GlobalVariables.componentManager.GetHighestOrderLoaded());
             TestWorld.Restart();
         }
+
+        /// <summary>
+        /// A window picture that changed only in its last row counts as changed, also when its
+        /// rows are padded (24-bit pixels, width 5).
+        /// </summary>
+        [Fact]
+        public void APictureChangedInItsLastRowIsNotTakenForTheSame()
+        {
+            using (var before = new Bitmap(5, 10, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            using (var after = new Bitmap(5, 10, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            {
+                after.SetPixel(4, 9, Color.Red);
+
+                Assert.False(GlobalFunctions.CompareBitmaps(before, after));
+            }
+        }
     }
 
     /// <summary>

@@ -173,11 +173,13 @@ namespace FenviDex
 				same = false;
 			}
 
-			if (same)
+			// Rows are compared one by one, from the start of each row (Stride apart), so the
+			// padding at a row's end is skipped.
+			for (int row = 0; same && row < aBmpData.Height; row++)
 			{
-				byte* aPointer = (byte*)aBmpData.Scan0;
-				byte* bPointer = (byte*)bBmpData.Scan0;
-				for (int i = 0; i < aLength; i++)
+				byte* aPointer = (byte*)aBmpData.Scan0 + row * aBmpData.Stride;
+				byte* bPointer = (byte*)bBmpData.Scan0 + row * bBmpData.Stride;
+				for (int i = 0; i < aLength / aBmpData.Height; i++)
 				{
 					if (*aPointer != *bPointer)
 					{
