@@ -66,6 +66,29 @@ namespace FenviDex.Tests
             }
         }
 
+        /// <summary>
+        /// A stack frame is logged to the program's log also while the working directory is
+        /// another folder (as after a start with Windows).
+        /// </summary>
+        [Fact]
+        public void AStackFrameIsLoggedToTheProgramsLogFromAnyWorkingDirectory()
+        {
+            string current = Environment.CurrentDirectory;
+            DirectoryInfo elsewhere = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "rtst-cwd-" + Guid.NewGuid().ToString("N")));
+            try
+            {
+                Environment.CurrentDirectory = elsewhere.FullName;
+                GlobalLog.Log(new System.Diagnostics.StackFrame());
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+                elsewhere.Delete(true);
+            }
+
+            Assert.Contains("AStackFrameIsLoggedToTheProgramsLogFromAnyWorkingDirectory", File.ReadAllText(GlobalLog.defaultPath));
+        }
+
         private static Exception Failure(string message)
         {
             try

@@ -55,9 +55,10 @@ namespace FenviDex
 		{
 			string method = frame.GetMethod().ToString();
 			int lineNum = frame.GetFileLineNumber();
-			// This overload ignores fullLogging, catches nothing, and uses a path relative to the
-			// current directory rather than defaultPath.
-			using(StreamWriter sw = File.AppendText("programLog.txt"))
+			// This overload ignores fullLogging and catches nothing. It writes to defaultPath, one
+			// writer at a time with the other overload.
+			lock (m_writeLock)
+			using(StreamWriter sw = File.AppendText(defaultPath))
 			{
 				sw.WriteLine(method + "\nline: " + lineNum + "\n\n");
 			}
