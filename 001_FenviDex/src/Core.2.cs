@@ -416,7 +416,8 @@ namespace FenviDex
                 {
                     // SolidBackgroundColor defaults to Color.Empty (ARGB 0), so this fill draws
                     // nothing visible until a color is set.
-                    graphics.FillRectangle(new System.Drawing.SolidBrush(m_backgroundColor), gridBounds);
+                    using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(m_backgroundColor))
+                        graphics.FillRectangle(brush, gridBounds);
                 }
             }
             else
@@ -505,6 +506,7 @@ namespace FenviDex
         {
             // The styling is reapplied each time the control moves, with no image passed.
             ImageProcessing.DrawPrettyForm(this, null, ImageLayout.Stretch, 20, 20);
+            base.OnLocationChanged(e);
         }
     }
 

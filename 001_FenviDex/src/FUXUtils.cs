@@ -93,7 +93,7 @@ namespace FenviDex
 						List<PropertyInfo> propInfos = new List<PropertyInfo>(self.GetType().GetProperties());
 						foreach (PropertyInfo propInfo in propInfos)
 						{
-							if (!propInfo.CanRead || propInfo.PropertyType.IsPrimitive || typeof(string).IsAssignableFrom(propInfo.PropertyType) || propInfo.Name == "LoadedBitmap")
+							if (!propInfo.CanRead || propInfo.GetIndexParameters().Length > 0 || propInfo.PropertyType.IsPrimitive || typeof(string).IsAssignableFrom(propInfo.PropertyType) || propInfo.Name == "LoadedBitmap")
 							{
 								continue;
 							}
@@ -304,16 +304,15 @@ namespace FenviDex
 		public static bool IsInteractive(this Control control)
 		{
 			Type controlType = control.GetType();
-			// The check is reversed from "is a": it is true when the control's type is one of
-			// these types or one of their base classes, and false for subclasses of them.
-			return controlType.IsAssignableFrom(typeof(System.Windows.Forms.Button))
-				|| controlType.IsAssignableFrom(typeof(MetroButton))
-				|| controlType.IsAssignableFrom(typeof(System.Windows.Forms.CheckBox))
-				|| controlType.IsAssignableFrom(typeof(MetroCheckBox))
-				|| controlType.IsAssignableFrom(typeof(System.Windows.Forms.TabControl))
-				|| controlType.IsAssignableFrom(typeof(MetroTabControl))
-				|| controlType.IsAssignableFrom(typeof(System.Windows.Forms.TextBox))
-				|| controlType.IsAssignableFrom(typeof(MetroTextBox));
+			// True when the control is one of these types or a subclass of one.
+			return typeof(System.Windows.Forms.Button).IsAssignableFrom(controlType)
+				|| typeof(MetroButton).IsAssignableFrom(controlType)
+				|| typeof(System.Windows.Forms.CheckBox).IsAssignableFrom(controlType)
+				|| typeof(MetroCheckBox).IsAssignableFrom(controlType)
+				|| typeof(System.Windows.Forms.TabControl).IsAssignableFrom(controlType)
+				|| typeof(MetroTabControl).IsAssignableFrom(controlType)
+				|| typeof(System.Windows.Forms.TextBox).IsAssignableFrom(controlType)
+				|| typeof(MetroTextBox).IsAssignableFrom(controlType);
 		}
 
 		/// <summary>
@@ -736,7 +735,7 @@ namespace FenviDex
 				{
 					rel = info.Name;
 				}
-				else if (info.DirectoryName != null && info.DirectoryName.StartsWith(Application.StartupPath))
+				else if (info.DirectoryName != null && info.DirectoryName.StartsWith(Application.StartupPath + Path.DirectorySeparatorChar))
 				{
 					// With StartupPath C:\App, C:\App\data\x.bin becomes ".\data\x.bin". A file
 					// directly in C:\App becomes just "x.bin" via the branch above.

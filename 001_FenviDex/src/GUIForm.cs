@@ -531,8 +531,9 @@ namespace FenviDex
         public virtual void StartAnimatedResize(int absWidth, int absHeight, double timeToCompleteSecond = 1.0, int msTick = 100)
         {
             // Child layout stays suspended for the whole animation and is resumed in
-            // OnAnimatedResizeFinish.
-            FormExtensions.SuspendLayoutAllControls(this);
+            // OnAnimatedResizeFinish; a restart while it runs suspends it no further.
+            if (!m_animatedResizing)
+                FormExtensions.SuspendLayoutAllControls(this);
             m_currentTimeToResize = 0.0;
             m_startResizeSize = Size;
             m_desiredSize     = new Size(absWidth, absHeight);
@@ -600,8 +601,8 @@ namespace FenviDex
                             // The path is 2 pixels smaller than the form so the pen stays inside
                             // the window. Its corner radius is fixed at 10 and does not follow
                             // BorderRadius.
-                            System.Drawing.Drawing2D.GraphicsPath path = ImageProcessing.CreateRoundedRectangle(0, 0, this.Width - 2, this.Height - 2, 10, ImageProcessing.RectangleCorners.All);
-                            e.Graphics.DrawPath(this.m_borderPen, path);
+                            using (System.Drawing.Drawing2D.GraphicsPath path = ImageProcessing.CreateRoundedRectangle(0, 0, this.Width - 2, this.Height - 2, 10, ImageProcessing.RectangleCorners.All))
+                                e.Graphics.DrawPath(this.m_borderPen, path);
                         }
                         else
                             e.Graphics.DrawRectangle(this.m_borderPen, this.DisplayRectangle);
@@ -611,8 +612,8 @@ namespace FenviDex
                     {
                         // The path shrinks by the radius minus one. Example: with radius 5 and a
                         // 227-pixel-wide form, the path is 223 pixels wide.
-                        System.Drawing.Drawing2D.GraphicsPath path = ImageProcessing.CreateRoundedRectangle(0, 0, this.Width - m_borderRadius + 1, this.Height - m_borderRadius + 1, m_borderRadius, ImageProcessing.RectangleCorners.All);
-                        e.Graphics.DrawPath(this.m_borderPen, path);
+                        using (System.Drawing.Drawing2D.GraphicsPath path = ImageProcessing.CreateRoundedRectangle(0, 0, this.Width - m_borderRadius + 1, this.Height - m_borderRadius + 1, m_borderRadius, ImageProcessing.RectangleCorners.All))
+                            e.Graphics.DrawPath(this.m_borderPen, path);
                         break;
                     }
                 }
@@ -762,10 +763,11 @@ namespace FenviDex
                 // hit test keeps the default result.
                 if (m_allowResize && m.Msg== 0x0084) {
 		            // The lower order 2 bytes are the x-coordinate of the cursor position--the upper order 2 bytes specify the y-coordinate of the cursor.
-		            int x = (int)(m.LParam.ToInt64() & 65535L);
+		            // Both are signed, as screen coordinates left of or above the primary monitor are negative.
+		            int x = (short)(m.LParam.ToInt64() & 65535L);
 		            // The mask keeps the high 16 bits and the shift moves them down. An LParam of
 		            // 0x00C80064 gives x = 100 and y = 200, both in screen coordinates.
-		            int y = (int)((m.LParam.ToInt64() & 4294901760L) >> 16);
+		            int y = (short)((m.LParam.ToInt64() & 4294901760L) >> 16);
 		            Point pt = PointToClient(new Point(x, y));
 		            Size clientSize = ClientSize;
 		            // With a 227 by 210 client area, the grip covers client points with X >= 211
@@ -1120,10 +1122,9 @@ namespace FenviDex
             // The foreach casts each item, so every top-level item must be a ToolStripMenuItem.
             foreach (ToolStripMenuItem item in menuStrip.Items) {
                 item.ForeColor = GetColorForTheme (item.GetType(), item.ForeColor, "ForeColor", item.Name);
-                // Each child gets the colour looked up for its parent item, using the parent's
-                // type, fore colour and name.
+                // Each child gets the colour looked up for its own type, fore colour and name.
                 foreach(ToolStripMenuItem firstChild in FormExtensions.GetMenuStripItems(item))
-                    firstChild.ForeColor = GetColorForTheme (item.GetType(), item.ForeColor, "ForeColor", item.Name);
+                    firstChild.ForeColor = GetColorForTheme (firstChild.GetType(), firstChild.ForeColor, "ForeColor", firstChild.Name);
             }
             // A new renderer is created on every scheme update.
             menuStrip.Renderer	 = new Theme.CustomToolStripRenderer();

@@ -147,13 +147,13 @@ namespace FenviDex
 		{
 			// This will parent the client form to the GUIMain's hostPanel based on some rules.
 			// We will adjust this forms minimum size according to the client forms.
-			int minWidth = 0;
+			int minWidth = hostPanel.MinimumSize.Width;
 			if (hostPanel.MinimumSize.Width < form.MinimumSize.Width)
 			{
 				minWidth = form.MinimumSize.Width;
 			}
 
-			int minHeight = 0;
+			int minHeight = hostPanel.MinimumSize.Height;
 			if (hostPanel.MinimumSize.Height < form.MinimumSize.Height)
 			{
 				minHeight = form.MinimumSize.Height;

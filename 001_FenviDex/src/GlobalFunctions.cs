@@ -555,10 +555,12 @@ namespace FenviDex
                 SHA256 sha256 = SHA256.Create();
                 // FileShare.Read lets other readers open the file meanwhile. On failure the error
                 // is handled and an empty string is returned.
-                var f = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read) { Position = 0 };
-                var hash = BitConverter.ToString(sha256.ComputeHash(f)).Replace("-", string.Empty).ToLower();
-                f.Close();
-                return hash;
+                using (var f = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read) { Position = 0 })
+                {
+                    var hash = BitConverter.ToString(sha256.ComputeHash(f)).Replace("-", string.Empty).ToLower();
+                    f.Close();
+                    return hash;
+                }
             }
             catch (Exception e)
             {

@@ -45,7 +45,7 @@ namespace FenviDex
                 keyToCheck &= ~Keys.Alt;
             }
 
-            return GetAsyncKeyState(keyToCheck) != 0 && functionKeys && controlKey && altKey;
+            return (GetAsyncKeyState(keyToCheck) & 0x8000) != 0 && functionKeys && controlKey && altKey;
         }
 
     }

@@ -41,7 +41,7 @@ namespace FenviDex
         /// <returns></returns>
         public Bitmap GetPressedBitmap(XmlDictionary<string, ComponentData> imageLocation = null, bool checkFiles = false)
         {
-            if (!IsBitmapAlreadyLoaded(pressedBitmap))
+            if (!IsPressedBitmapAlreadyLoaded(pressedBitmap))
                 hasChanged = true;
 
             object obj = FileManager.LoadObject(pressedBitmap, imageLocation, checkFiles, false, typeof(Bitmap));
@@ -898,7 +898,10 @@ namespace FenviDex
                         m_loadedPath = newPath;
                     }
                     else
+                    {
+                        bitmap?.Dispose();
                         throw new Exception(String.Format("File not in size constraints: {0} x {1}.", maxWidth, maxHeight));
+                    }
                     return bitmap;
                 }
                 else

@@ -291,13 +291,13 @@ namespace FenviDex
                     m_reader.Dispose();
                     m_reader = null;
                 }
+                if (m_waveStream != null)
+                {
+                    m_waveStream.Dispose();
+                    m_waveStream = null;
+                }
+                m_soundPlaying = false;
             }
-            if (m_waveStream != null)
-            {
-                m_waveStream.Dispose();
-                m_waveStream = null;
-            }
-            m_soundPlaying = false;
         }
 
         public bool IsSoundPlaying()

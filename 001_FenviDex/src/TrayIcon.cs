@@ -56,6 +56,7 @@ namespace FenviDex
         // This builds a new strip that replaces the one made in the constructor, so items added
         // through AddItemToContextMenu before this call are dropped. Add extra items only after
         // Initialize.
+        m_contextMenu.Dispose();
         InitializeContextMenu();
         m_notifyIcon.ContextMenuStrip = m_contextMenu;
         
@@ -68,9 +69,9 @@ namespace FenviDex
     /// </summary>
     public void DisplayUpdateNotification()
     {
-      // The click handler is attached only when no update notice is pending, so repeated update
-      // notices do not stack handlers and start the updater more than once per click.
-      if (!m_newVersionInfo)
+      // The click handler is attached only when no notice is pending, so repeated notices do not
+      // stack handlers and start the updater more than once per click.
+      if (!m_newVersionInfo && !m_showUpdateNotes)
       {
         m_notifyIcon.BalloonTipClicked += notifyIcon_BalloonTipClicked;
       }
@@ -91,7 +92,11 @@ namespace FenviDex
     /// </summary>
     public void DisplayNewInstalledVersion()
     {
-      m_notifyIcon.BalloonTipClicked += notifyIcon_BalloonTipClicked;
+      // As for the update notice, the handler is attached only when no notice is pending.
+      if (!m_newVersionInfo && !m_showUpdateNotes)
+      {
+        m_notifyIcon.BalloonTipClicked += notifyIcon_BalloonTipClicked;
+      }
       m_showUpdateNotes = true;
       DisplayToolTip("FenviDex", "Updated to version 0.11.0.9 Click to read patch notes.", 5000);
     }
@@ -253,6 +258,7 @@ namespace FenviDex
       // The icon is hidden before disposal so it leaves the tray right away.
       m_notifyIcon.Visible = false;
       m_notifyIcon.Dispose();
+      m_contextMenu.Dispose();
       // Reset so IsInitialized reports false after shutdown.
       m_initialized = false;
     }
