@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -47,6 +50,42 @@ namespace FenviDex.Tests
 
                 game.Send("shutdown");
                 game.Frames(() => !GlobalVariables.gameConnected);
+            }
+        }
+
+        /// <summary>
+        /// A 4x4 animated GIF of two frames, red then blue.
+        /// </summary>
+        const string AnimatedGif = "R0lGODlhBAAEAPAAAP8AAAAAACH5BAAKAAAAIf8LTkVUU0NBUEUyLjADAQAAACwAAAAABAAEAAACBISPCQUAIfkEAAoAAAAsAAAAAAQABACAAAD/AAAAAgSEjwkFADs=";
+
+        /// <summary>
+        /// A window over an animated background gets a picture per frame at each build, also when
+        /// only its item is new.
+        /// </summary>
+        [Fact]
+        public void AnAnimatedBackgroundKeepsItsFrames()
+        {
+            TestCore.Started();
+            TestWorld.Restart();
+            string gif = Path.Combine(Directory.CreateDirectory(TestWorld.ComponentsFolder).FullName, "animated.gif");
+            File.WriteAllBytes(gif, Convert.FromBase64String(AnimatedGif));
+            var window = new MenuWindow { bitmap = gif, content = new[] { new MenuElement.MenuItem { libraryItem = new ExpressionComponent { expression = "return 'a'" } } } };
+            bool newContent = false;
+            Assert.Equal(2, window.CreateMenuComponentSync(null, null, null, false, ref newContent).Length);
+            Assert.Equal(2, window.CreateMenuComponentSync(null, null, null, false, ref newContent).Length);
+        }
+
+        /// <summary>
+        /// Layers given without fonts, sizes, scaling or outlines are each drawn at their place.
+        /// </summary>
+        [Fact]
+        public void LayersWithoutFontsOrSizesAreAllDrawn()
+        {
+            using (var gif = new Bitmap(new MemoryStream(Convert.FromBase64String(AnimatedGif))))
+            {
+                List<object> layers = ImageProcessing.BitmapsFromGIF(gif, FrameDimension.Time).ToList<object>();
+                Bitmap group = ImageProcessing.BuildBitmapGroup(null, layers, new List<int> { 0, 4 }, null, null, null, null, null, null, null, null);
+                Assert.Equal(new[] { Color.Red.ToArgb(), Color.Blue.ToArgb() }, new[] { group.GetPixel(1, 1).ToArgb(), group.GetPixel(5, 1).ToArgb() });
             }
         }
 

@@ -945,10 +945,7 @@ namespace FenviDex
       }
       if (fonts == null || fonts.Count == 0)
       {
-        fonts = new List<Font>()
-        {
-          null
-        };
+        fonts = Enumerable.Repeat<Font>(null, objects.Count).ToList();
       }
       if (startXCoords == null || startXCoords.Count == 0)
       {
@@ -959,53 +956,35 @@ namespace FenviDex
       }
       if (startYCoords == null || startYCoords.Count == 0)
       {
-        startYCoords = new List<int>()
-        {
-          0
-        };
+        startYCoords = Enumerable.Repeat<int>(0, objects.Count).ToList();
       }
       if (sizes == null || sizes.Count == 0)
       {
-        sizes = new List<Point>()
-        {
-          new Point(0, 0)
-        };
+        sizes = Enumerable.Repeat<Point>(new Point(0, 0), objects.Count).ToList();
       }
       if (maxSizes == null || maxSizes.Count == 0)
       {
-        maxSizes = new List<Point>()
-        {
-          new Point(0, 0)
-        };
+        maxSizes = Enumerable.Repeat<Point>(new Point(0, 0), objects.Count).ToList();
       }
       if (scaling == null || scaling.Count == 0)
       {
-        scaling = new List<Scaling>()
-        {
-          Scaling.None
-        };
+        scaling = Enumerable.Repeat<Scaling>(Scaling.None, objects.Count).ToList();
       }
       if (outlineColors == null || outlineColors.Count == 0)
       {
-        outlineColors = new List<System.Drawing.Color>()
-        {
-          System.Drawing.Color.Transparent
-        };
+        outlineColors = Enumerable.Repeat<System.Drawing.Color>(System.Drawing.Color.Transparent, objects.Count).ToList();
       }
       if (outlineSizes == null || outlineSizes.Count == 0)
       {
-        outlineSizes = new List<int>()
-        {
-          0
-        };
+        outlineSizes = Enumerable.Repeat<int>(0, objects.Count).ToList();
       }
 
       // A colors list shorter than objects is replaced by the first color repeated once per
-      // object, or Transparent when it is empty.
-      if (colors.Count < objects.Count)
+      // object, or Transparent when it is null or empty.
+      if (colors == null || colors.Count < objects.Count)
       {
         //fill with the first element
-        var col = colors.Count == 0 ? System.Drawing.Color.Transparent : colors[0];
+        var col = colors == null || colors.Count == 0 ? System.Drawing.Color.Transparent : colors[0];
         colors = new List<System.Drawing.Color>();
         for (int i = 0; i < objects.Count; i++)
         {
@@ -1021,8 +1000,8 @@ namespace FenviDex
           startXCoords[0], startYCoords[0],
           sizes[0].X, sizes[0].Y, maxSizes[0].X, maxSizes[0].Y, scaling[0], new SolidBrush(outlineColors[0]), outlineSizes[0]);
 
-      // Lists other than colors are indexed by i without padding, so each must hold at least as
-      // many entries as objects; only startXCoords is checked.
+      // Given lists other than colors are indexed by i without padding, so each must hold at least
+      // as many entries as objects; only startXCoords is checked.
       for (int i = 1; i < objects.Count; i++)
       {
         // Null or empty entries become a single space so the layer is measured as text and still

@@ -166,8 +166,8 @@ namespace FenviDex
                     win.lastRealBitmap = win.realBitmap;
                 }
 
-                //Only generate a separate set of gif bitmaps if the bmp has changed.
-                if (bmp != null && win.hasChanged)
+                // Every picture built below needs the frames, also when only the items changed.
+                if (bmp != null)
                 {
                     FrameDimension frameDimension = new FrameDimension(bmp.FrameDimensionsList[0]);
                     int frameCount = bmp.GetFrameCount(frameDimension);
