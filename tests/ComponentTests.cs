@@ -285,7 +285,8 @@ namespace FenviDex.Tests
         /// <summary>
         /// A panel that F6 toggles and F7 shows while held, with a text whose words, colour and font
         /// come from scripts over the exposed options, a logo picked by an image script, and a
-        /// button whose callback flips the global timedOn (and plays the exposed sound).
+        /// button whose callback flips the global timedOn (and plays the exposed sound), beside a
+        /// callback with no script.
         /// </summary>
         public static MenuComponents BuildTestMenu(string folder)
         {
@@ -324,6 +325,7 @@ namespace FenviDex.Tests
             };
             button.actionHandler.callbacks = new[]
             {
+                new ActionCallback { triggers = new[] { PanelTriggers.NO_TRIGGER } },
                 new ActionCallback
                 {
                     triggers = new[] { PanelTriggers.NO_TRIGGER },

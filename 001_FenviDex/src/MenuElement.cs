@@ -373,6 +373,8 @@ namespace FenviDex
                 for (int i = 0; i < callbacks.Count; i++)
                 {
                     expressions[i] = callbacks[i].expressions;
+                    if (expressions[i] == null)
+                        continue;
                     manualResetEvents[i] = new ManualResetEvent(false);
                     expressions[i].AsyncScript(statTracker, guinan, manualResetEvents[i], this, message);
                     // Each matching callback's script runs on a pool thread, concurrently with the
@@ -386,7 +388,10 @@ namespace FenviDex
                 foreach (ManualResetEvent e in manualResetEvents)
                 {
                     if (e != null)
+                    {
                         e.WaitOne();
+                        e.Dispose();
+                    }
                 }
             }
         }
