@@ -189,6 +189,42 @@ namespace FenviDex.Tests
                 Assert.False(GlobalFunctions.CompareBitmaps(before, after));
             }
         }
+
+        /// <summary>
+        /// A menu's callback runs the scripts of its own elements, not those of the other menus.
+        /// </summary>
+        [Fact]
+        public void AMenusCallbackRunsOnlyItsOwnScripts()
+        {
+            TestCore.Started();
+            TestWorld.Restart();
+            MenuComponents[] menus = { TestPackages.BuildTimedNote(), TestPackages.BuildStatBoard() };
+            foreach (MenuComponents menu in menus)
+            {
+                menu.menuManager.menuElementList.Last().programCallbacks.onActivate = new ExpressionComponent { expression = "return true" };
+                GlobalVariables.componentManager.AddComponents(menu, true, null, true);
+            }
+
+            menus[0].RunCallback("onActivate");
+            Assert.Equal(new[] { true, false }, menus.Select(m => m.menuManager.menuElementList.Last().programCallbacks.onActivate.finishedEvaluation.isValid));
+        }
+
+        /// <summary>
+        /// A package of a component class from another assembly (as a plugin has) is created from
+        /// its bytes as from its file.
+        /// </summary>
+        [Fact]
+        public void AComponentOfAnotherAssemblyIsCreatedFromItsBytes()
+        {
+            TestCore.Started();
+            TestWorld.Restart();
+            var menu = new PluginMenu();
+            menu.InitializeOnNull();
+            string path = TestPackages.Pack(menu, Directory.CreateDirectory(TestWorld.ComponentsFolder).FullName, "plugin.rtst_pak");
+            Assert.IsType<PluginMenu>(ComponentManager.CreateComponentFromPAK(File.ReadAllBytes(path)));
+        }
+
+        public class PluginMenu : MenuComponents { }
     }
 
     /// <summary>

@@ -649,7 +649,7 @@ namespace FenviDex
 
             if (info != null && info.classType != null)
             {
-                Type type = Type.GetType(info.classType);
+                Type type = Type.GetType(info.classType + ", " + info.assembly);
                 if (type != null)
                 {
                     object component = type.CreateInstance();
@@ -720,7 +720,7 @@ namespace FenviDex
 
             if (pak != null && BaseComponents.ExtractObjectFromPAK<ComponentInformation>(pak, out info) && info != null && info.classType != null)
             {
-                Type type = Type.GetType(info.classType);
+                Type type = Type.GetType(info.classType + ", " + info.assembly);
                 if (type != null)
                 {
                     object component = type.CreateInstance();

@@ -306,7 +306,7 @@ namespace FenviDex
             Core core = RecursionMain.GetCore();
             foreach (ComponentManager.ComponentContainer container in GlobalVariables.componentManager.components.Values)
             {
-                if (container.Component.GetType() == typeof(MenuComponents))
+                if (container.Component == this)
                 {
                     foreach (MenuElement element in ((MenuComponents)container.Component).menuManager.menuElementList)
                     {
