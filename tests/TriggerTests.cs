@@ -103,6 +103,21 @@ namespace FenviDex.Tests
                 new[] { "return true", "return false", "return 1", "return nil + 1", null }.Select(Holds));
         }
 
+        /// <summary>
+        /// A timed trigger registered again, for a second component, is still checked at its
+        /// interval, for both.
+        /// </summary>
+        [Fact]
+        public void ATimedTriggerRegisteredAgainStaysTimed()
+        {
+            var settings = new SettingsComponents();
+            settings.InitializeOnNull();
+            var every200 = new TriggerConditionsManager { refreshTimeMs = 200 };
+            settings.AddTriggerConditions(every200, TestPackages.TimedNote);
+            settings.AddTriggerConditions(every200, TestPackages.TestMenu);
+            Assert.Equal(new[] { TestPackages.TimedNote, TestPackages.TestMenu }, settings.autoUpdateTriggers[every200].guids);
+        }
+
         static bool Holds(string script)
         {
             var manager = new TriggerConditionsManager();

@@ -682,7 +682,7 @@ namespace FenviDex
                     // seen through both maps.
                     if (conditionManager.refreshTimeMs > 0 && !autoUpdateTriggers.ContainsKey(conditionManager))
                         autoUpdateTriggers.Add(conditionManager, ctf);
-                    else if (autoUpdateTriggers.ContainsKey(conditionManager))
+                    else if (conditionManager.refreshTimeMs <= 0 && autoUpdateTriggers.ContainsKey(conditionManager))
                         autoUpdateTriggers.Remove(conditionManager);
 
                     if (!ctf.guids.Contains(guid))
