@@ -323,8 +323,8 @@ namespace FenviDex
         public override int GetHashCode()
         {
             // Library item hashes are XORed, so their order does not change the hash. With no
-            // expression, the object's reference hash is the starting value.
-            int hash = (this.expression != null) ? this.expression.GetHashCode() : base.GetHashCode();
+            // expression, the starting value is 0.
+            int hash = (this.expression != null) ? this.expression.GetHashCode() : 0;
 
             foreach ( var node in libraryItems)
             {
@@ -1081,7 +1081,7 @@ namespace FenviDex
                         }
                     }
 
-                    if ( printStr.Length > 2 )
+                    if ( printStr.EndsWith(", ") )
                     {
                         printStr = printStr.Substring(0, printStr.Length - 2);
                     }

@@ -407,7 +407,7 @@ namespace FenviDex
 
       bitmap.UnlockBits(bmpData);
 
-      return bitmap.Width * bitmap.Height * 3;
+      return bmpData.Stride * bitmap.Height;
     }
 
     public static byte[] ConvertBitmapToByteArray(Bitmap bitmap)
@@ -453,7 +453,7 @@ namespace FenviDex
       gif.SelectActiveFrame(dimension, index);
       // The copy is the full image size with the selected frame drawn at the origin.
       Bitmap currentFrame = new Bitmap(gif.Size.Width, gif.Size.Height);
-      Graphics.FromImage(currentFrame).DrawImage(gif, new Point(0, 0));
+      using (Graphics g = Graphics.FromImage(currentFrame)) { g.DrawImage(gif, new Point(0, 0)); }
       return currentFrame;
     }
 
@@ -1021,9 +1021,11 @@ namespace FenviDex
           /*
           layer is the first element, and might return null, in that case the first new layer would have no bg
           so if layer is null, we use our background settings for the next objects */
+          Bitmap previous = newBitmap;
           newBitmap = AddLayerToImage(objects[i], fonts[i], new SolidBrush(colors[i]), 0, 0, newBitmap,
               bitmapWidth, bitmapHeight, startXCoords[i], startYCoords[i], sizes[i].X, sizes[i].Y,
               maxSizes[i].X, maxSizes[i].Y, scaling[i], new SolidBrush(outlineColors[i]), outlineSizes[i]);
+          if (previous != null) { previous.Dispose(); }
         }
       }
       return newBitmap;

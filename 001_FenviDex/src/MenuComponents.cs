@@ -264,6 +264,7 @@ namespace FenviDex
                 if (ev != null)
                 {
                     ev.WaitOne();
+                    ev.Dispose();
                 }
             }
         }
@@ -292,6 +293,7 @@ namespace FenviDex
                 if (ev != null)
                 {
                     ev.WaitOne();
+                    ev.Dispose();
                 }
             }
 
@@ -333,6 +335,7 @@ namespace FenviDex
                 if (ev != null)
                 {
                     ev.WaitOne();
+                    ev.Dispose();
                 }
             }
         }
@@ -847,6 +850,7 @@ namespace FenviDex
                     if (ev != null)
                     {
                         ev.WaitOne();
+                        ev.Dispose();
                         totalToWaitFor++;
                     }
                 }
@@ -855,6 +859,7 @@ namespace FenviDex
                     if (ev != null)
                     {
                         ev.WaitOne();
+                        ev.Dispose();
                         totalToWaitFor++;
                     }
                 }
@@ -867,16 +872,19 @@ namespace FenviDex
                             if (eventForItems[w][c] != null)
                             {
                                 eventForItems[w][c].WaitOne();
+                                eventForItems[w][c].Dispose();
                                 totalToWaitFor++;
                             }
                             if (eventForColor[w][c] != null)
                             {
                                 eventForColor[w][c].WaitOne();
+                                eventForColor[w][c].Dispose();
                                 totalToWaitFor++;
                             }
                             if (eventForFont[w][c] != null)
                             {
                                 eventForFont[w][c].WaitOne();
+                                eventForFont[w][c].Dispose();
                                 totalToWaitFor++;
                             }
                         }

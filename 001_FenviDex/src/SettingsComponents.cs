@@ -813,7 +813,10 @@ namespace FenviDex
             }
 
             foreach (var item in wh)
+            {
                 item.WaitOne();
+                item.Dispose();
+            }
 
             // Results are read by index, so tcas[i] and kvp[i] always refer to the same trigger
             // entry filled in the first loop.
