@@ -73,6 +73,20 @@ namespace FenviDex.Tests
         }
 
         /// <summary>
+        /// The component editor's bindings differ when only their names differ, and its property
+        /// tree lists every property, also a second one of the same type.
+        /// </summary>
+        [Fact]
+        public void BindingsAndPropertyTreesTellEveryMemberApart()
+        {
+            var kills = new ExposedLibrary { scoping = VariableScope.Primitive, selectedType = "GameState", variableName = "kills" };
+            var deaths = new ExposedLibrary { scoping = VariableScope.Primitive, selectedType = "GameState", variableName = "deaths" };
+
+            Assert.Equal(2, new HashSet<ExposedLibrary> { kills, deaths }.Count);
+            Assert.Contains("variableName", PropertyTrees.DisplayProperties(typeof(ExposedLibrary)).Nodes.Cast<TreeNode>().Select(n => n.Text));
+        }
+
+        /// <summary>
         /// Signed in as a developer: Load adds a package from disk, which Components.xml brings back
         /// after a restart; Disable and Remove act on it; Load Plugin loads a plugin DLL and lists
         /// it by name.

@@ -173,9 +173,7 @@ namespace FenviDex
 			ExposedLibrary exLib = (ExposedLibrary)obj;
 			if(this.selectedProperties == null && exLib.selectedProperties != null || this.selectedProperties != null && exLib.selectedProperties == null)
 				return false;
-			else if(this.selectedProperties == null && exLib.selectedProperties == null)
-			{ return true; }
-			else //both are NOT NULL
+			else if(this.selectedProperties != null) //both are NOT NULL; with both null, the other fields decide
 			{
 				if((exLib.selectedProperties != null && this.selectedProperties.Length != exLib.selectedProperties.Length))
 					return false;

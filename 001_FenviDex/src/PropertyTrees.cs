@@ -226,12 +226,6 @@ namespace FenviDex
                 var typesTraversed = new HashSet<Type>();
                 foreach (var x in props)
                 {
-                    if (typesTraversed.Contains(x.PropertyType))
-                    {
-                        //circular reference detected; properties for this type have already been enumerated.
-                        continue;
-                    }
-
                     var subNodeName = new TreeNode(x.Name)
                     {
                     };
@@ -241,6 +235,12 @@ namespace FenviDex
                         nodeIfCollection.Nodes.Add(subNodeName);
 
                     subNodeName.Tag = x;
+                    if (typesTraversed.Contains(x.PropertyType))
+                    {
+                        //properties for this type have already been enumerated under an earlier node.
+                        continue;
+                    }
+
                     int callStack = 0;
 
                     DisplaySubProperties(subNodeName, ref callStack);
