@@ -87,6 +87,54 @@ namespace FenviDex.Tests
         }
 
         /// <summary>
+        /// With Show Available on, a refresh drops the views of two neighbouring mods that were added
+        /// meanwhile; the search lists again at the first key typed after the box is left and entered
+        /// again; each listing disposes every view it replaces.
+        /// </summary>
+        [Fact]
+        public void ARefreshAndTheSearchKeepTheListInStepWithTheStandIn()
+        {
+            Core core = Served.Ready(m_server);
+            var lists = new Dictionary<string, string[]>();
+            GUIModManager manager = null;
+            TextBox search = null;
+            GUIModCompactView[] replaced = null;
+
+            Served.Loop(
+                () => Ui.Later(() => core.OpenModManager()),
+                () => (manager = Ui.Open<GUIModManager>()) != null && List(manager, "all", lists, 5) && Filter(manager, "showAvailableRadioButton"),
+                () => List(manager, "available", lists, 5) && Ui.Later(() =>
+                {
+                    Served.SetChoices("{ \"103\": { \"added\": true, \"enabled\": 1 }, \"104\": { \"added\": true, \"enabled\": 1 } }");
+                    manager.RefreshMods();
+                }),
+                () => List(manager, "refreshed", lists, 3) && (replaced = Ui.Find<TableLayoutPanel>(manager, "browserLayoutPanel").Controls.OfType<GUIModCompactView>().ToArray()) != null
+                    && Ui.Later(() => (search = Ui.Find<TextBox>(manager, "searchTextBox")).Focus()),
+                () => search.Focused && Ui.Later(() => search.Text = "l"),
+                () => replaced.All(v => v.IsDisposed) && List(manager, "l", lists, 3) && Ui.Later(() => Ui.Find<RadioButton>(manager, "showAvailableRadioButton").Focus()),
+                () => !search.Focused && Ui.Later(() => search.Focus()),
+                () => search.Focused && Ui.Later(() => search.Text = "lap"),
+                () => List(manager, "lap", lists, 1) && Served.Close(manager));
+
+            Assert.Equal(new[] { "Kill Streak Notes", "Lap Colours", "Arena Stats" }, lists["refreshed"]);
+            Assert.Equal(new[] { "Lap Colours" }, lists["lap"]);
+        }
+
+        /// <summary>
+        /// The component editor's bindings differ when only their names differ, and its property
+        /// tree lists every property, also a second one of the same type.
+        /// </summary>
+        [Fact]
+        public void BindingsAndPropertyTreesTellEveryMemberApart()
+        {
+            var kills = new ExposedLibrary { scoping = VariableScope.Primitive, selectedType = "GameState", variableName = "kills" };
+            var deaths = new ExposedLibrary { scoping = VariableScope.Primitive, selectedType = "GameState", variableName = "deaths" };
+
+            Assert.Equal(2, new HashSet<ExposedLibrary> { kills, deaths }.Count);
+            Assert.Contains("variableName", PropertyTrees.DisplayProperties(typeof(ExposedLibrary)).Nodes.Cast<TreeNode>().Select(n => n.Text));
+        }
+
+        /// <summary>
         /// Signed in as a developer: Load adds a package from disk, which Components.xml brings back
         /// after a restart; Disable and Remove act on it; Load Plugin loads a plugin DLL and lists
         /// it by name.
@@ -188,8 +236,8 @@ namespace FenviDex.Tests
         }
 
         /// <summary>
-        /// Types into the search box, one text after the other: the box ignores the first change
-        /// after its focus changes.
+        /// Types into the search box, one text after the other: the box ignores its first change,
+        /// as it ignores the one a user's first focus makes by taking its placeholder text out.
         /// </summary>
         private static bool Type(GUIModManager manager, params string[] texts)
         {

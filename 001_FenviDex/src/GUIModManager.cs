@@ -204,8 +204,9 @@ namespace FenviDex
             bool destroyedFullview = false;
 
             // otherwise we have a list of mods to verify with what we already have
-            // remove control views for mods that no longer exist in the master list
-            foreach (GUIModCompactView mv in browserLayoutPanel.Controls)
+            // remove control views for mods that no longer exist in the master list (from a copy of
+            // the list, because disposing a view removes it from the panel)
+            foreach (GUIModCompactView mv in browserLayoutPanel.Controls.Cast<GUIModCompactView>().ToList())
             {
                 bool modIsInMasterList = false;
                 foreach (var m in fetchMods.Result)
@@ -273,7 +274,8 @@ namespace FenviDex
                 // is rebuilt from scratch each time.
                 CloseFullView();
 
-                foreach (Control c in browserLayoutPanel.Controls)
+                // The list is copied first, because disposing a view removes it from the panel.
+                foreach (Control c in browserLayoutPanel.Controls.Cast<Control>().ToList())
                 {
                     c.Dispose();
                 }
@@ -769,16 +771,16 @@ namespace FenviDex
         }
 
         /// <summary>
-        /// okayToSearch is cleared on every focus change, so the TextChanged raised by swapping the
-        /// placeholder text in or out does not start a listing.
+        /// okayToSearch is cleared when a focus change swaps the placeholder text in or out, so the
+        /// TextChanged raised by the swap does not start a listing.
         /// </summary>
         void SearchTextBox_GotFocus(Object sender, EventArgs e)
         {
             try
             {
-                okayToSearch = false;
                 if (searchTextBox.Text == m_searchModDefaultString)
                 {
+                    okayToSearch = false;
                     searchTextBox.Text = "";
                 }
             }
@@ -792,9 +794,9 @@ namespace FenviDex
         {
             try
             {
-                okayToSearch = false;
                 if (String.IsNullOrEmpty(searchTextBox.Text))
                 {
+                    okayToSearch = false;
                     searchTextBox.Text = m_searchModDefaultString;
                 }
             }
@@ -981,7 +983,8 @@ namespace FenviDex
                     toString = item.GetGuid().ToString();
                 }
 
-                e.Graphics.DrawString(toString, e.Font, new SolidBrush(toColor), e.Bounds, StringFormat.GenericDefault);
+                using (Brush brush = new SolidBrush(toColor))
+                    e.Graphics.DrawString(toString, e.Font, brush, e.Bounds, StringFormat.GenericDefault);
 
                 e.DrawFocusRectangle();
             }
@@ -1133,10 +1136,13 @@ namespace FenviDex
 
                 Color toColor = e.ForeColor;
 
-                e.Graphics.DrawString(toString, e.Font, new SolidBrush(toColor), e.Bounds, StringFormat.GenericDefault);
-                // The plugin's Guid is drawn as a second column 250 pixels to the right of the
-                // name.
-                e.Graphics.DrawString(item.Key.ToString(), e.Font, new SolidBrush(toColor), e.Bounds.X + 250, e.Bounds.Y, StringFormat.GenericDefault);
+                using (Brush brush = new SolidBrush(toColor))
+                {
+                    e.Graphics.DrawString(toString, e.Font, brush, e.Bounds, StringFormat.GenericDefault);
+                    // The plugin's Guid is drawn as a second column 250 pixels to the right of the
+                    // name.
+                    e.Graphics.DrawString(item.Key.ToString(), e.Font, brush, e.Bounds.X + 250, e.Bounds.Y, StringFormat.GenericDefault);
+                }
 
                 e.DrawFocusRectangle();
             }
