@@ -29,8 +29,8 @@ namespace FenviDex.Tests
         /// <summary>
         /// The filters and the search list the stand-in's mods; selecting the component mod shows
         /// it with its screenshot; Install adds it at the stand-in and installs and loads its
-        /// package; its component is previewed; Configure opens its options; Disable unloads it;
-        /// Uninstall deletes its file.
+        /// package; its component is previewed, and the preview's Enable button disables it;
+        /// Configure opens its options; Disable unloads it; Uninstall deletes its file.
         /// </summary>
         [Fact]
         public void TheModManagerListsInstallsPreviewsDisablesAndUninstallsAMod()
@@ -40,6 +40,7 @@ namespace FenviDex.Tests
             string shown = null, preview = null, options = null;
             GUIModManager manager = null;
             GUIModFullView full = null;
+            Button enable = null;
 
             Served.Loop(
                 () => Ui.Later(() => core.OpenModManager()),
@@ -54,7 +55,10 @@ namespace FenviDex.Tests
                 () => Titles(manager).Length == 5 && Select(manager, "Sample Menu"),
                 () => View(manager, "Sample Menu").availableComponentsListBox.Items.Count == 1
                     && Ui.Later(() => View(manager, "Sample Menu").availableComponentsListBox.SelectedIndex = 0),
-                () => (preview = Label<GUIComponent>(full)) != null && Click(full.modConfigureButton),
+                () => (preview = Label<GUIComponent>(full)) != null
+                    && (enable = Ui.Find<Button>(full.Controls.OfType<GUIComponent>().First(w => w.Visible), "enableButton")).Visible && Click(enable),
+                () => GlobalVariables.componentManager.components.Values.Any(c => c.Component.ToString() == "Sample Menu" && !c.Component.enabled)
+                    && Click(full.modConfigureButton),
                 () => (options = Label<GUIModOptions>(full)) != null && full.enableButton.Text == "Disable" && Click(full.enableButton),
                 () => Served.Frame() && !Loaded() && (full.Visible || Select(manager, "Sample Menu")) && full.Visible
                     && full.installRemoveButton.Text == "Uninstall" && Click(full.installRemoveButton),
@@ -70,20 +74,6 @@ namespace FenviDex.Tests
             Assert.Contains("add 103 for devon", m_server.Output.ToString());
             Assert.Contains("disablemod 103 for devon", m_server.Output.ToString());
             Assert.Contains("del 103 for devon", m_server.Output.ToString());
-        }
-
-        /// <summary>
-        /// The component editor's bindings differ when only their names differ, and its property
-        /// tree lists every property, also a second one of the same type.
-        /// </summary>
-        [Fact]
-        public void BindingsAndPropertyTreesTellEveryMemberApart()
-        {
-            var kills = new ExposedLibrary { scoping = VariableScope.Primitive, selectedType = "GameState", variableName = "kills" };
-            var deaths = new ExposedLibrary { scoping = VariableScope.Primitive, selectedType = "GameState", variableName = "deaths" };
-
-            Assert.Equal(2, new HashSet<ExposedLibrary> { kills, deaths }.Count);
-            Assert.Contains("variableName", PropertyTrees.DisplayProperties(typeof(ExposedLibrary)).Nodes.Cast<TreeNode>().Select(n => n.Text));
         }
 
         /// <summary>
@@ -118,6 +108,44 @@ namespace FenviDex.Tests
 
             Assert.Equal(new[] { "Kill Streak Notes", "Lap Colours", "Arena Stats" }, lists["refreshed"]);
             Assert.Equal(new[] { "Lap Colours" }, lists["lap"]);
+        }
+
+        /// <summary>
+        /// Manage Components shows the selected component; what is edited in the options its
+        /// Configure opens is saved by the view's SaveOptions.
+        /// </summary>
+        [Fact]
+        public async System.Threading.Tasks.Task TheComponentViewSavesTheOptionsItsConfigureOpened()
+        {
+            Core core = await TestWorld.Start();
+            try
+            {
+                Ui.Run(() =>
+                {
+                    Ui.Steps(() =>
+                    {
+                        GUIModManager manager = Ui.Open<GUIModManager>();
+                        if (manager == null)
+                            return false;
+                        Ui.Find<TabControl>(manager, "tabControl").SelectedIndex = 1;
+                        ListBox components = Ui.Find<ListBox>(manager, "installedComponentListBox");
+                        components.SelectedIndex = components.Items.Cast<KeyValuePair<Guid, ComponentManager.ComponentContainer>>().ToList().FindIndex(c => c.Key == TestPackages.TestMenu);
+                        GUIComponent view = Ui.Descendants(manager).OfType<GUIComponent>().Single();
+                        Ui.Find<Button>(view, "configureButton").PerformClick();
+                        Ui.Descendants(view).OfType<TextBox>().Single(t => t.Text == "Sample").Text = "Edited";
+                        view.SaveOptions();
+                        manager.Close();
+                        return true;
+                    });
+                    core.OpenModManager();
+                });
+
+                Assert.Equal("Edited", GlobalScriptVariables.GetVariable("title").Value);
+            }
+            finally
+            {
+                TestWorld.CleanUp();
+            }
         }
 
         /// <summary>

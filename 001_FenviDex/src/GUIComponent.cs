@@ -16,7 +16,7 @@ namespace FenviDex
 
         private readonly ComponentExposedOptions m_exposedOptions;
         private readonly BaseComponents m_selectedComponent;
-        private readonly GUIComponentOptions m_componentOptions;
+        private GUIComponentOptions m_componentOptions;
 
         private ListBox m_associatedListBox = null;
         private GUIModManager m_guiModManager;
@@ -146,9 +146,10 @@ namespace FenviDex
                 authorLabel.Text = m_selectedComponent.componentInformation.author;
 
                 // Load sample image
-                if (samplePictureBox.Image != null)
+                if (samplePictureBox.BackgroundImage != null)
                 {
-                    samplePictureBox.Image.Dispose();
+                    samplePictureBox.BackgroundImage.Dispose();
+                    samplePictureBox.BackgroundImage = null;
                 }
 
                 object image = FileManager.LoadObject(m_selectedComponent.componentInformation.sampleImage, m_selectedComponent.componentData, false, false, typeof(Bitmap));
@@ -162,17 +163,17 @@ namespace FenviDex
         
         /// <summary>
         /// Opens only when at least one variable is exposed; each call adds a new options control
-        /// on top of this form.
+        /// on top of this form, which SaveOptions saves.
         /// </summary>
         private void OpenOptions()
         {
             if (m_exposedOptions != null && m_exposedOptions.variables.Count > 0)
             {
                 // Create a new component options form
-                GUIComponentOptions componentOptions = new GUIComponentOptions(m_selectedComponent, m_exposedOptions);
-                Controls.Add(componentOptions);
-                componentOptions.BringToFront();
-                componentOptions.Show();
+                m_componentOptions = new GUIComponentOptions(m_selectedComponent, m_exposedOptions);
+                Controls.Add(m_componentOptions);
+                m_componentOptions.BringToFront();
+                m_componentOptions.Show();
             }
         }
 
@@ -441,6 +442,7 @@ namespace FenviDex
                     pbox.Dock = DockStyle.Fill;
 
                     confirmForm.ShowDialog(this);
+                    confirmForm.Dispose();
                 }
             }
             catch (Exception ex)
@@ -674,7 +676,6 @@ namespace FenviDex
             this.enableButton.Theme = MetroFramework.MetroThemeStyle.Dark;
             this.enableButton.UseCustomBackColor = true;
             this.enableButton.UseSelectable = true;
-            this.enableButton.Visible = false;
             this.enableButton.Click += new System.EventHandler(this.enableButton_Click);
             // 
             // removeButton
