@@ -46,9 +46,10 @@ namespace FenviDex
 				{
 					// The shared global value and tooltip override the exposed option's own ones,
 					// so the editor opens on what is currently in effect. This writes into the
-					// exposed variable itself, before the copy below is taken.
+					// exposed variable itself, before the copy below is taken. As in SaveSettings,
+					// only the global that shares this variable's guid counts.
 					ScriptVariable globalVariable = GlobalScriptVariables.GetVariable( variable.variableName );
-					if( globalVariable != null )
+					if( globalVariable != null && object.Equals( globalVariable.guid, variable.guid ) )
 					{
 						variable.Value = globalVariable.Value;
 						variable.toolTip = globalVariable.toolTip;
@@ -678,9 +679,13 @@ namespace FenviDex
 		private void SetPictureForImagePath(PictureBox pictureBox, string path)
 		{
 			// A missing file leaves the current preview as it is. Image.FromFile keeps the file
-			// open for as long as the image lives.
+			// open for as long as the image lives, so the replaced image is disposed.
 			if( pictureBox.IsNotNullOrDisposed() && File.Exists(path) )
+			{
+				Image previous = pictureBox.BackgroundImage;
 				pictureBox.BackgroundImage = Image.FromFile( path );
+				if( previous != null ) previous.Dispose();
+			}
 		}
 
 		/// <summary>
@@ -978,6 +983,7 @@ namespace FenviDex
 						// Modal, owned by this form, so the viewer closes before editing
 						// continues.
 						guiConfirm.ShowDialog(this);
+						guiConfirm.Dispose();
 					}
 				}
 			}
