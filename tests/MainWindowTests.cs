@@ -275,6 +275,41 @@ namespace FenviDex.Tests
         }
 
         /// <summary>
+        /// The side menu's Add Mod moves every control of the mod manager into the menu; Back
+        /// disposes each of them and shows Add Mod again.
+        /// </summary>
+        [Fact]
+        public void SideMenuDocksTheModManagerAndBackDisposesIt()
+        {
+            Core core = TestCore.SignedIn();
+            Control[] docked = null;
+
+            Ui.Run(() =>
+            {
+                GUIMain main = core.OpenGUIMain();
+                GUIMainMenu menu = main.GetMainMenu();
+                Button button = Ui.Find<Button>(menu, "modManagerButton");
+                Panel mods = Ui.Find<Panel>(menu, "modsPanel");
+                Ui.Steps(
+                    () => Click(button),
+                    () => button.Text == "Back" && (docked = mods.Controls.Cast<Control>().Where(c => c != button && c.Name != "activeModsLabel" && c.Name != "modDisplayLayoutPanel").ToArray()) != null
+                        && Click(button),
+                    () =>
+                    {
+                        if (button.Text != "Add Mod")
+                            return false;
+                        main.Close();
+                        Application.ExitThread();
+                        return true;
+                    });
+                Application.Run();
+            });
+
+            Assert.Equal(new[] { "CancelButton", "accessLevelLabel", "browserTabPagePanel", "exitButton", "fistroLabel", "maximizeButton", "minimizeButton" }, docked.Select(c => c.Name).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.All(docked, c => Assert.True(c.IsDisposed));
+        }
+
+        /// <summary>
         /// The tray menu, shown, gets its rounded region and background through the native
         /// stand-in's gdi32 calls, and lists Open, Options, Update and Exit.
         /// </summary>

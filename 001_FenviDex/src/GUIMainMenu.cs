@@ -227,7 +227,12 @@ namespace FenviDex
         {
             CloseExternalPage();
             this.modsPanel.Visible = false;
-            // A new page is created on every switch to News. OpenMods closes it again.
+            // A new page is created on every switch to News, after any earlier one is closed.
+            // OpenMods closes it again.
+            if (m_news.IsNotNullOrDisposed())
+            {
+                m_news.Close();
+            }
             this.m_news = new GUINews();
 
             this.m_news.Size = this.modsPanel.Size;
@@ -435,7 +440,9 @@ namespace FenviDex
                 // branch restores the button column.
                 m_openingModManager = true;
 
-                foreach (Control control in this.modsPanel.Controls)
+                // The list is copied first, because disposing a control removes it from its
+                // parent's collection during enumeration.
+                foreach (Control control in this.modsPanel.Controls.Cast<Control>().ToList())
                 {
                     // The three original controls are kept. Everything else was moved in from the
                     // manager by DisplayModManager.
@@ -501,7 +508,9 @@ namespace FenviDex
                 m_modManager.Location = this.modsPanel.Location;
                 m_modManager.EnterDockedMode();
 
-                foreach (Control control in m_modManager.Controls)
+                // The list is copied first, because adding a control to modsPanel removes it from
+                // the manager's collection during enumeration.
+                foreach (Control control in m_modManager.Controls.Cast<Control>().ToList())
                 {
                     // The browser panel fills the space and can drag the menu.
                     if(control.Name == "browserTabPagePanel")
