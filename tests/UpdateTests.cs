@@ -128,6 +128,61 @@ namespace FenviDex.Tests
         }
 
         /// <summary>
+        /// A legacy check that fails (here at the installer's start, which Mono refuses) is
+        /// reported, and the next click on the button checks again.
+        /// </summary>
+        [Fact]
+        public void LegacyUpdateChecksAgainAfterAFailedCheck()
+        {
+            Core core = Served.Ready(m_server);
+            Served.ChangeServed("program.json", text => text.Replace("0.11.0.9", "0.12.0.0"));
+            var offers = new List<string>();
+            var captions = new List<string>();
+            GUIFistrobution window = null;
+            Action<GUIConfirm> look = confirm => offers.Add(Ui.Find<RichTextBox>(confirm, "textBox").Lines[0]);
+
+            Served.Loop(
+                () => Ui.Later(core.OpenFistrobution),
+                () => (window = Ui.Open<GUIFistrobution>()) != null && Ui.Later(() => Ui.Find<Button>(window, "msiUpdateButton").PerformClick()),
+                () => ConfirmUpdate(look),
+                () => Ui.AnswerMessageBox("OK", captions),
+                () => Ui.Later(() => Ui.Find<Button>(window, "msiUpdateButton").PerformClick()),
+                () => ConfirmUpdate(look, "cancelButton"),
+                () => Served.Close(window));
+
+            Assert.Equal(new[] { "FenviDex" }, captions);
+            Assert.Equal(new[] { "Version 0.12.0.0 was found!", "Version 0.12.0.0 was found!" }, offers);
+        }
+
+        /// <summary>
+        /// With "New Version Only" off, a check that gets no reply (the stand-in fails on its
+        /// missing installer) still offers a download; confirmed, it ends with the message that
+        /// the update could not be verified.
+        /// </summary>
+        [Fact]
+        public void ADownloadForcedAfterAFailedCheckEnds()
+        {
+            Served.Ready(m_server);
+            Served.ChangeServed("program.json", text => text.Replace("installer/FenviDex.msi", "installer/missing.msi"));
+            string offer = null;
+            var captions = new List<string>();
+            bool done = false;
+
+            Served.Loop(
+                () => Ui.Later(async () =>
+                {
+                    await new UpdateChecker().CheckAndDownloadNewVersion(true, null, null, null, null, true, false, UpdateChecker.UpdateType.Any, true);
+                    done = true;
+                }),
+                () => ConfirmUpdate(confirm => offer = Ui.Find<RichTextBox>(confirm, "textBox").Text),
+                () => Ui.AnswerMessageBox("OK", captions),
+                () => done);
+
+            Assert.StartsWith("Version 0.0.0.0 was found!", offer);
+            Assert.Equal(new[] { "" }, captions);
+        }
+
+        /// <summary>
         /// A newer version at the stand-in is offered with its notes; confirmed, its installer is
         /// downloaded, matches the reply's MD5, is kept and started. Mono cannot start an .msi
         /// (README's limits), so the start fails here.
@@ -191,14 +246,14 @@ namespace FenviDex.Tests
             Assert.False(File.Exists(Path.Combine(Application.StartupPath, "rtstupdate.msi")));
         }
 
-        /// <summary>Once the update prompt shows, looks at it and confirms it; false while none shows.</summary>
-        private static bool ConfirmUpdate(Action<GUIConfirm> look)
+        /// <summary>Once the update prompt shows, looks at it and confirms it (or presses that button); false while none shows.</summary>
+        private static bool ConfirmUpdate(Action<GUIConfirm> look, string button = "confirmButton")
         {
             GUIConfirm confirm = Ui.Open<GUIConfirm>();
             if (confirm == null)
                 return false;
             look(confirm);
-            return Ui.Later(() => Ui.Find<Button>(confirm, "confirmButton").PerformClick());
+            return Ui.Later(() => Ui.Find<Button>(confirm, button).PerformClick());
         }
 
         /// <summary>

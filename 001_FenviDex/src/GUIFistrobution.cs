@@ -321,7 +321,7 @@ namespace FenviDex
                 lock (m_msiLock)
                 {
                     // The flag stops a second click from starting another check while the first is
-                    // still awaited. It is cleared only after UpdateCheck completes.
+                    // still awaited. It is cleared once UpdateCheck completes or throws.
                     if (m_msiCheckRunning)
                         return;
                     m_msiCheckRunning = true;
@@ -333,6 +333,7 @@ namespace FenviDex
             }
             catch (Exception exception)
             {
+                m_msiCheckRunning = false;
                 ErrorHandling.HandleException(exception);
             }
         }

@@ -180,10 +180,16 @@ namespace FenviDex
                     GlobalVariables.updateConfirmationVisible = true;
                     confirm.ShowDialog();
                     GlobalVariables.updateConfirmationVisible = false;
-                    if (confirm.confirmed)
-                        await DownloadGivenVersion(betaSelected ? infoBeta : infoRelease, guiMain, soundPlayer, login, trayIcon);
-                    confirm.Dispose();
-                    confirm = null;
+                    try
+                    {
+                        if (confirm.confirmed)
+                            await DownloadGivenVersion(betaSelected ? infoBeta : infoRelease, guiMain, soundPlayer, login, trayIcon);
+                    }
+                    finally
+                    {
+                        confirm.Dispose();
+                        confirm = null;
+                    }
                 }
                 else
                 {
@@ -264,7 +270,11 @@ namespace FenviDex
         public void DownloadFile(bool beta = false, string file = "")
         {
             if (file == "")
+            {
+                // Nothing to fetch: the download counts as finished, and the installer check fails.
+                downloadFinished = true;
                 return;
+            }
             if (!webClient.IsBusy)
             {
                 webClient.DownloadFileCompleted += Completed;
