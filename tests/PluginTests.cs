@@ -60,6 +60,31 @@ namespace FenviDex.Tests
             Assert.DoesNotContain("Sample Plugin", toolsAfterDisabling);
         }
 
+        /// <summary>
+        /// Loaded from its file (Manage Plugins, Load Plugin), the plugin has no order, and the
+        /// mods check after a config leaves it running.
+        /// </summary>
+        [Fact]
+        public void APluginLoadedFromItsFileKeepsRunningThroughTheModsCheck()
+        {
+            Served.Ready(m_server);
+            Served.InstallAsServed("changelog.txt");
+            Served.InstallAsServed("Data\\welcome.txt");
+            Served.ForgetPluginAtTheEnd(SamplePlugin);
+            Network.Fistrobution.FistroConfigReturnCode? code = null;
+            bool loaded = false;
+
+            Served.Loop(
+                () => Ui.Later(async () => code = await Served.Fistro.RequestConfig(false, false, false)),
+                () => code == Network.Fistrobution.FistroConfigReturnCode.Success
+                    && (loaded = GlobalVariables.pluginManager.LoadPlugin(Served.DataFile("files/mods/104/Plugins/SamplePlugin.dll"))) && Served.Frame(),
+                () => true);
+
+            Assert.True(loaded);
+            Assert.Equal("Run", Calls().Last());
+            Assert.True(GlobalVariables.pluginManager.GetPlugins()[SamplePlugin].Enabled);
+        }
+
         /// <summary>The calls the loaded sample plugin noted, or null while it is not loaded.</summary>
         private static List<string> Calls()
         {

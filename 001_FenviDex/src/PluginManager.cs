@@ -343,7 +343,7 @@ namespace FenviDex
 		{
 			foreach (PluginContainer pc in m_plugins.Values)
 			{
-			    if (pc.Order.mod == mod.id)
+			    if (pc.Order != null && pc.Order.mod == mod.id)
                 {
                     return true;
                 }
