@@ -203,17 +203,20 @@ namespace FenviDex
                 e.DrawBackground();
 
                 var newColor = e.ForeColor;
-                e.Graphics.DrawString(album?.name, e.Font, new System.Drawing.SolidBrush(newColor), e.Bounds,
-                    System.Drawing.StringFormat.GenericDefault);
-
-                if (album != null)
+                using (var brush = new System.Drawing.SolidBrush(newColor))
                 {
-                    // The restart and size columns sit at fixed 300 and 450 pixel offsets, while
-                    // the name is drawn across the full bounds.
-                    e.Graphics.DrawString(((Network.Fistrobution.RestartType)album.restart).ToString(), e.Font,
-                        new System.Drawing.SolidBrush(newColor), e.Bounds.X + 300, e.Bounds.Y, System.Drawing.StringFormat.GenericDefault);
-                    e.Graphics.DrawString(album.size.ToString(), e.Font,
-                        new System.Drawing.SolidBrush(newColor), e.Bounds.X + 450, e.Bounds.Y, System.Drawing.StringFormat.GenericDefault);
+                    e.Graphics.DrawString(album?.name, e.Font, brush, e.Bounds,
+                        System.Drawing.StringFormat.GenericDefault);
+
+                    if (album != null)
+                    {
+                        // The restart and size columns sit at fixed 300 and 450 pixel offsets, while
+                        // the name is drawn across the full bounds.
+                        e.Graphics.DrawString(((Network.Fistrobution.RestartType)album.restart).ToString(), e.Font,
+                            brush, e.Bounds.X + 300, e.Bounds.Y, System.Drawing.StringFormat.GenericDefault);
+                        e.Graphics.DrawString(album.size.ToString(), e.Font,
+                            brush, e.Bounds.X + 450, e.Bounds.Y, System.Drawing.StringFormat.GenericDefault);
+                    }
                 }
 
                 e.DrawFocusRectangle();

@@ -71,7 +71,7 @@ namespace FenviDex
                 }   
             }
 
-            return m_webSockets[identifier];
+            return GetWebSocket(identifier);
         }
 
         public bool RemoveWebSocket(string identifier)
@@ -878,9 +878,13 @@ namespace FenviDex
                             m_activeDownloads.Remove(order);
                         }
 
-                        // Shows the file as fully received.
-                        order.sizeDownloaded = order.size;
-                        AddPendingInstall(order);
+                        // Shows the file as fully received. A failed or cancelled transfer is
+                        // not pending; the next check fetches it again.
+                        if (e.Error == null && !e.Cancelled)
+                        {
+                            order.sizeDownloaded = order.size;
+                            AddPendingInstall(order);
+                        }
                     }
 
                     if (m_queuedDownloads.Count > 0)

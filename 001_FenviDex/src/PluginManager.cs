@@ -374,11 +374,11 @@ namespace FenviDex
 							Guid id = plg.GetGuid();
 							if (id == Guid.Empty) continue;
 							// For a known Guid, the existing instance is kept and re-enabled and
-							// the new one is dropped. For a new order, the old instance is shut
-							// down first, then Load runs on it again.
+							// the new one is dropped. For a new order or a running instance, the
+							// old instance is shut down first, then Load runs on it again.
 							if (m_plugins.ContainsKey(id))
 							{
-								if (order.isNew)
+								if (order.isNew || m_plugins[id].Enabled)
 								{
 									m_plugins[id].Plugin.Shutdown();
 								}

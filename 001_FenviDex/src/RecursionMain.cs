@@ -114,13 +114,14 @@ namespace FenviDex
                 GlobalVariables.enableD3D = false;
                 form.CheckInGameOverlay(false);
             }
+            check?.Close();
             return (check != null);
         }
 
         private static bool CheckVC86RunTime()
         {
             RegistryKey check = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\DevDiv\VC\Servicing\12.0", false);
-            Registry.LocalMachine.Close();
+            check?.Close();
             return (check != null);
         }
 
@@ -132,7 +133,7 @@ namespace FenviDex
 
             // Looked up under Wow6432Node, the 32-bit registry view on a 64-bit OS.
             RegistryKey check = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x64", false);
-            Registry.LocalMachine.Close();
+            check?.Close();
             return (check != null);
         }
 
@@ -182,6 +183,7 @@ namespace FenviDex
                 // exits. Returns true on Yes even if no process was started.
                 Process p = Process.Start(is64 ? System.Windows.Forms.Application.StartupPath + "\\vcredist_x64.exe" : System.Windows.Forms.Application.StartupPath + "\\vcredist_x86.exe");
                 if (p != null) p.WaitForExit();
+                p?.Dispose();
                 return true;
             }
             return false;

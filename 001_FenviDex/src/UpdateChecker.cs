@@ -127,12 +127,12 @@ namespace FenviDex
             UpdateType type = UpdateType.Any,
             bool alwaysAllowDownload = false)
         {
+            if (confirm != null)
+                return;
             try
             {
                 GlobalVariables.isUpdateCheckInProgress = true;
                 lastUpdateCheck = DateTime.Now;
-                if (confirm != null)
-                    return;
 
                 VersionInfo infoRelease =
                     type == UpdateType.BetaOnly ? new VersionInfo("0.0.0.0") : await CheckForNewVersion(false, useLegacyMethod);
@@ -230,11 +230,14 @@ namespace FenviDex
             bool success = false;
             if (useLegacy)
             {
-                HttpResponseMessage response = await client.GetAsync(address);
-                if (response.IsSuccessStatusCode)
+                using (client)
+                using (HttpResponseMessage response = await client.GetAsync(address))
                 {
-                    fileInfo = await response.Content.ReadAsStringAsync();
-                    success = true;
+                    if (response.IsSuccessStatusCode)
+                    {
+                        fileInfo = await response.Content.ReadAsStringAsync();
+                        success = true;
+                    }
                 }
             }
             else
