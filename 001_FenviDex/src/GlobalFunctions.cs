@@ -558,7 +558,6 @@ namespace FenviDex
                 using (var f = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read) { Position = 0 })
                 {
                     var hash = BitConverter.ToString(sha256.ComputeHash(f)).Replace("-", string.Empty).ToLower();
-                    f.Close();
                     return hash;
                 }
             }
