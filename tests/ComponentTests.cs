@@ -258,7 +258,7 @@ namespace FenviDex.Tests
             File.Delete(GlobalVariables.COMPONENT_SETTINGS_PATH);
             foreach (string package in TestPackages.Write(ComponentsFolder))
                 GlobalVariables.componentManager.AddComponents((BaseComponents)ComponentManager.CreateComponentFromPAK(package), true, null, true);
-            File.Copy(Path.Combine(StandInServerFixture.RepositoryFolder, "001_FenviDex", "src", "Resources", "ui_online.ogg"), Path.Combine(ComponentsFolder, "click.ogg"), true);
+            File.Copy(Path.Combine(StandInServerFixture.RepositoryFolder, "FenviDex", "Resources", "ui_online.ogg"), Path.Combine(ComponentsFolder, "click.ogg"), true);
             GlobalVariables.componentManager.SaveComponentsToDisk();
 
             Restart();

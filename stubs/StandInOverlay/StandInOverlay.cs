@@ -2,7 +2,7 @@
 // It connects to RTST's game pipe as the overlay in the game would, prints one line for each message
 // RTST sends (panels with their windows, buttons and textures, hides and resets, button presses),
 // and sends the game's messages as they are typed on its console. The pipe name and the byte layout
-// are the ones written at the top of 001_FenviDex/src/NamedPipe.cs.
+// are the ones written at the top of FenviDex/NamedPipe.cs.
 //
 // Start:  mono StandInOverlay.exe [launcher settings]
 // RTST starts its launcher (RecursionStage.exe or RecursionStage_x64.exe) with its launcher settings

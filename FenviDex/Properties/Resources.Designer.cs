@@ -1,7 +1,7 @@
 //------------------------------------------------------------------------------
 // Strongly typed access to Resources.resx beside this file, in the shape of a designer-generated
-// Resources class, holding only the resources the program names. The images and the icon are
-// blank placeholders; ui_online and ui_offline are short silent Ogg Vorbis sounds.
+// Resources class, holding only the resources the program names. Its files lie in ..\Resources: the
+// images and the icon are blank placeholders; ui_online and ui_offline are short silent Ogg Vorbis sounds.
 //------------------------------------------------------------------------------
 
 namespace FenviDex.Properties {
@@ -20,14 +20,13 @@ namespace FenviDex.Properties {
         }
 
         /// <summary>
-        ///   Returns the cached ResourceManager instance used by this class. The .resx lies in
-        ///   src\Resources, so its manifest name carries those folders.
+        ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("FenviDex.src.Resources.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("FenviDex.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
