@@ -293,9 +293,9 @@ namespace FenviDex
 		public List<PluginContainer> DeactivateOfflinePlugins()
 		{
 			List<fistrobutionOrdersOrder> allPlugins = GlobalVariables.network.fistrobution.GetPlugins();
-			IEnumerable<fistrobutionOrdersOrder> enabledOrders = allPlugins.Where(order => !order.IsEnabled() && order.CanAutoLoad() && IsPluginLoaded(order));
+			IEnumerable<fistrobutionOrdersOrder> disabledOrders = allPlugins.Where(order => !order.IsEnabled() && order.CanAutoLoad() && IsPluginLoaded(order));
 			var pcList = new List<PluginContainer>();
-			foreach (fistrobutionOrdersOrder order in enabledOrders)
+			foreach (fistrobutionOrdersOrder order in disabledOrders)
 			{
 				pcList.AddRange(GlobalVariables.pluginManager.GetPluginsFromOrder(order));
 			}
