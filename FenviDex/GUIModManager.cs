@@ -434,8 +434,7 @@ namespace FenviDex
                     var newcomp = ComponentManager.CreateComponentFromPAK(selectedComponent.order);
                     if (newcomp != null)
                     {
-                        BaseComponents bComp = (BaseComponents)newcomp;
-                        comp = bComp;
+                        comp = (BaseComponents)newcomp;
                     }
                 }
 
@@ -1103,8 +1102,7 @@ namespace FenviDex
             // When there are no plugins the previous binding is left in place.
             if (plugins != null && plugins.Count > 0)
             {
-                var bs = new BindingSource(GlobalVariables.pluginManager.GetPlugins(), null);
-                pluginListBox.DataSource = bs;
+                pluginListBox.DataSource = new BindingSource(GlobalVariables.pluginManager.GetPlugins(), null);
                 pluginListBox.DisplayMember = "Value";
                 pluginListBox.ValueMember = "Key";
             }
