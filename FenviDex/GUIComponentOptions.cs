@@ -381,7 +381,7 @@ namespace FenviDex
 			}
 
 			//Sets the sender tag to the objectEdit...
-			ControlEditObjects sender = new ControlEditObjects( editVariable );
+			ControlEditObjects controlEditObject = new ControlEditObjects( editVariable );
 			foreach( Control control in editControls )
 			{
 				if( control.IsNotNullOrDisposed() )
@@ -391,11 +391,11 @@ namespace FenviDex
 					customPanel.Controls.Add( control );
 
 					List<Control> controls;
-					if( !m_controlEdits.TryGetValue( sender, out controls ) )
+					if( !m_controlEdits.TryGetValue( controlEditObject, out controls ) )
 					{
 						// The first control creates the list for this key; later controls append
 						// to it.
-						m_controlEdits[sender] = new List<Control>() { control };
+						m_controlEdits[controlEditObject] = new List<Control>() { control };
 					}
 					else
 					{
@@ -716,7 +716,7 @@ namespace FenviDex
 								if( textBoxPath != null )
 								{
 									textBoxPath.Text = path;
-									((SoundPath)editControl.editVariable.Value).path = path;
+									soundPath.path = path;
 								}
 							}
 						}
@@ -972,13 +972,13 @@ namespace FenviDex
 						guiConfirm.confirmButton.Visible		= false;
 						guiConfirm.cancelButton.Text			= "Close";
 
-						var pictureBoxHidden					= new PictureBox();
+						var pictureBoxViewer					= new PictureBox();
 						// Shows the preview's already loaded image rather than reading the file
 						// again.
-						pictureBoxHidden.BackgroundImage		= pb.BackgroundImage;
-						pictureBoxHidden.BackgroundImageLayout	= ImageLayout.Zoom;
-						guiConfirm.textBox.Controls.Add( pictureBoxHidden );
-						pictureBoxHidden.Dock					= DockStyle.Fill;
+						pictureBoxViewer.BackgroundImage		= pb.BackgroundImage;
+						pictureBoxViewer.BackgroundImageLayout	= ImageLayout.Zoom;
+						guiConfirm.textBox.Controls.Add( pictureBoxViewer );
+						pictureBoxViewer.Dock					= DockStyle.Fill;
 					
 						// Modal, owned by this form, so the viewer closes before editing
 						// continues.
