@@ -405,7 +405,7 @@ namespace FenviDex
         /// Wired to the picture box's DoubleClick in the designer, not Click, so a single click
         /// does nothing.
         /// </summary>
-        private void samplePictureBox_Click(object sender, EventArgs e)
+        private void samplePictureBox_DoubleClick(object sender, EventArgs e)
         {
             try
             {
@@ -574,7 +574,7 @@ namespace FenviDex
             this.samplePictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
             this.samplePictureBox.TabIndex = 9;
             this.samplePictureBox.TabStop = false;
-            this.samplePictureBox.DoubleClick += new System.EventHandler(this.samplePictureBox_Click);
+            this.samplePictureBox.DoubleClick += new System.EventHandler(this.samplePictureBox_DoubleClick);
             // 
             // previewButton
             // 
