@@ -32,7 +32,7 @@ namespace FenviDex
             this.newsRichTextBox.Size = new System.Drawing.Size(363, 318);
             this.newsRichTextBox.TabIndex = 0;
             this.newsRichTextBox.Text = resources.GetString("newsRichTextBox.Text");
-            this.newsRichTextBox.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.richTextBox1_LinkClicked);
+            this.newsRichTextBox.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.newsRichTextBox_LinkClicked);
             // 
             // GUINews
             // 

@@ -14,7 +14,7 @@ namespace FenviDex
             Initialize();
         }
 
-        private void richTextBox1_LinkClicked(object sender, LinkClickedEventArgs e)
+        private void newsRichTextBox_LinkClicked(object sender, LinkClickedEventArgs e)
         {
             try
             {
