@@ -16,7 +16,7 @@ namespace FenviDex
         public static bool IsKeyPressed(Keys keyToCheck)
         {
             // Unrequested modifiers stay true so they never block the result.
-            var functionKeys = true;
+            var shiftKey     = true;
             var controlKey   = true;
             var altKey       = true;
 
@@ -27,7 +27,7 @@ namespace FenviDex
             if (keyToCheck.HasFlag(Keys.Shift))
             {
                 // Bit 0x8000 is set only while the key is held down at the time of the call.
-                functionKeys = (GetAsyncKeyState(Keys.ShiftKey) & 0x8000) != 0;
+                shiftKey = (GetAsyncKeyState(Keys.ShiftKey) & 0x8000) != 0;
                 // Clear the modifier flag so only the base virtual-key code reaches the final
                 // call.
                 keyToCheck &= ~Keys.Shift;
@@ -45,7 +45,7 @@ namespace FenviDex
                 keyToCheck &= ~Keys.Alt;
             }
 
-            return (GetAsyncKeyState(keyToCheck) & 0x8000) != 0 && functionKeys && controlKey && altKey;
+            return (GetAsyncKeyState(keyToCheck) & 0x8000) != 0 && shiftKey && controlKey && altKey;
         }
 
     }
