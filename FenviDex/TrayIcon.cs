@@ -76,7 +76,7 @@ namespace FenviDex
         m_notifyIcon.BalloonTipClicked += notifyIcon_BalloonTipClicked;
       }
       m_newVersionInfo = true;
-      // The update notice asks for 30 seconds. The installed notice at 91 asks for 5.
+      // The update notice asks for 30 seconds. The installed notice asks for 5.
       DisplayToolTip("FenviDex", "A new version is ready to install! Click to restart and update.", 30000);
     }
     /// <summary>
