@@ -17,7 +17,7 @@ namespace FenviDex
 
 		private bool m_allowAutomaticMenuUpdates = true;
 
-		// Mono bridge (see ShowUpdateText): the update label's distance from the bottom-right corner.
+		// The update label's distance from the bottom-right corner, for Mono (see ShowUpdateText).
 		private readonly Size m_updatingLabelDistance;
 
 		public GUIMain(Core core)
@@ -33,7 +33,7 @@ namespace FenviDex
 			((ToolStripDropDownMenu)helpToolStripMenuItem.DropDown).ShowImageMargin = false;
 
 			this.mainMenuStrip.Renderer = new CustomToolStripRenderer();
-			// Mono bridge: Mono's drop-downs keep the default renderer rather than their menu's
+			// Mono's drop-downs keep the default renderer rather than their menu's
 			// (Windows hands it on), which leaves the themed light item text on a light background.
 			foreach (ToolStripMenuItem item in mainMenuStrip.Items)
 				item.DropDown.Renderer = mainMenuStrip.Renderer;
