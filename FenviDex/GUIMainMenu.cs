@@ -286,8 +286,7 @@ namespace FenviDex
 
         private void OpenOptions()
         {
-            Core rm = RecursionMain.GetCore();
-            rm.OpenConfigurationMenu(null);
+            RecursionMain.GetCore().OpenConfigurationMenu(null);
         }
 
         private void ShowMainMenuButtons(bool visible)
@@ -319,16 +318,16 @@ namespace FenviDex
             // Only RadioButton and Button children are switched. Other controls keep their state.
             foreach(Control c in this.mainButtonsPanel.Controls)
             {
-                RadioButton button = c as RadioButton;
+                RadioButton radioButton = c as RadioButton;
+                if (radioButton != null)
+                {
+                    radioButton.Enabled = enable;
+                }
+
+                Button button = c as Button;
                 if (button != null)
                 {
                     button.Enabled = enable;
-                }
-
-                Button button2 = c as Button;
-                if (button2 != null)
-                {
-                    button2.Enabled = enable;
                 }
             }
         }
