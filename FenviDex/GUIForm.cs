@@ -378,7 +378,7 @@ namespace FenviDex
         protected void CreatePen()
         {
             // The pen width follows BorderRadius, so a larger radius also draws a thicker border.
-            m_borderPen = new Pen(m_borderColor, (float)m_borderRadius);
+            m_borderPen = new Pen(m_borderColor, m_borderRadius);
         }
 
         /// <summary>
@@ -1007,7 +1007,6 @@ namespace FenviDex
 
         public virtual void UpdateControlScheme(Control control)
         {
-            Theme theme             = GlobalVariables.theme;
             Type type               = control.GetType();
             Color designColor       = Color.Empty;
 			// A nested GUIForm is left alone and its children are not walked, because each GUIForm
@@ -1079,8 +1078,8 @@ namespace FenviDex
 					((MetroFramework.Controls.MetroButton)control).UseCustomBackColor = true; 
 					((MetroFramework.Controls.MetroButton)control).UseCustomForeColor = true; 
 				}
-				foreach (Control control2 in control.Controls)
-					UpdateControlScheme (control2);
+				foreach (Control child in control.Controls)
+					UpdateControlScheme (child);
             }
         }
 
