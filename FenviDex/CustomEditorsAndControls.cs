@@ -517,7 +517,7 @@ namespace FenviDex
     {
         protected bool m_enableCurvedBorder;
         protected int m_borderRadius = 5;
-        protected Pen m_borderColor = Pens.Black;
+        protected Pen m_borderPen = Pens.Black;
 
         public CustomPanel() : base()
         {
@@ -543,8 +543,8 @@ namespace FenviDex
         {
             // Each assignment builds a new Pen from the color; the getter reads the color back
             // from that pen.
-            set { m_borderColor = new Pen(value); }
-            get { return this.m_borderColor.Color; }
+            set { m_borderPen = new Pen(value); }
+            get { return this.m_borderPen.Color; }
         }
 
         /// <summary>
@@ -568,7 +568,7 @@ namespace FenviDex
                 // The width and height are each reduced by the radius minus one; for example, a
                 // 200 by 100 panel with radius 5 gives a 196 by 96 path.
                 System.Drawing.Drawing2D.GraphicsPath rectPath = ImageProcessing.CreateRoundedRectangle(0, 0, this.Width - this.m_borderRadius + 1, this.Height - this.m_borderRadius + 1, this.m_borderRadius, ImageProcessing.RectangleCorners.All);
-                e.Graphics.DrawPath(m_borderColor, rectPath);
+                e.Graphics.DrawPath(m_borderPen, rectPath);
             }
         }
 
