@@ -1,6 +1,6 @@
 // Stand-in for the settings of SharpSerializer's binary mode (PLAN D5), written from the program's
 // calls only: FileManager.InitializeBinarySerializer (FUXUtils.cs) builds them with the Burst mode
-// and sets the two string hooks; RTIniFile.cs names SerializationMode in an alias.
+// and sets the two string hooks; MenuElementTypes.cs names SerializationMode in an alias.
 
 using System;
 
@@ -12,7 +12,7 @@ namespace Polenter.Serialization
         Burst
     }
 
-    /// <summary>Named by the alias in RTIniFile.cs, which uses none of its members.</summary>
+    /// <summary>Named by the alias in MenuElementTypes.cs, which uses none of its members.</summary>
     public enum SerializationMode
     {
     }
