@@ -1,5 +1,5 @@
 /*
- * The program's end of the game pipe (PLAN D9). The overlay injected into the game connects to it
+ * The program's end of the game pipe. The overlay injected into the game connects to it
  * as the client; the program is the server.
  *
  * Pipe name: "rtstgamepipe" (PIPE_NAME), byte stream, one client at a time. It is a
