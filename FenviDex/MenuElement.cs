@@ -127,7 +127,7 @@ namespace FenviDex
                 configureBmpAsTexture = win.configureAsTexture;
 
                 if (forceSync)
-                    bmp = bgOverride ?? ((MenuWindow)this).GetCurrentBitmap(statTracker, guinan, pakData, !isPak);
+                    bmp = bgOverride ?? win.GetCurrentBitmap(statTracker, guinan, pakData, !isPak);
                 else
                 {
                     int frameOverride = -2;
