@@ -405,19 +405,19 @@ namespace FenviDex
         {
             // Properties come from the source's runtime type and are matched by name on this
             // object's runtime type, so a property only one of the two types has is skipped.
-            foreach (var prop1 in element.GetType().GetProperties())
+            foreach (var sourceProperty in element.GetType().GetProperties())
             {
                 // panelType and type are never copied, whatever exclude holds, so the target keeps
                 // its own kind. Properties without a setter, such as drawX and pixelWidth, are
                 // skipped.
-                if (prop1.CanWrite
-                    && prop1.Name != "panelType"
-                    && prop1.Name != "type"
-                    && (exclude == null || !exclude.Contains(prop1.Name)))
+                if (sourceProperty.CanWrite
+                    && sourceProperty.Name != "panelType"
+                    && sourceProperty.Name != "type"
+                    && (exclude == null || !exclude.Contains(sourceProperty.Name)))
                 {
-                    PropertyInfo prop0 = GetType().GetProperty(prop1.Name);
-                    if (prop0 != null)
-                        prop0.SetValue(this, prop1.GetValue(element, null), null);
+                    PropertyInfo targetProperty = GetType().GetProperty(sourceProperty.Name);
+                    if (targetProperty != null)
+                        targetProperty.SetValue(this, sourceProperty.GetValue(element, null), null);
                 }
             }
         }
@@ -435,26 +435,26 @@ namespace FenviDex
 
         public virtual object ToPipeMessage(short menuID, short panelID)
         {
-            PanelMessage panelPublic = new PanelMessage();
+            PanelMessage message = new PanelMessage();
 
             // Initialization runs first, so only the fields set below are changed, and
             // MAINTAIN_ASPECT is OR-ed onto whatever flags it left.
-            NamedPipe.InitializePanelMessage(ref panelPublic);
+            NamedPipe.InitializePanelMessage(ref message);
 
-            panelPublic.menuID = menuID;
-            panelPublic.type = 1;
-            panelPublic.panelID = panelID;
+            message.menuID = menuID;
+            message.type = 1;
+            message.panelID = panelID;
             if (this.maintainAspect)
-                panelPublic.flags |= PanelFlags.MAINTAIN_ASPECT;
+                message.flags |= PanelFlags.MAINTAIN_ASPECT;
             // The anchor x is sent, not drawX, so justification is not applied here. width and
             // height are the size properties, not the pixel size.
-            panelPublic.x = x;
-            panelPublic.y = y;
-            panelPublic.z = z;
-            panelPublic.width = width;
-            panelPublic.height = height;
+            message.x = x;
+            message.y = y;
+            message.z = z;
+            message.width = width;
+            message.height = height;
 
-            return panelPublic;
+            return message;
         }
 
         public virtual PercentagePositions ConvertPixelsToPercent(MenuElement baseElement)
