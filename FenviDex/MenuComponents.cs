@@ -755,8 +755,7 @@ namespace FenviDex
              * A good example of this is the StatTracker, where we need to update the starting duration
              * in order for the statistics to be propagated. */
             List<object> windows;
-            MenuPanel feedback = panel;
-            lock (feedback)
+            lock (panel)
             {
                 if (panel.PipeMessageGenerating)
                     return actualMessage;
