@@ -199,10 +199,10 @@ namespace FenviDex
             timer.Stop();
             if (GlobalVariables.scriptConsole && menuManager.componentInfo != null && menuManager.componentInfo.name != null)
                 ExpressionComponent.DisplayDebug(menuManager.componentInfo.name + " Activate time: " + timer.ElapsedMilliseconds.ToString(), default(ExpressionComponent.Evaluation), null, Color.Blue);
-            BaseComponents p = GlobalVariables.componentManager.GetCursor();
-            if (p != null)
+            BaseComponents cursor = GlobalVariables.componentManager.GetCursor();
+            if (cursor != null)
             {
-                Guid guid = p.GetGuid();
+                Guid guid = cursor.GetGuid();
                 if (guid == GetGuid())
                 {
                     ActivateCallback(guid);
@@ -223,10 +223,10 @@ namespace FenviDex
                 CreateShutdownPipeMessage(destroy);
                 m_d3dPtr.ShowMenu(this);
             }
-            BaseComponents p = GlobalVariables.componentManager.GetCursor();
-            if (p != null)
+            BaseComponents cursor = GlobalVariables.componentManager.GetCursor();
+            if (cursor != null)
             {
-                Guid guid = p.GetGuid();
+                Guid guid = cursor.GetGuid();
                 if (guid == GetGuid())
                 {
                     DeactivateCallback(guid);
