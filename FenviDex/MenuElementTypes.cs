@@ -261,18 +261,18 @@ namespace FenviDex
                     {
                         // Each dynamic image entry must hold a string path; any other type throws
                         // InvalidCastException.
-                        string b = (string)dynamicImages.images[currentDynamicImageIndex].staticObject;
+                        string imagePath = (string)dynamicImages.images[currentDynamicImageIndex].staticObject;
 
                         // hasChanged only records that the path differs from the last one loaded.
                         // It is raised before loading, so it is set even if the load below fails.
-                        if (!IsBitmapAlreadyLoaded(b))
+                        if (!IsBitmapAlreadyLoaded(imagePath))
                             hasChanged = true;
 
-                        object obj2 = FileManager.LoadObject(b, imageLocation, checkFiles, false, typeof(Bitmap));
-                        if (obj2 != null)
+                        object image = FileManager.LoadObject(imagePath, imageLocation, checkFiles, false, typeof(Bitmap));
+                        if (image != null)
                         {
-                            currentlyLoadedBitmap = b;
-                            return (Bitmap)obj2;
+                            currentlyLoadedBitmap = imagePath;
+                            return (Bitmap)image;
                         }
                     }
                 }
