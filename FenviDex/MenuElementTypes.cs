@@ -453,7 +453,7 @@ namespace FenviDex
 
             // animation must be non-null; the constructor creates one. zoomFactor is sent even
             // though ToString does not list it.
-            AnimationMessage a = new AnimationMessage()
+            message.animation = new AnimationMessage()
             {
                 fadeInTimeMS = animation.fadeInTimeMS,
                 fadeOutTimeMS = animation.fadeOutTimeMS,
@@ -461,8 +461,6 @@ namespace FenviDex
                 zoomFactor = animation.zoomFactor,
                 zoomTimeMS = animation.zoomTimeMS
             };
-
-            message.animation = a;
 
             return message;
         }
