@@ -542,7 +542,7 @@ namespace FenviDex
         ptr[i] = (byte)(ptr[i] * brightness);
         ptr[i + 1] = (byte)(ptr[i + 1] * brightness);
         ptr[i + 2] = (byte)(ptr[i + 2] * brightness);
-        ptr[i + 3] = (byte)(((float)ptr[i + 3]));
+        ptr[i + 3] = ptr[i + 3];
       }
 
       bitmap.UnlockBits(bitmapData);
@@ -660,7 +660,7 @@ namespace FenviDex
         }
       }
 
-      graphics.DrawString(text, font, color, new PointF((float)glowSize / 2f, (float)glowSize / 2f));
+      graphics.DrawString(text, font, color, new PointF(glowSize / 2f, glowSize / 2f));
     }
 
     /// <summary>
