@@ -944,22 +944,22 @@ namespace FenviDex
                 {
                     TypeConverter conv = TypeDescriptor.GetConverter(typeof(Font));
 
-                    Font ff;
+                    Font writtenFont;
                     // Font.Name differs from OriginalFontName when the requested family was
                     // replaced by another. In that case the font from ImageProcessing.FindFont is
                     // written instead of the substitute.
                     if(font.Name.Equals(font.OriginalFontName, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        ff = font;
+                        writtenFont = font;
                     }
                     else
                     {
-                        ff = ImageProcessing.FindFont(font);
+                        writtenFont = ImageProcessing.FindFont(font);
                     }
 
                     // The invariant culture keeps the number format the same on every machine, so
                     // a file written under one locale parses under another.
-                    return conv.ConvertToInvariantString(ff);
+                    return conv.ConvertToInvariantString(writtenFont);
                 }
                 return null;
             }
