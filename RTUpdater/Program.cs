@@ -67,8 +67,7 @@ namespace RTUpdater
                 string cc = "-c " + (this.runCount + increaseRunCount);
                 string restart = (this.restartexe == true) ? " -r " : "";
 
-                string line = restart + cc + " " + mcn + " " + dxcn + " " + src + " " + cpath + " " + pdata + " -k " + key + " " + execpath;
-                return line;
+                return restart + cc + " " + mcn + " " + dxcn + " " + src + " " + cpath + " " + pdata + " -k " + key + " " + execpath;
             }
         }
 
@@ -139,8 +138,7 @@ namespace RTUpdater
             if (encodedStr != null)
             {
                 byte[] decodedBytes = Convert.FromBase64String(encodedStr);
-                string decodedStr = Encoding.UTF8.GetString(decodedBytes);
-                return decodedStr;
+                return Encoding.UTF8.GetString(decodedBytes);
             }
 
             return encodedStr;
@@ -159,8 +157,7 @@ namespace RTUpdater
                     // decoding layers come before decryption.
                     string decrypted = StringC._Get(base64Dec, commandOptions.key);
 
-                    BindingList < Network.Fistrobution.fistrobutionOrdersOrder > collection = XMLConversion.FromXML< BindingList< Network.Fistrobution.fistrobutionOrdersOrder >>(decrypted);
-                    return collection;
+                    return XMLConversion.FromXML<BindingList<Network.Fistrobution.fistrobutionOrdersOrder>>(decrypted);
                 }
             }
             else
