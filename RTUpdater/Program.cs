@@ -151,8 +151,8 @@ namespace RTUpdater
             {
                 using (StreamReader streamReader = new StreamReader(fileLoc))
                 {
-                    string toCipher = streamReader.ReadToEnd();
-                    string base64Dec = Base64Decode(toCipher);
+                    string fileText = streamReader.ReadToEnd();
+                    string base64Dec = Base64Decode(fileText);
                     // The file holds Base64 whose decoded text is itself Base64 ciphertext, so two
                     // decoding layers come before decryption.
                     string decrypted = StringC._Get(base64Dec, commandOptions.key);
