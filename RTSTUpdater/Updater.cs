@@ -721,8 +721,7 @@ namespace FenviDex
                     using (StringReader stringReader = new StringReader(xml))
                     {
                         var serializer = new XmlSerializer(typeof(T));
-                        var rVal = (T) serializer.Deserialize(stringReader);
-                        return rVal;
+                        return (T) serializer.Deserialize(stringReader);
                     }
                 }
                 else
