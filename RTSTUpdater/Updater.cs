@@ -412,10 +412,10 @@ namespace FenviDex
                         int moduleCount = (int)(cbNeeded / (Marshal.SizeOf(typeof(IntPtr))));
                         for (int j = 0; j < moduleCount; j++)
                         {
-                            StringBuilder path = new StringBuilder(1024);
-                            if (GetModuleBaseName(process.Handle, modules[j], path, (uint)path.Capacity) != 0)
+                            StringBuilder baseName = new StringBuilder(1024);
+                            if (GetModuleBaseName(process.Handle, modules[j], baseName, (uint)baseName.Capacity) != 0)
                             {
-                                string modName = path.ToString();
+                                string modName = baseName.ToString();
                                 if (string.Equals(modName, fileName, StringComparison.InvariantCultureIgnoreCase))
                                 {
                                     m_mainWindow?.Dispatcher.Invoke(new MethodInvoker(() =>
@@ -590,8 +590,8 @@ namespace FenviDex
             bool allInstalled = true;
             foreach (fistrobutionOrdersOrder file in files)
             {
-                int t = 3;
-                if (!InstallFile(file, ref t))
+                int tries = 3;
+                if (!InstallFile(file, ref tries))
                 {
                     allInstalled = false;
                 }
