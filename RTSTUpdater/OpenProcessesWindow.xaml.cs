@@ -106,14 +106,14 @@ namespace FenviDex
 
                 // Works on a copy because CloseProcess removes entries from the dictionary being
                 // read.
-                var l = new List<OpenProcess>(m_openProcesses.Values.ToList());
+                var toClose = new List<OpenProcess>(m_openProcesses.Values.ToList());
 
-                while (l.Count > 0)
+                while (toClose.Count > 0)
                 {
                     // Passing null as the control skips removing rows one at a time; the whole
                     // panel is cleared below.
-                    CloseProcess(l[0], null);
-                    l.RemoveAt(0);
+                    CloseProcess(toClose[0], null);
+                    toClose.RemoveAt(0);
                 }
 
                 // If any Kill rethrows, the loop stops and this line never runs, so rows for
