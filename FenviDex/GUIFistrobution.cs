@@ -184,7 +184,7 @@ namespace FenviDex
             {
                 // Index is -1 when there is no item to draw, such as an empty list.
                 if (e.Index < 0) return;
-                var album = (Network.Fistrobution.fistrobutionOrdersOrder)((ListBox)sender).Items[e.Index];
+                var order = (Network.Fistrobution.fistrobutionOrdersOrder)((ListBox)sender).Items[e.Index];
 
                 // Highlight color
                 if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
@@ -202,19 +202,18 @@ namespace FenviDex
 
                 e.DrawBackground();
 
-                var newColor = e.ForeColor;
-                using (var brush = new System.Drawing.SolidBrush(newColor))
+                using (var brush = new System.Drawing.SolidBrush(e.ForeColor))
                 {
-                    e.Graphics.DrawString(album?.name, e.Font, brush, e.Bounds,
+                    e.Graphics.DrawString(order?.name, e.Font, brush, e.Bounds,
                         System.Drawing.StringFormat.GenericDefault);
 
-                    if (album != null)
+                    if (order != null)
                     {
                         // The restart and size columns sit at fixed 300 and 450 pixel offsets, while
                         // the name is drawn across the full bounds.
-                        e.Graphics.DrawString(((Network.Fistrobution.RestartType)album.restart).ToString(), e.Font,
+                        e.Graphics.DrawString(((Network.Fistrobution.RestartType)order.restart).ToString(), e.Font,
                             brush, e.Bounds.X + 300, e.Bounds.Y, System.Drawing.StringFormat.GenericDefault);
-                        e.Graphics.DrawString(album.size.ToString(), e.Font,
+                        e.Graphics.DrawString(order.size.ToString(), e.Font,
                             brush, e.Bounds.X + 450, e.Bounds.Y, System.Drawing.StringFormat.GenericDefault);
                     }
                 }
