@@ -1256,7 +1256,7 @@ namespace FenviDex
                             // overlay state is applied again afterwards.
                             d3d.Shutdown();
 
-                            bool dxUpdateFound = true;
+                            bool allDxInstalled = true;
                             foreach (fistrobutionOrdersOrder order in orderList)
                             {
                                 if (InstallFile(order))
@@ -1265,7 +1265,7 @@ namespace FenviDex
                                 }
                                 else
                                 {
-                                    dxUpdateFound = false;
+                                    allDxInstalled = false;
                                 }
                             }
 
@@ -1275,14 +1275,14 @@ namespace FenviDex
                                 ordersToRemove.RemoveAt(0);
                             }
 
-                            if (!dxUpdateFound && Core.IsGameClientRunning())
+                            if (!allDxInstalled && Core.IsGameClientRunning())
                             {
                                 MessageBox.Show("Error updating Recursion DirectX component. Try shutting down the game client.");
                             }
 
                             RecursionMain.GetCore()?.EnableOrDisableD3DOverlay(GlobalVariables.enableD3D, true);
 
-                            if (dxUpdateFound)
+                            if (allDxInstalled)
                             {
                                 if (m_restartRequired.Contains(RestartType.DxRestart))
                                 {
@@ -1358,13 +1358,13 @@ namespace FenviDex
                     if (!orders.Any())
                         return;
 
-                    bool componentInstalled = false;
+                    bool pluginInstalled = false;
                     foreach (fistrobutionOrdersOrder order in orders)
                     {
                         if(order.IsEnabled() && InstallFile(order))
                         {
                             ordersToRemove.Add(order);
-                            componentInstalled = true;
+                            pluginInstalled = true;
                             order.isNew = true;
                         }
                     }
@@ -1375,7 +1375,7 @@ namespace FenviDex
                         ordersToRemove.RemoveAt(0);
                     }
 
-                    if (componentInstalled)
+                    if (pluginInstalled)
                     {
                         if (!m_restartRequired.Contains(RestartType.PluginRestart))
                         {
@@ -1578,15 +1578,15 @@ namespace FenviDex
             readonly object m_queuedLock = new object();
             private void UpdateQueue()
             {
-                List<fistrobutionOrdersOrder> temp = null;
+                List<fistrobutionOrdersOrder> queued = null;
                 lock (m_queuedLock)
                 {
                     // The queue is copied under the lock because DownloadFile removes started
                     // items from it.
-                    temp = new List<fistrobutionOrdersOrder>(m_queuedDownloads);
+                    queued = new List<fistrobutionOrdersOrder>(m_queuedDownloads);
                 }
 
-                foreach (var item in temp)
+                foreach (var item in queued)
                 {
                     DownloadFile(item);
                 }
@@ -2164,8 +2164,8 @@ namespace FenviDex
 
                         // Installed files whose hash differs from the signed config are reported
                         // by name. Example: two mismatches give "a.dll, b.dll ".
-                        var filesToUpadate = GetFilesToUpdate(fistroXml);
-                        var filesToVerify = filesToUpadate.Where(o => o.type == "file" && o.delete == 0);
+                        var filesToUpdate = GetFilesToUpdate(fistroXml);
+                        var filesToVerify = filesToUpdate.Where(o => o.type == "file" && o.delete == 0);
                         if (filesToVerify.Any())
                         {
                             int index = 0;
