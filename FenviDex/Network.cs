@@ -401,8 +401,7 @@ namespace FenviDex
             };
             GlobalLog.Log(userSettings.OSVersion + " " + userSettings.OSArchitecture);
 
-            responseJson result = await ServerPostJSON(userSettings, USERSETTINGS_ADDRESS);
-            return result;
+            return await ServerPostJSON(userSettings, USERSETTINGS_ADDRESS);
         }
 
         public static string DataToLore(string data)
@@ -430,7 +429,7 @@ namespace FenviDex
 
                 if (e.StackTrace != null)
                 {
-                    error.stacktrace = e.StackTrace.ToString();
+                    error.stacktrace = e.StackTrace;
                 }
             }
             else
@@ -1603,7 +1602,7 @@ namespace FenviDex
             {
                 using (StreamWriter saveStream = new StreamWriter(path))
                 {
-                    saveStream.Write((string)GlobalFunctions.Base64Encode(StringC._Set(config, pendingStr)));
+                    saveStream.Write(GlobalFunctions.Base64Encode(StringC._Set(config, pendingStr)));
                 }
             }
 
@@ -1634,7 +1633,7 @@ namespace FenviDex
             {
                 using (StreamWriter saveStream = new StreamWriter(path))
                 {
-                    saveStream.Write((string)GlobalFunctions.Base64Encode(StringC._Set(XMLConversion.ToOldXML(orders), pendingStr)));
+                    saveStream.Write(GlobalFunctions.Base64Encode(StringC._Set(XMLConversion.ToOldXML(orders), pendingStr)));
                 }
             }
 
@@ -2032,7 +2031,7 @@ namespace FenviDex
                     // The hash covers the matched text exactly as received, including the <orders>
                     // and </orders> tags, not the deserialized objects. Any change to whitespace
                     // or attribute order inside that span changes the hash.
-                    return GlobalFunctions.GetSha256(match.ToString().ToString());
+                    return GlobalFunctions.GetSha256(match.ToString());
                 }
                 return null;
             }
