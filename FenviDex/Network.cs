@@ -110,8 +110,8 @@ namespace FenviDex
         private void SetCriticalInfo(ref NetworkMessage msg)
         {
             msg.gid = GlobalVariables.guid;
-            // Same version literal that InstallFile compares order versions against.
-            msg.version = "0.11.0.9";
+            // Same version that InstallFile compares order versions against.
+            msg.version = GlobalVariables.VERSION_NUM;
         }
 
         private ResponseState m_responseState = ResponseState.UNKNOWN;
@@ -1499,8 +1499,8 @@ namespace FenviDex
                     string temp = BuildCorrectTempLocation(order);
 
                     install = BuildCorrectInstallLocation(order);
-                    // Same version literal that SetCriticalInfo sends to the server.
-                    Version currentProgramVersion = new Version("0.11.0.9");
+                    // Same version that SetCriticalInfo sends to the server.
+                    Version currentProgramVersion = new Version(GlobalVariables.VERSION_NUM);
 
                     Version updateVersion;
                     if (!Version.TryParse(order.version, out updateVersion))

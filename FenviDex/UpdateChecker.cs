@@ -219,12 +219,12 @@ namespace FenviDex
             string address;
             if(useLegacy)
                 address = checkBeta ? betaFileInfoAddress : fileInfoAddress;
-            else address = checkBeta ? $"?p=update&beta=true" : "?p=update";
+            else address = checkBeta ? Network.BETA_UPDATE_ADDRESS : Network.RELEASE_UPDATE_ADDRESS;
 
             if (GlobalVariables.guid != Guid.Empty)
                 address += $"&gid={GlobalVariables.guid}";
 
-            address += $"&ver=" + GlobalVariables.VERSION_NUM;
+            address += "&ver=" + GlobalVariables.VERSION_NUM;
 
             string fileInfo = "";
             bool success = false;
