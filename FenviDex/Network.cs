@@ -1131,7 +1131,7 @@ namespace FenviDex
                 string tempFolderLocation = "-s \"" + FISTRO_TEMP_CACHE + "\"";
                 string startUpFolder = "-p \"" + Application.StartupPath + "\"";
                 string pendingOrders = "-d \"" + FISTRO_PENDING_FILES + "\"";
-                // Mono-only bridge: under Mono the process's main module is the runtime, which the
+                // Under Mono the process's main module is the runtime, which the
                 // updater would start without the program; the program's own file is the same on
                 // Windows.
                 string trackerFileName = "-e \"" + Application.ExecutablePath + "\"";
