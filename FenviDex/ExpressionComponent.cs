@@ -790,17 +790,17 @@ namespace FenviDex
 
                     // Each non-null library item is bound under its ToString name. A null item
                     // leaves whatever value that name held before.
-                    foreach (ExposedLibrary expressionComponent in libraryItems)
+                    foreach (ExposedLibrary libraryItem in libraryItems)
                     {
-                        object component = RecursionMain.GetCore().GetLibraryItem(expressionComponent, statTracker, guinan);
+                        object component = RecursionMain.GetCore().GetLibraryItem(libraryItem, statTracker, guinan);
 
                         //Skip setting this component to nil if invalid, we'll use lua check functions instead
                         if (component != null)
                         {
-                            string key = expressionComponent.ToString();
+                            string key = libraryItem.ToString();
 
                             // If our expression is a global...
-                            if (expressionComponent.scoping == VariableScope.Global && component.GetType() != typeof(InputTriggers))
+                            if (libraryItem.scoping == VariableScope.Global && component.GetType() != typeof(InputTriggers))
                             {
                                 // Global-scoped items share one ScriptVariable per name across all
                                 // expressions. The first registrant's variable is kept, and its
@@ -812,7 +812,7 @@ namespace FenviDex
                                     sv = GlobalScriptVariables.GetVariable(key);
                                     if (sv == null)
                                     {
-                                        sv = expressionComponent.scriptVariable;
+                                        sv = libraryItem.scriptVariable;
                                         GlobalScriptVariables.AddVariable(key, sv);
                                     }
                                 }
@@ -828,8 +828,7 @@ namespace FenviDex
                     }
 
 
-                    var result = m_luaGlobals.DoChunk(m_compiledScript);
-                    evaluation.result = result.Values;
+                    evaluation.result = m_luaGlobals.DoChunk(m_compiledScript).Values;
 
                     // exception is only set in the catch below, so here isValid reduces to result
                     // being non-null.
@@ -903,14 +902,14 @@ namespace FenviDex
         /// </summary>
         public void ApplyGlobalVariables()
         {
-            foreach (ExposedLibrary et in libraryItems)
+            foreach (ExposedLibrary item in libraryItems)
             {
                 // We can only get the updated script value of our global variables
                 // after evaluating the expression on this objects behalf.
 
-                if (et.scoping == VariableScope.Global)
+                if (item.scoping == VariableScope.Global)
                 {
-                    string key = et.ToString();
+                    string key = item.ToString();
 
                     lock (staticLock)
                     {
