@@ -63,14 +63,14 @@ namespace FenviDex
                                     {
                                         //potentionally instantiable if you're lucky. Need parameterless constructors.
                                         Type propType = x.PropertyType;
-                                        Type fProp = null;
+                                        Type valueType = null;
                                         if (x.PropertyType.IsCollection())
                                         {
                                             if (x.PropertyType.IsDictionaryType())
                                             {
                                                 var pair = x.PropertyType.GetKeyValuePair();
                                                 propType = pair.Key.GetType();
-                                                fProp = pair.Value.GetType();
+                                                valueType = pair.Value.GetType();
                                             }
                                             else
                                             {
@@ -85,11 +85,11 @@ namespace FenviDex
                                                 tempTypeList.Add((propType.DeclaringType));
                                         }
 
-                                        if (fProp != null && !fProp.IsTypeSystem())
+                                        if (valueType != null && !valueType.IsTypeSystem())
                                         {
-                                            tempTypeList.Add(fProp);
-                                            if (fProp.DeclaringType != null)
-                                                tempTypeList.Add((fProp.DeclaringType));
+                                            tempTypeList.Add(valueType);
+                                            if (valueType.DeclaringType != null)
+                                                tempTypeList.Add((valueType.DeclaringType));
                                         }
                                     }
                                 }
@@ -213,28 +213,28 @@ namespace FenviDex
                 var methods = type.GetMethods();
                 foreach (var m in methods)
                 {
-                    var methodName = new TreeNode(m.Name)
+                    var methodNode = new TreeNode(m.Name)
                     {
                     };
                     if (nodeIfCollection == null)
-                        treeNode.Nodes.Add(methodName);
+                        treeNode.Nodes.Add(methodNode);
                     else
-                        nodeIfCollection.Nodes.Add(methodName);
-                    methodName.Tag = m;
+                        nodeIfCollection.Nodes.Add(methodNode);
+                    methodNode.Tag = m;
                 }
 
                 var typesTraversed = new HashSet<Type>();
                 foreach (var x in props)
                 {
-                    var subNodeName = new TreeNode(x.Name)
+                    var propertyNode = new TreeNode(x.Name)
                     {
                     };
                     if (nodeIfCollection == null)
-                        treeNode.Nodes.Add(subNodeName);
+                        treeNode.Nodes.Add(propertyNode);
                     else
-                        nodeIfCollection.Nodes.Add(subNodeName);
+                        nodeIfCollection.Nodes.Add(propertyNode);
 
-                    subNodeName.Tag = x;
+                    propertyNode.Tag = x;
                     if (typesTraversed.Contains(x.PropertyType))
                     {
                         //properties for this type have already been enumerated under an earlier node.
@@ -243,7 +243,7 @@ namespace FenviDex
 
                     int callStack = 0;
 
-                    DisplaySubProperties(subNodeName, ref callStack);
+                    DisplaySubProperties(propertyNode, ref callStack);
                     typesTraversed.Add(x.PropertyType);
                 }
             }
@@ -306,16 +306,16 @@ namespace FenviDex
                         var x = props[i];
                         if (x.GetIndexParameters().Count() == 0)
                         {
-                            var params_ = new TreeNode(x.Name)
+                            var propertyNode = new TreeNode(x.Name)
                             {
                                 Tag = x
                             };
 
                             if (nodeIfCollection == null)
-                                node.Nodes.Add(params_);
-                            else nodeIfCollection.Nodes.Add(params_);
+                                node.Nodes.Add(propertyNode);
+                            else nodeIfCollection.Nodes.Add(propertyNode);
 
-                            DisplaySubProperties(params_, ref stack);
+                            DisplaySubProperties(propertyNode, ref stack);
                         }
                     }
                 }
