@@ -29,10 +29,10 @@ namespace FenviDex
 			{ return m_syncLock; }
 		}
 
-		public static bool RemoveVariable(string value)
+		public static bool RemoveVariable(string key)
 		{
 			lock(m_syncLock)
-				return m_variables.Remove(value);
+				return m_variables.Remove(key);
 		}
 
 		public static bool AddVariable(string key, ScriptVariable value)
