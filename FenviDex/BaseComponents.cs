@@ -301,8 +301,7 @@ namespace FenviDex
             {
                 using (StreamReader sr = new StreamReader(new MemoryStream(resource)))
                 {
-                    T unserializedObject = XMLConversion.FromXML<T>(sr.ReadToEnd());
-                    return unserializedObject;
+                    return XMLConversion.FromXML<T>(sr.ReadToEnd());
                 }
             }
             return null;
