@@ -487,11 +487,11 @@ namespace FenviDex
                 RemoveComponent(order);
             }
 
-            var containersToRemove = from component in components 
+            var componentsToRemove = from component in components 
                                      where component.Value.Order != null && !allComponents.Contains(component.Value.Order)
                                      select component.Value.Component;
 
-            return RemoveComponents(containersToRemove.ToArray<BaseComponents>()) || offlineComponentsToDisable.Count() > 0;
+            return RemoveComponents(componentsToRemove.ToArray<BaseComponents>()) || offlineComponentsToDisable.Count() > 0;
         }
 
 
@@ -683,9 +683,9 @@ namespace FenviDex
             object retComp = ComponentManager.CreateComponentFromPAK(Fistrobution.BuildCorrectInstallLocation(order, true));
             if (retComp != null)
             {
-                BaseComponents existingComponent = (BaseComponents)retComp;
-                existingComponent.componentInformation.order = order;
-                return existingComponent;
+                BaseComponents component = (BaseComponents)retComp;
+                component.componentInformation.order = order;
+                return component;
             }
 
             return null;
