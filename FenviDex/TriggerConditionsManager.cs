@@ -22,10 +22,6 @@ namespace FenviDex
     [TypeConverter(typeof(ExpandableObjectConverter))]
     public class TriggerConditionsManager
     {
-        /// <summary>
-        /// Runtime timing state is excluded from XML and the property grid, so a loaded manager
-        /// starts its interval count at zero.
-        /// </summary>
         public const string CATEGORY_BEHAVIOR = "Behavior";
 
         public TriggerConditionsManager()
@@ -65,6 +61,10 @@ namespace FenviDex
         [Description("Interval in ms to run the script. 1 or higher to activate. Uses main program loop to increment.")]
         public int refreshTimeMs { get; set; }
 
+        /// <summary>
+        /// Runtime timing state is excluded from XML and the property grid, so a loaded manager
+        /// starts its interval count at zero.
+        /// </summary>
         [XmlIgnore]
         [Browsable(false)]
         public double currentTimeMs { get; set; }
