@@ -216,7 +216,7 @@ namespace FenviDex
         /// The friendly name to display in the dynamic text
         /// </summary>
 
-        [Category(CATEGORY_INTENTITY)]
+        [Category(CATEGORY_IDENTITY)]
         [Description("The friendly name to display.")]
         public string name { get; set; }
 
@@ -1089,7 +1089,7 @@ namespace FenviDex
         }
 
 
-        public const string CATEGORY_INTENTITY = "Identity";
+        public const string CATEGORY_IDENTITY = "Identity";
         public const string CATEGORY_CONTENT = "Content";
         public const string CATEGORY_FORMATTING = "Format";
     }
