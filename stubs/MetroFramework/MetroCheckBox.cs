@@ -1,5 +1,5 @@
 // Stand-ins for MetroFramework's MetroCheckBox and MetroTextBox (PLAN D5): the program only names
-// their types (FUXUtils.IsInteractive), so they are plain WinForms CheckBox and TextBox.
+// their types (FormExtensions.IsInteractive), so they are plain WinForms CheckBox and TextBox.
 
 using System.Windows.Forms;
 

@@ -1,5 +1,5 @@
 // Small stand-in for SharpSerializer's binary ("burst") mode as FenviDex calls it (PLAN D5), written
-// from the program's calls only: FileManager (FUXUtils.cs) saves component packages with
+// from the program's calls only: FileManager (ExtensionsAndFileManager.cs) saves component packages with
 // Serialize(object, Stream) and reads them back with Deserialize(path) or Deserialize(Stream). The
 // payload is a PAKFormat holding a ComponentInformation, a menu or game-state manager and the
 // XmlDictionary of ComponentData (file bytes and their Type).

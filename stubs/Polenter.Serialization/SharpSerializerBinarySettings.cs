@@ -1,6 +1,6 @@
 // Stand-in for the settings of SharpSerializer's binary mode (PLAN D5), written from the program's
-// calls only: FileManager.InitializeBinarySerializer (FUXUtils.cs) builds them with the Burst mode
-// and sets the two string hooks; MenuElementTypes.cs names SerializationMode in an alias.
+// calls only: FileManager.InitializeBinarySerializer (ExtensionsAndFileManager.cs) builds them with the
+// Burst mode and sets the two string hooks; MenuElementTypes.cs names SerializationMode in an alias.
 
 using System;
 
