@@ -14,7 +14,6 @@ namespace FenviDex
 
         public virtual object Clone()
         {
-            Player player = new Player();
             return MemberwiseClone();
         }
     }
