@@ -257,8 +257,7 @@ namespace FenviDex
 				PropertyInfo valPropertyInfo = type.GetProperty("Value");
 				object key = keyPropertyInfo.GetValue(obj, null);
 				object val = valPropertyInfo.GetValue(obj, null);
-				KeyValuePair<object, object> new_obj = new KeyValuePair<object, object>(key, val);
-				return new_obj;
+				return new KeyValuePair<object, object>(key, val);
 			}
 			throw new ArgumentException(@" ### -> public static KeyValuePair<object , object > CastFrom(Object obj) : Error : obj argument must be KeyValuePair<,>");
 		}
@@ -339,7 +338,7 @@ namespace FenviDex
 			// currentVariables and ctVariables must be at least as long as targetVariables. When
 			// exact matching is off, the first matching stat decides. When it is on, the first
 			// failing stat decides. Empty arrays give NotTracked.
-			bool allStatsNotTacked = true;
+			bool allStatsNotTracked = true;
 			List<StatCompareResult> results = new List<StatCompareResult>();
 			for (int i = 0; i < targetVariables.Length; i++)
 			{
@@ -348,7 +347,7 @@ namespace FenviDex
 
 				if (result == StatCompareResult.Match || result == StatCompareResult.MatchNoChange)
 				{
-					allStatsNotTacked = false;
+					allStatsNotTracked = false;
 					if (!exactMatchRequired)   //if matches isn't required then these values are returned
 					{
 						return result;
@@ -364,7 +363,7 @@ namespace FenviDex
 			}
 
 			//nothing matched and no stat failed to match, so no stats are tracked
-			if (allStatsNotTacked && !results.Contains(StatCompareResult.NoMatch))
+			if (allStatsNotTracked && !results.Contains(StatCompareResult.NoMatch))
 				return StatCompareResult.NotTracked;
 
 			//if we've made it this far then everything so far matches, but we want exact matches
@@ -416,8 +415,8 @@ namespace FenviDex
 				if(str != null)
 				{
 					// A null input is returned as null.
-					byte[] encrypted = Encoding.UTF8.GetBytes(str);  
-					return Convert.ToBase64String(encrypted);
+					byte[] bytes = Encoding.UTF8.GetBytes(str);  
+					return Convert.ToBase64String(bytes);
 				}
 			}
 			catch (Exception e)
@@ -434,8 +433,8 @@ namespace FenviDex
 				if(encodedStr != null)
 				{
 					// Invalid Base64 input throws FormatException to the caller.
-					byte[] decrypted = Convert.FromBase64String(encodedStr);
-					return Encoding.UTF8.GetString(decrypted);
+					byte[] bytes = Convert.FromBase64String(encodedStr);
+					return Encoding.UTF8.GetString(bytes);
 				}
 			}
 			catch (Exception e)
@@ -557,8 +556,7 @@ namespace FenviDex
                 // is handled and an empty string is returned.
                 using (var f = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read) { Position = 0 })
                 {
-                    var hash = BitConverter.ToString(sha256.ComputeHash(f)).Replace("-", string.Empty).ToLower();
-                    return hash;
+                    return BitConverter.ToString(sha256.ComputeHash(f)).Replace("-", string.Empty).ToLower();
                 }
             }
             catch (Exception e)
