@@ -193,17 +193,17 @@ namespace FenviDex
 
 	public static class FormExtensions
 	{
-		delegate void AddControlToPanelCallback(Form from, Panel panel, GUIModCompactView progress);
+		delegate void AddControlToPanelCallback(Form form, Panel panel, GUIModCompactView progress);
 
 		public static void RemoveEvent(this Control control, string eventType)
 		{
-			// eventType must name a non-public static event-key field on Control, or f is null and
-			// this throws. All handlers stored under that key are removed at once.
-			var f = typeof(Control).GetField(eventType, BindingFlags.Static | BindingFlags.NonPublic);
-			var o = f.GetValue(control);
-			var p = control.GetType().GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control, null);
-			var h = (EventHandlerList)p;
-			h.RemoveHandler(o, h[o]);
+			// eventType must name a non-public static event-key field on Control, or keyField is null
+			// and this throws. All handlers stored under that key are removed at once.
+			var keyField = typeof(Control).GetField(eventType, BindingFlags.Static | BindingFlags.NonPublic);
+			var key = keyField.GetValue(control);
+			var events = control.GetType().GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control, null);
+			var handlers = (EventHandlerList)events;
+			handlers.RemoveHandler(key, handlers[key]);
 		}
 
 		public static Control GetSourceControl(this ToolStripItem menuItem)
@@ -571,13 +571,13 @@ namespace FenviDex
 			}
 			assemblyPath += ".dll";
 			string binPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), assemblyPath);
-			bool b = true;
+			bool found = true;
 			if (!File.Exists(binPath))
 			{
-				b = false;
+				found = false;
 				// Only subdirectories of MODS_PATH are searched, not MODS_PATH itself. The first
 				// match in enumeration order wins.
-				// Mono-only bridge: Mono asks this handler for a plugin loaded from a file before it
+				// Mono asks this handler for a plugin loaded from a file before it
 				// uses the file's own path, also while no mod has made the Mods folder yet.
 				string[] modFilePaths = Directory.Exists(GlobalVariables.MODS_PATH) ? Directory.EnumerateDirectories(GlobalVariables.MODS_PATH, "*.*", SearchOption.AllDirectories).ToArray() : new string[0];
 				foreach (string modFilePath in modFilePaths)
@@ -586,12 +586,12 @@ namespace FenviDex
 					if (File.Exists(potentialAssemblyPath))
 					{
 						binPath = potentialAssemblyPath;
-						b = true;
+						found = true;
 						break;
 					}
 				}
 			}
-			if (!b)
+			if (!found)
 			{
 				return null;
 			}
