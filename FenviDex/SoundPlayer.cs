@@ -17,7 +17,7 @@ namespace FenviDex
         static WaveOutEvent m_waveOutEvent;
         static DirectSoundOut m_directSound;
         static VorbisWaveReader m_reader;
-        static System.IO.Stream m_byteArray;
+        static System.IO.Stream m_dataStream;
 
         bool m_soundPlaying;
         float m_volume;
@@ -28,7 +28,7 @@ namespace FenviDex
         /// acts only for an output still in this list, so a stop event from an output already torn
         /// down does not stop a newer sound.
         /// </summary>
-        static readonly List<WaveOutEvent> m_previousSoundGuids = new List<WaveOutEvent>();
+        static readonly List<WaveOutEvent> m_playingWaveOuts = new List<WaveOutEvent>();
         static readonly object m_mutex = new object();
 
 
@@ -202,8 +202,8 @@ namespace FenviDex
 
         void PlayDirectSound(byte[] byteArray)
         {
-            m_byteArray = new System.IO.MemoryStream(byteArray);
-            m_reader = new VorbisWaveReader(m_byteArray);
+            m_dataStream = new System.IO.MemoryStream(byteArray);
+            m_reader = new VorbisWaveReader(m_dataStream);
             // Volume and pan are read when the sound starts, so ChangeVolume affects only the next
             // sound.
             m_waveStream = new WaveChannel32(m_reader, m_volume, m_pan);
@@ -220,8 +220,8 @@ namespace FenviDex
 
         void PlayWaveOutSound(byte[] byteArray)
         {
-            m_byteArray = new System.IO.MemoryStream(byteArray);
-            m_reader = new VorbisWaveReader(m_byteArray);
+            m_dataStream = new System.IO.MemoryStream(byteArray);
+            m_reader = new VorbisWaveReader(m_dataStream);
             m_waveStream = new WaveChannel32(m_reader, m_volume, m_pan);
             m_waveStream.PadWithZeroes = false;
            
@@ -231,7 +231,7 @@ namespace FenviDex
             m_waveOutEvent.Init(m_waveStream);
             // The output is recorded before Play, so the stop handler can recognise this output even
             // if playback ends at once.
-            m_previousSoundGuids.Add(m_waveOutEvent);
+            m_playingWaveOuts.Add(m_waveOutEvent);
             m_waveOutEvent.Play();
         }
 
@@ -239,7 +239,7 @@ namespace FenviDex
         {
             try
             {
-                if (m_previousSoundGuids.Contains((WaveOutEvent)sender))
+                if (m_playingWaveOuts.Contains((WaveOutEvent)sender))
                 {
                     StopSound();
                 }
@@ -271,7 +271,7 @@ namespace FenviDex
                     m_waveOutEvent.PlaybackStopped -= WaveOutSoundStopHandler;
                     // The handler is unhooked and the output removed before disposal, so this
                     // output's own stop event cannot reach StopSound again.
-                    m_previousSoundGuids.Remove(m_waveOutEvent);
+                    m_playingWaveOuts.Remove(m_waveOutEvent);
                     m_waveOutEvent.Dispose();
                     m_waveOutEvent = null;
                 }
@@ -281,10 +281,10 @@ namespace FenviDex
                     m_directSound.Dispose();
                     m_directSound = null;
                 }
-                if (m_byteArray != null)
+                if (m_dataStream != null)
                 {
-                    m_byteArray.Dispose();
-                    m_byteArray = null;
+                    m_dataStream.Dispose();
+                    m_dataStream = null;
                 }
                 if (m_reader != null)
                 {
