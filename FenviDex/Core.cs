@@ -350,8 +350,8 @@ namespace FenviDex
             Properties.Settings.Default.HideOnGameStart = GlobalVariables.hideOnGameStart;
             Properties.Settings.Default.MainFormPlacement = GlobalVariables.mainFormPlacement;
             Properties.Settings.Default.AllowDownloadWhileGameIsRunning = GlobalVariables.allowDownloadsWhileInGame;
-            // Hard-coded version string, kept the same as the text in OpenAboutPage.
-            Properties.Settings.Default.LastVersion = "0.11.0.9";
+            // The running version; OpenAboutPage shows the same number.
+            Properties.Settings.Default.LastVersion = GlobalVariables.VERSION_NUM;
             Properties.Settings.Default.ScriptConsole = GlobalVariables.scriptConsole;
             Properties.Settings.Default.SoundDevice = GlobalVariables.waveOutSoundDevice;
             Properties.Settings.Default.PlaySounds = GlobalVariables.playSounds;
@@ -1126,11 +1126,10 @@ namespace FenviDex
                 return null;
 
             object obj = null;
-            object myVal = null;
 
             if (libraryItem.scoping != VariableScope.Core)
             {
-                myVal = GetScriptLocalOrGlobalVariable(libraryItem);
+                obj = GetScriptLocalOrGlobalVariable(libraryItem);
             }
             else
             {
@@ -1139,36 +1138,34 @@ namespace FenviDex
                     case "GameState":
                         if (guinan != null && libraryItem.selectedMethodGroup != null &&
                             guinan.TrackedMethods.ContainsKey(libraryItem.selectedMethodGroup))
-                            myVal = new KeyValuePair<MethodGroup, MethodStreakGroupTracking>(libraryItem.selectedMethodGroup,
+                            obj = new KeyValuePair<MethodGroup, MethodStreakGroupTracking>(libraryItem.selectedMethodGroup,
                                 guinan.TrackedMethods[libraryItem.selectedMethodGroup]);
 
                         break;
                     case "TrackedPlayer":
                         if (statTracker != null)
-                            myVal = statTracker.GetPlayer();
+                            obj = statTracker.GetPlayer();
                         break;
                     case "SessionStats":
                         if (statTracker != null)
-                            myVal = statTracker.GetSessionStats();
+                            obj = statTracker.GetSessionStats();
                         break;
                     case "EventLogs":
                         if (statTracker != null)
-                            myVal = statTracker.GetExposedEventLogs();
+                            obj = statTracker.GetExposedEventLogs();
                         break;
                     case "CoreClasses":
                         // One shared instance is refilled on every call, so earlier callers see
                         // the latest statTracker and guinan.
                         m_exposedCore.statTracker = statTracker;
                         m_exposedCore.guinan = guinan;
-                        myVal = m_exposedCore;
+                        obj = m_exposedCore;
                         break;
                     default:
                         return GlobalVariables.pluginManager.GetExternalLibraryItem(libraryItem.selectedType, statTracker,
                             guinan);
                 }
             }
-
-            obj = myVal;
 
             // Numbers become float and bool becomes 1.0f or 0.0f for expressions. For example, int
             // 3 gives 3.0f and true gives 1.0f. Plugin items returned from the default case skip

@@ -95,7 +95,7 @@ namespace FenviDex
 
         public static bool IsThisVersionNew()
         {
-            var thisVersion = new Version("0.11.0.9");
+            var thisVersion = new Version(GlobalVariables.VERSION_NUM);
             var lastVersion = new Version(Properties.Settings.Default.LastVersion);
             // True only when this build is strictly newer than the stored LastVersion; equal
             // versions give false.
