@@ -21,7 +21,7 @@ namespace FenviDex
             InitializeComponent();
             Initialize();
 
-            // Mono-only bridge: Mono's PictureBox throws when a picture is asked for while the
+            // Mono's PictureBox throws when a picture is asked for while the
             // last one still loads, and the mod manager sets the screenshot again on every refresh
             // of the selected mod. Waiting for each picture avoids that.
             avatarImage.WaitOnLoad = true;

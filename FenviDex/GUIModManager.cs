@@ -50,7 +50,7 @@ namespace FenviDex
             // Reserves the width of a vertical scrollbar on the right so it does not cover the
             // compact views when it appears.
             browserLayoutPanel.Padding = new Padding(0, 0, SystemInformation.VerticalScrollBarWidth, 0);
-            // Mono-only bridge: Mono gives a table's spare height to its last row style (row 1
+            // Mono gives a table's spare height to its last row style (row 1
             // here) rather than to its last row, which opens a gap in the list and pushes rows past
             // the scroll range. Without row styles every row is sized to its view, as on Windows.
             browserLayoutPanel.RowStyles.Clear();

@@ -76,7 +76,7 @@ namespace FenviDex
                         StartConnectionThread();
 
                         Application.ApplicationExit += new EventHandler(Application_ApplicationExit);
-                        // Mono-only bridge: Exit called inside a modal window's loop (the update window's
+                        // Exit called inside a modal window's loop (the update window's
                         // Install Files) ends only that loop under Mono; the main loop ends here once idle.
                         // Mono raises Idle on every thread with a loop (the pipe thread's error box), so
                         // only this thread's counts.
