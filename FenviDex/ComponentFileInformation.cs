@@ -1,4 +1,4 @@
-using static FenviDex.Network.Fistrobution;
+using static FenviDex.Network.Distribution;
 using System;
 
 namespace FenviDex

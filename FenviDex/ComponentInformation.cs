@@ -15,7 +15,7 @@ namespace FenviDex
         /// </summary>
         [XmlIgnore]
         [Browsable(false)]
-        public Fistrobution.fistrobutionOrdersOrder order;
+        public Distribution.fistrobutionOrdersOrder order;
 
         public string name { get; set; }
         public string description { get; set; }

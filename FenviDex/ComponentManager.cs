@@ -9,7 +9,7 @@ using System.Windows.Forms.Design;
 using System.ComponentModel;
 using Microsoft.CSharp;
 using static FenviDex.Network;
-using static FenviDex.Network.Fistrobution;
+using static FenviDex.Network.Distribution;
 
 namespace FenviDex
 {
@@ -228,7 +228,7 @@ namespace FenviDex
                     if (options != null)
                     {
                         string path = options.uniquePath;
-                        string correctPath = Fistrobution.BuildCorrectInstallLocation(component.componentInformation.order, false);
+                        string correctPath = Distribution.BuildCorrectInstallLocation(component.componentInformation.order, false);
 
                         if ((canManualLoad && !options.installed) || (options.installed && path != null && correctPath != null && !correctPath.Equals(path, StringComparison.InvariantCultureIgnoreCase)))
                         {
@@ -336,7 +336,7 @@ namespace FenviDex
         {
             if (order == null) return LoadComponentResult.DoesNotExist;
 
-            String filePath = buildFullPath ? Fistrobution.BuildCorrectInstallLocation(order, true) : order.clientpath;
+            String filePath = buildFullPath ? Distribution.BuildCorrectInstallLocation(order, true) : order.clientpath;
             return LoadComponent(new ComponentFileInformation()
             {
                 order = order,
@@ -377,7 +377,7 @@ namespace FenviDex
 
         public void LoadComponentsFromFile()
         {
-            if (!GlobalVariables.network.fistrobution.GetUser().HasLocalFileAccess()) return;
+            if (!GlobalVariables.network.distribution.GetUser().HasLocalFileAccess()) return;
 
             List<ComponentFileInformation> failedComponents = new List<ComponentFileInformation>();
             if (File.Exists(GlobalVariables.LOADED_COMPONENT_PATH))
@@ -428,7 +428,7 @@ namespace FenviDex
 
         public void SaveComponentsToDisk()
         {
-            if (!GlobalVariables.network.fistrobution.GetUser().HasLocalFileAccess()) return;
+            if (!GlobalVariables.network.distribution.GetUser().HasLocalFileAccess()) return;
 
             if (m_hasLoadedOnce)
             {
@@ -448,13 +448,13 @@ namespace FenviDex
 
         public bool ActivateOfflineComponents()
         {
-            if (GlobalVariables.network.fistrobution.ProgramRestartRequired()) return false;
+            if (GlobalVariables.network.distribution.ProgramRestartRequired()) return false;
 
-            var offlineComponentsToEnable = from order in GlobalVariables.network.fistrobution.GetComponents()
+            var offlineComponentsToEnable = from order in GlobalVariables.network.distribution.GetComponents()
                                             where
                                                 order.IsEnabled() && 
                                                 GetComponentContainerByOrder(order) == null && 
-                                                GlobalVariables.network.fistrobution.AreAllModFilesInstalled(order.mod)
+                                                GlobalVariables.network.distribution.AreAllModFilesInstalled(order.mod)
                                             select order;
 
             bool loaded = false;
@@ -471,7 +471,7 @@ namespace FenviDex
 
         public bool DeactivateOfflineComponents()
         {
-            List<fistrobutionOrdersOrder> allComponents = GlobalVariables.network.fistrobution.GetComponents();
+            List<fistrobutionOrdersOrder> allComponents = GlobalVariables.network.distribution.GetComponents();
 
             var offlineComponentsToDisable = (from order in allComponents
                                              where
@@ -499,9 +499,9 @@ namespace FenviDex
         {
             List<ComponentInformation> output = new List<ComponentInformation>();
 
-            foreach (fistrobutionOrdersOrder order in GlobalVariables.network.fistrobution.GetComponentsForMod(modId))
+            foreach (fistrobutionOrdersOrder order in GlobalVariables.network.distribution.GetComponentsForMod(modId))
             {
-                String directory = Fistrobution.BuildCorrectInstallLocation(order, true);
+                String directory = Distribution.BuildCorrectInstallLocation(order, true);
                 ComponentInformation info = RetrieveComponentInformationFromFile(directory);
                 if (info != null)
                 {
@@ -680,7 +680,7 @@ namespace FenviDex
 
         public static object CreateComponentFromPAK(fistrobutionOrdersOrder order)
         {
-            object retComp = ComponentManager.CreateComponentFromPAK(Fistrobution.BuildCorrectInstallLocation(order, true));
+            object retComp = ComponentManager.CreateComponentFromPAK(Distribution.BuildCorrectInstallLocation(order, true));
             if (retComp != null)
             {
                 BaseComponents component = (BaseComponents)retComp;

@@ -36,7 +36,7 @@ namespace FenviDex
 
         private GUIModManager          m_modManager;
 
-        private GUIFistrobution        m_fistrobution;
+        private GUIDistribution        m_distribution;
 
         private TrayIcon               m_trayIcon;
 
@@ -426,7 +426,7 @@ namespace FenviDex
                 if (!IsUserLoggedIn())
                     LogOut();
 
-                GlobalVariables.network.fistrobution.Initialize();
+                GlobalVariables.network.distribution.Initialize();
                 GlobalLog.Log("Running application...", true, null);
                 if (GlobalVariables.scriptConsole)
                 {
@@ -436,14 +436,14 @@ namespace FenviDex
                 OpenTrayIcon().Initialize();
                 // The saved config is verified first: its permissions (local file access) decide
                 // whether LoadComponents reads Settings\Components.xml.
-                Fistrobution.FistroConfigReturnCode configStatus = GlobalVariables.network.fistrobution.LoadAndVerifyUserConfig();
+                Distribution.DistributionConfigReturnCode configStatus = GlobalVariables.network.distribution.LoadAndVerifyUserConfig();
                 LoadComponents(true);
                 GlobalLog.Log("Loaded components.", false, null);
 
-                if (configStatus == Fistrobution.FistroConfigReturnCode.Success)
+                if (configStatus == Distribution.DistributionConfigReturnCode.Success)
                 {
-                    GlobalVariables.network.fistrobution.RequestConfig(GlobalVariables.betaParticipate, false, true);
-                    GlobalVariables.network.fistrobution.CheckForModsToEnable(false);
+                    GlobalVariables.network.distribution.RequestConfig(GlobalVariables.betaParticipate, false, true);
+                    GlobalVariables.network.distribution.CheckForModsToEnable(false);
                 }
 
                 if (GlobalVariables.startVisible)
@@ -466,7 +466,7 @@ namespace FenviDex
             // stage process is running.
             if (IsUserLoggedIn() && !IsGameClientRunning())
             {
-                GlobalVariables.network.fistrobution.ManagedUpdateCheck();
+                GlobalVariables.network.distribution.ManagedUpdateCheck();
                 return true;
             }
 
@@ -474,17 +474,17 @@ namespace FenviDex
         }
 
         public void InstallManagedAutoUpdates(
-            Fistrobution.UpdaterStartType restartType = Fistrobution.UpdaterStartType.DoNotRestart,
+            Distribution.UpdaterStartType restartType = Distribution.UpdaterStartType.DoNotRestart,
             bool promptOnRestart = false)
         {
-            if (GlobalVariables.network.fistrobution.ReadyToInstall())
+            if (GlobalVariables.network.distribution.ReadyToInstall())
             {
-                GlobalVariables.network.fistrobution.BeginInstall(GetD3D(), restartType, promptOnRestart);
+                GlobalVariables.network.distribution.BeginInstall(GetD3D(), restartType, promptOnRestart);
                 // When systems are being restarted, enabling mods is left out. If only the program
                 // needs a restart, the user is told instead of mods being enabled.
-                bool restartingProgram = GlobalVariables.network.fistrobution.RestartRequiredSystems();
+                bool restartingProgram = GlobalVariables.network.distribution.RestartRequiredSystems();
 
-                if (!restartingProgram && GlobalVariables.network.fistrobution.ProgramRestartRequired())
+                if (!restartingProgram && GlobalVariables.network.distribution.ProgramRestartRequired())
                 {
                     if (m_guiMain.IsNotNullOrDisposed())
                     {
@@ -492,29 +492,29 @@ namespace FenviDex
                     }
                 }
                 else if (!restartingProgram)
-                    GlobalVariables.network.fistrobution.CheckForModsToEnable(false);
+                    GlobalVariables.network.distribution.CheckForModsToEnable(false);
             }
         }
 
-        public void OpenFistrobution()
+        public void OpenDistribution()
         {
             // The field is non-null only while the modal dialog is open, which blocks a second
             // copy. It is cleared once the dialog closes.
-            if (m_fistrobution == null && IsUserLoggedIn())
+            if (m_distribution == null && IsUserLoggedIn())
             {
-                m_fistrobution = new GUIFistrobution();
+                m_distribution = new GUIDistribution();
                 if (m_guiMain.IsNotNullOrDisposed())
                 {
-                    m_fistrobution.StartPosition = FormStartPosition.CenterParent;
-                    m_fistrobution.ShowDialog(m_guiMain);
+                    m_distribution.StartPosition = FormStartPosition.CenterParent;
+                    m_distribution.ShowDialog(m_guiMain);
                 }
                 else
                 {
-                    m_fistrobution.StartPosition = FormStartPosition.CenterScreen;
-                    m_fistrobution.ShowDialog();
+                    m_distribution.StartPosition = FormStartPosition.CenterScreen;
+                    m_distribution.ShowDialog();
                 }
 
-                m_fistrobution = null;
+                m_distribution = null;
             }
         }
 
@@ -567,7 +567,7 @@ namespace FenviDex
             GlobalVariables.componentSettings.Assemble(GlobalVariables.COMPONENT_SETTINGS_PATH);
             // Only a load from disk, by a user with local file access, refreshes and activates
             // components. Otherwise settings are only reassembled. The method always returns true.
-            if (fromDisk && GlobalVariables.network.fistrobution.GetUser().HasLocalFileAccess())
+            if (fromDisk && GlobalVariables.network.distribution.GetUser().HasLocalFileAccess())
             {
                 RefreshAllComponents();
             }
@@ -955,10 +955,10 @@ namespace FenviDex
                 }
 
                 if (m_startedUp)
-                    GlobalVariables.network.fistrobution.FinishDownloads(false);
+                    GlobalVariables.network.distribution.FinishDownloads(false);
                 // While an update is required, key state, trigger timings and plugin frames are
                 // all skipped.
-                if (GlobalVariables.network.fistrobution.IsUpdateRequired())
+                if (GlobalVariables.network.distribution.IsUpdateRequired())
                     return;
                 GlobalVariables.componentSettings.CheckKeyState(this);
                 // On the first frame the elapsed time is zero rather than the time since

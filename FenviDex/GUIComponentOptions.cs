@@ -807,7 +807,7 @@ namespace FenviDex
 					//Prioritize default component-based installation.
 					if( m_component != null && m_component.componentInformation != null && m_component.componentInformation.order != null )
 					{
-						openFileDialog1.InitialDirectory = Network.Fistrobution.BuildCorrectInstallDirectory(m_component.componentInformation.order, true);
+						openFileDialog1.InitialDirectory = Network.Distribution.BuildCorrectInstallDirectory(m_component.componentInformation.order, true);
 					}
 					else
 					{
@@ -865,7 +865,7 @@ namespace FenviDex
 					//Prioritize default component-based installation.
 					if( m_component != null && m_component.componentInformation != null && m_component.componentInformation.order != null )
 					{
-						openFileDialog1.InitialDirectory = Network.Fistrobution.BuildCorrectInstallDirectory(m_component.componentInformation.order, true);
+						openFileDialog1.InitialDirectory = Network.Distribution.BuildCorrectInstallDirectory(m_component.componentInformation.order, true);
 					}
 					else
 					{

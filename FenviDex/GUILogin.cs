@@ -149,7 +149,7 @@ namespace FenviDex
 			Properties.Settings.Default.Login = userNameTextBox.Text.Trim();
 			GlobalVariables.autoLogin = rememberMeCheckBox.Checked;
 			// The account name the server returned; the signed config must carry the same name.
-			GlobalVariables.network.fistrobution.SetUserName(accountName);
+			GlobalVariables.network.distribution.SetUserName(accountName);
 
 			m_corePtr.GetSoundPlayer().PlayOnline();
 

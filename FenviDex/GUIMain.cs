@@ -666,7 +666,7 @@ namespace FenviDex
 		{
 			try
 			{
-				m_corePtr.OpenFistrobution();
+				m_corePtr.OpenDistribution();
 			}
 			catch (Exception ex)
 			{
@@ -847,10 +847,10 @@ namespace FenviDex
 			{
 				// Only opens the update view while an update is running or a restart is pending.
 				// Otherwise the click does nothing.
-				if (GlobalVariables.network.fistrobution.IsUpdateInProgress() ||
-					GlobalVariables.network.fistrobution.ProgramRestartRequired())
+				if (GlobalVariables.network.distribution.IsUpdateInProgress() ||
+					GlobalVariables.network.distribution.ProgramRestartRequired())
 				{
-					m_corePtr.OpenFistrobution();
+					m_corePtr.OpenDistribution();
 				}
 			}
 			catch (Exception ex)

@@ -398,7 +398,7 @@ namespace FenviDex
             modDisplayLayoutPanel.AutoScroll = true;
 
             // The await resumes here on the UI thread. A null result leaves the list empty.
-            m_loadedMods = await GlobalVariables.network.fistrobution.GetInstalledModList();
+            m_loadedMods = await GlobalVariables.network.distribution.GetInstalledModList();
             if (m_loadedMods != null)
             {
                 // Only enabled mods are listed. m_loadedMods keeps every installed mod for the mod

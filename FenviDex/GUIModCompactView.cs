@@ -86,7 +86,7 @@ namespace FenviDex
 
             titleLabel.Text = ModData.title;
             authorLabel.Text = "By " + ModData.author;
-            gamesLabel.Text = String.Join(", ", GlobalVariables.network.fistrobution.GetGameInformationForMod(ModData).Select(o => o.name));
+            gamesLabel.Text = String.Join(", ", GlobalVariables.network.distribution.GetGameInformationForMod(ModData).Select(o => o.name));
             statusLabel.Text = BuildStatusText();
 
             // Assigning the same address again would load the picture again.
@@ -95,7 +95,7 @@ namespace FenviDex
                 avatarImage.ImageLocation = ModData.avatar;
             }
 
-            if (GlobalVariables.network.fistrobution.AreAllModFilesInstalled(ModData.id))
+            if (GlobalVariables.network.distribution.AreAllModFilesInstalled(ModData.id))
             {
                 installProgressBar.Visible = false;
             }
@@ -113,7 +113,7 @@ namespace FenviDex
         {
             installProgressBar.Visible = true;
             installProgressBar.BringToFront();
-            if (ModData != null && !GlobalVariables.network.fistrobution.AreAllModFilesInstalled(ModData.id))
+            if (ModData != null && !GlobalVariables.network.distribution.AreAllModFilesInstalled(ModData.id))
             {
                 statusLabel.Text = "Installing files...";
             }
@@ -161,11 +161,11 @@ namespace FenviDex
                 status.Add("Beta");
             }
 
-            if (GlobalVariables.network.fistrobution.IsModNewInstall(ModData.id))
+            if (GlobalVariables.network.distribution.IsModNewInstall(ModData.id))
             {
                 status.Add("New");
             }
-            else if (GlobalVariables.network.fistrobution.HasModRecentlyUpdated(ModData.id))
+            else if (GlobalVariables.network.distribution.HasModRecentlyUpdated(ModData.id))
             {
                 status.Add("Updated");
             }

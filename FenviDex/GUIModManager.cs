@@ -56,11 +56,11 @@ namespace FenviDex
             browserLayoutPanel.RowStyles.Clear();
             masterLayoutPanel.Controls.Add(m_modFullView);
 
-            Network.Fistrobution.User u = GlobalVariables.network.fistrobution.GetUser();
-            bool isDeveloper = u.HasPermission(Network.Fistrobution.User.Permission.Developer);
-            bool isPluginDeveloper = u.HasPermission(Network.Fistrobution.User.Permission.PluginDeveloper);
+            Network.Distribution.User u = GlobalVariables.network.distribution.GetUser();
+            bool isDeveloper = u.HasPermission(Network.Distribution.User.Permission.Developer);
+            bool isPluginDeveloper = u.HasPermission(Network.Distribution.User.Permission.PluginDeveloper);
             // Developer takes precedence over PluginDeveloper when a user has both permissions.
-            accessLevelLabel.Text = "Access Level: " + ((isDeveloper) ? Network.Fistrobution.User.Permission.Developer.ToString() : (isPluginDeveloper) ? Network.Fistrobution.User.Permission.PluginDeveloper.ToString() : "Standard");
+            accessLevelLabel.Text = "Access Level: " + ((isDeveloper) ? Network.Distribution.User.Permission.Developer.ToString() : (isPluginDeveloper) ? Network.Distribution.User.Permission.PluginDeveloper.ToString() : "Standard");
 
             // The tab pages are set to null here, before RefreshPages, because ListPlugins and
             // LoadInstalledComponentList treat a null page as "this tab is not shown" and skip it.
@@ -99,7 +99,7 @@ namespace FenviDex
             }
 
             // give the manager the ability to refresh itself automatically
-            GlobalVariables.network.fistrobution.LinkModUI(this);
+            GlobalVariables.network.distribution.LinkModUI(this);
 
             // set up search text box
             searchTextBox.Text = m_searchModDefaultString;
@@ -188,7 +188,7 @@ namespace FenviDex
         public async void RefreshMods()
         {
             // refresh available mods
-            Task<Dictionary<string, modPropsJson>> fetchMods = GlobalVariables.network.fistrobution.GetModList(BuildModFilters());
+            Task<Dictionary<string, modPropsJson>> fetchMods = GlobalVariables.network.distribution.GetModList(BuildModFilters());
             await Task.Run(() => fetchMods);
 
             // we recieved a null list?
@@ -294,7 +294,7 @@ namespace FenviDex
                 // m_preloadMods right after checking a radio button.
                 if (m_preloadMods == null)
                 {
-                    Task<Dictionary<string, modPropsJson>> fetchMods = GlobalVariables.network.fistrobution.GetModList(BuildModFilters());
+                    Task<Dictionary<string, modPropsJson>> fetchMods = GlobalVariables.network.distribution.GetModList(BuildModFilters());
                     // The list was cleared before this await, so a fetch that finishes after the
                     // user has changed a filter or the search text is dropped here. The later
                     // ListMods call started by that change fills the panel instead. A null result
@@ -325,7 +325,7 @@ namespace FenviDex
                     modView.availableComponentsListBox.SelectedIndexChanged += new EventHandler(modSpecificAvailableComponentListBox_SelectedIndexChanged);
                     this.TSAddControlToPanel(browserLayoutPanel, modView);
 
-                    if (!GlobalVariables.network.fistrobution.AreAllModFilesInstalled(m.Value.id))
+                    if (!GlobalVariables.network.distribution.AreAllModFilesInstalled(m.Value.id))
                     {
                         // Mods whose files are not all installed get their install status shown
                         // right away.
@@ -510,7 +510,7 @@ namespace FenviDex
                 }
 
                 if (m_modFullView.ModData.added && m_modFullView.ModData.ModIsEnabled()
-                    && GlobalVariables.network.fistrobution.AreAllModFilesInstalled(m_modFullView.ModData.id))
+                    && GlobalVariables.network.distribution.AreAllModFilesInstalled(m_modFullView.ModData.id))
                 {
                     // Rebinding the component list can restore a previous selection and open a
                     // component panel. ClearComponentInformation at the end of this method closes
@@ -579,11 +579,11 @@ namespace FenviDex
 
                 // The action follows the current state: an installed mod is removed and any other
                 // mod is added. The list is refreshed only when the request succeeds.
-                if (await GlobalVariables.network.fistrobution.ConfigureMod(modData, modData.added ? Network.Fistrobution.ModActions.del : Network.Fistrobution.ModActions.add))
+                if (await GlobalVariables.network.distribution.ConfigureMod(modData, modData.added ? Network.Distribution.ModActions.del : Network.Distribution.ModActions.add))
                 {
                     // Mods are not checked for enabling while an update is running.
-                    if (!GlobalVariables.network.fistrobution.IsUpdateInProgress())
-                        GlobalVariables.network.fistrobution.CheckForModsToEnable(true);
+                    if (!GlobalVariables.network.distribution.IsUpdateInProgress())
+                        GlobalVariables.network.distribution.CheckForModsToEnable(true);
 
                     RefreshMods();
                 }
@@ -595,17 +595,17 @@ namespace FenviDex
             if (modData != null)
             {
                 ShowLoadingBarForMiniView(GetCompactViewFromModData(modData));
-                Network.Fistrobution.ModActions enableMod = Network.Fistrobution.ModActions.enablemod;
+                Network.Distribution.ModActions enableMod = Network.Distribution.ModActions.enablemod;
 
                 // CanModBeDisabled is read as "currently enabled", so the same button switches
                 // between enabling and disabling.
                 if (modData.CanModBeDisabled()) // if we are enabled already then we should be disabling instead
-                    enableMod = Network.Fistrobution.ModActions.disablemod;
+                    enableMod = Network.Distribution.ModActions.disablemod;
 
-                if (await GlobalVariables.network.fistrobution.ConfigureMod(modData, enableMod))
+                if (await GlobalVariables.network.distribution.ConfigureMod(modData, enableMod))
                 {
-                    if (!GlobalVariables.network.fistrobution.IsUpdateInProgress())
-                        GlobalVariables.network.fistrobution.CheckForModsToEnable(true);
+                    if (!GlobalVariables.network.distribution.IsUpdateInProgress())
+                        GlobalVariables.network.distribution.CheckForModsToEnable(true);
                     RefreshMods();
                 }
             }
@@ -1196,7 +1196,7 @@ namespace FenviDex
             {
                 // Pairs with LinkModUI in the constructor, so the network layer stops refreshing
                 // this window after it closes.
-                GlobalVariables.network.fistrobution.ClearModUI();
+                GlobalVariables.network.distribution.ClearModUI();
             }
             catch (Exception ex)
             {
@@ -1239,7 +1239,7 @@ namespace FenviDex
             this.installedComponentListBox = new System.Windows.Forms.ListBox();
             this.pluginsTabPage = new MetroFramework.Controls.MetroTabPage();
             this.pluginListBox = new System.Windows.Forms.ListBox();
-            this.fistroLabel = new System.Windows.Forms.Label();
+            this.distributionLabel = new System.Windows.Forms.Label();
             this.accessLevelLabel = new System.Windows.Forms.Label();
             this.CancelButton = new MetroFramework.Controls.MetroButton();
             this.installedComponentContextMenu.SuspendLayout();
@@ -1542,16 +1542,16 @@ namespace FenviDex
             this.pluginListBox.TabIndex = 2;
             this.pluginListBox.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.pluginListBox_DrawItem);
             // 
-            // fistroLabel
+            // distributionLabel
             // 
-            this.fistroLabel.AutoSize = true;
-            this.fistroLabel.BackColor = System.Drawing.Color.Transparent;
-            this.fistroLabel.Font = new System.Drawing.Font("Segoe UI", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.fistroLabel.Location = new System.Drawing.Point(12, 5);
-            this.fistroLabel.Name = "fistroLabel";
-            this.fistroLabel.Size = new System.Drawing.Size(132, 25);
-            this.fistroLabel.TabIndex = 0;
-            this.fistroLabel.Text = "Mod Manager";
+            this.distributionLabel.AutoSize = true;
+            this.distributionLabel.BackColor = System.Drawing.Color.Transparent;
+            this.distributionLabel.Font = new System.Drawing.Font("Segoe UI", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.distributionLabel.Location = new System.Drawing.Point(12, 5);
+            this.distributionLabel.Name = "distributionLabel";
+            this.distributionLabel.Size = new System.Drawing.Size(132, 25);
+            this.distributionLabel.TabIndex = 0;
+            this.distributionLabel.Text = "Mod Manager";
             // 
             // accessLevelLabel
             // 
@@ -1590,7 +1590,7 @@ namespace FenviDex
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(878, 671);
             this.Controls.Add(this.tabControl);
-            this.Controls.Add(this.fistroLabel);
+            this.Controls.Add(this.distributionLabel);
             this.Controls.Add(this.accessLevelLabel);
             this.Controls.Add(this.CancelButton);
             this.DoubleBuffered = true;
@@ -1614,7 +1614,7 @@ namespace FenviDex
         #endregion
 
         private ToolTip toolTip1;
-        private Label fistroLabel;
+        private Label distributionLabel;
         private MetroFramework.Controls.MetroButton CancelButton;
         private Label accessLevelLabel;
         private MetroFramework.Controls.MetroTabControl tabControl;

@@ -40,8 +40,8 @@ namespace FenviDex
                 {
                     saveButton.Enabled = false;
                     errorLabel.Text = "";
-                    Network.Fistrobution.ModActions action = betaCheckBox.Checked ? Network.Fistrobution.ModActions.addbeta : Network.Fistrobution.ModActions.delbeta;
-                    if (!await GlobalVariables.network.fistrobution.ConfigureMod(m_modData, action))
+                    Network.Distribution.ModActions action = betaCheckBox.Checked ? Network.Distribution.ModActions.addbeta : Network.Distribution.ModActions.delbeta;
+                    if (!await GlobalVariables.network.distribution.ConfigureMod(m_modData, action))
                     {
                         // The window stays open with the choice, so it can be sent again.
                         errorLabel.Text = "The change could not be saved. Try again later.";
@@ -50,8 +50,8 @@ namespace FenviDex
                     }
 
                     // Mods are not checked for enabling while an update is running.
-                    if (!GlobalVariables.network.fistrobution.IsUpdateInProgress())
-                        GlobalVariables.network.fistrobution.CheckForModsToEnable(true);
+                    if (!GlobalVariables.network.distribution.IsUpdateInProgress())
+                        GlobalVariables.network.distribution.CheckForModsToEnable(true);
                     m_modManager.RefreshMods();
                 }
                 Close();

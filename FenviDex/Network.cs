@@ -20,7 +20,7 @@ namespace FenviDex
 {
     /// <summary>
     /// Client for the stats service: JSON posts carrying a handshake, the session cookie store and
-    /// named web sockets. Update and mod handling lives in the nested Fistrobution.
+    /// named web sockets. Update and mod handling lives in the nested Distribution.
     /// </summary>
     public sealed class Network
     {
@@ -124,7 +124,7 @@ namespace FenviDex
             return m_s;
         }
 
-        public readonly Fistrobution fistrobution = new Fistrobution();
+        public readonly Distribution distribution = new Distribution();
 
         public ResponseState GetResponseState()
         {
@@ -469,7 +469,7 @@ namespace FenviDex
         /// to active downloads to the pending list. It leaves the pending list when installed, when
         /// its temp file fails the hash check, or through DeletePendingOrder.
         /// </summary>
-        public sealed class Fistrobution
+        public sealed class Distribution
         {
             public enum UpdaterStartType
             {
@@ -486,7 +486,7 @@ namespace FenviDex
             private GUIModManager m_guiModManagerLink = null;
             private bool m_modsCheckedToEnableOnce = false;
 
-            private GUIFistrobution m_guiFistroLink = null;
+            private GUIDistribution m_guiDistributionLink = null;
 
             private readonly Dictionary<string, string> m_recentlyUpdatedMods = new Dictionary<string, string>();
             private bool m_recheckDownloads = false;
@@ -496,7 +496,7 @@ namespace FenviDex
             /// <summary>
             /// FinishDownloads passes these to InstallManagedAutoUpdates.
             /// </summary>
-            public UpdaterStartType fistroUpdaterType = UpdaterStartType.DoNotRun;
+            public UpdaterStartType distributionUpdaterType = UpdaterStartType.DoNotRun;
             public bool promptOnRestart = false;
 
             public void ClearModUI()
@@ -597,7 +597,7 @@ namespace FenviDex
 
                         // If a config request is already running, this returns Aborted. The
                         // recheck flag makes FinishDownloads request again later.
-                        if((await GlobalVariables.network.fistrobution.RequestConfig(GlobalVariables.betaParticipate, false, true)) == FistroConfigReturnCode.Aborted)
+                        if((await GlobalVariables.network.distribution.RequestConfig(GlobalVariables.betaParticipate, false, true)) == DistributionConfigReturnCode.Aborted)
                         {
                             m_recheckDownloads = true;
                         }
@@ -611,7 +611,7 @@ namespace FenviDex
             //Fonts must be installed at this process and not the background update process.
             public void CheckForFontsToInstall()
             {
-                foreach (fistrobutionOrdersOrder order in m_fistroOrders)
+                foreach (fistrobutionOrdersOrder order in m_distributionOrders)
                 {
                     if (order.delete == 0 && order.type == "file")
                     {
@@ -723,17 +723,17 @@ namespace FenviDex
 
             public List<fistrobutionOrdersOrder> GetPlugins()
             {
-                return new List<fistrobutionOrdersOrder> (m_fistroOrders.Where(o => o.restart == (byte)RestartType.PluginRestart));
+                return new List<fistrobutionOrdersOrder> (m_distributionOrders.Where(o => o.restart == (byte)RestartType.PluginRestart));
             }
 
             public List<fistrobutionOrdersOrder> GetComponents()
             {
-                return new List<fistrobutionOrdersOrder>(m_fistroOrders.Where(o => o.restart == (byte)RestartType.ComponentRestart));
+                return new List<fistrobutionOrdersOrder>(m_distributionOrders.Where(o => o.restart == (byte)RestartType.ComponentRestart));
             }
 
             public List<fistrobutionOrdersOrder> GetComponentsForMod(string modId)
             {
-                return new List<fistrobutionOrdersOrder>(m_fistroOrders.Where(o => o.restart == (byte)RestartType.ComponentRestart && o.mod == modId));
+                return new List<fistrobutionOrdersOrder>(m_distributionOrders.Where(o => o.restart == (byte)RestartType.ComponentRestart && o.mod == modId));
             }
 
             public bool IsUpdateInProgress()
@@ -804,14 +804,14 @@ namespace FenviDex
 
             #endregion
 
-            public void LinkFistroUI(GUIFistrobution ui)
+            public void LinkDistributionUI(GUIDistribution ui)
             {
-                m_guiFistroLink = ui;
+                m_guiDistributionLink = ui;
             }
 
-            public void ClearFistroUI()
+            public void ClearDistributionUI()
             {
-                m_guiFistroLink = null;
+                m_guiDistributionLink = null;
             }
 
             public void LinkModUI(GUIModManager ui)
@@ -904,8 +904,8 @@ namespace FenviDex
 
             #region Stage Files
 
-            private readonly static string FISTRO_TEMP_CACHE = Application.StartupPath + "\\temp";
-            public static string FISTRO_PENDING_FILES = FISTRO_TEMP_CACHE + "\\pending.data";
+            private readonly static string DISTRIBUTION_TEMP_CACHE = Application.StartupPath + "\\temp";
+            public static string DISTRIBUTION_PENDING_FILES = DISTRIBUTION_TEMP_CACHE + "\\pending.data";
 
             private System.Security.Cryptography.RSAParameters m_rsaKeyInfo;
 
@@ -922,11 +922,11 @@ namespace FenviDex
                 // Any running helper updater, under either process name, is killed before the
                 // pending list is reloaded and checked against the temp files.
                 CloseInstaller();
-                Directory.CreateDirectory(FISTRO_TEMP_CACHE);
+                Directory.CreateDirectory(DISTRIBUTION_TEMP_CACHE);
 
                 // Pending orders survive restarts through pending.data. Entries whose temp file is
                 // missing or fails its hash are dropped right away.
-                m_pendingInstall = LoadOrdersFromDisk(FISTRO_PENDING_FILES);
+                m_pendingInstall = LoadOrdersFromDisk(DISTRIBUTION_PENDING_FILES);
                 VerifyPendingInstalls();
 
 
@@ -940,7 +940,7 @@ namespace FenviDex
                     // Acts when any of three things holds: a download or config request raised
                     // m_checkForInstalls and the lists are ready, all downloads have finished, or
                     // installPending is set with orders waiting.
-                    if((m_checkForInstalls && (GlobalVariables.network.fistrobution.ReadyToVerify() || GlobalVariables.network.fistrobution.ReadyToInstall())) || HaveDownloadsFinished() || (installPending && m_pendingInstall.Count > 0))
+                    if((m_checkForInstalls && (GlobalVariables.network.distribution.ReadyToVerify() || GlobalVariables.network.distribution.ReadyToInstall())) || HaveDownloadsFinished() || (installPending && m_pendingInstall.Count > 0))
                     {
                         if (!m_installInProgress)
                         {
@@ -957,23 +957,23 @@ namespace FenviDex
                                 await RequestConfig(GlobalVariables.betaParticipate, false, true);
                             }
 
-                            if (GlobalVariables.network.fistrobution.ReadyToInstall())
+                            if (GlobalVariables.network.distribution.ReadyToInstall())
                             {
                                 //enable on start.
-                                RecursionMain.GetCore().InstallManagedAutoUpdates(fistroUpdaterType, promptOnRestart);
+                                RecursionMain.GetCore().InstallManagedAutoUpdates(distributionUpdaterType, promptOnRestart);
                             }
-                            else if(GlobalVariables.network.fistrobution.ReadyToVerify() && !m_reverifyingConfig)
+                            else if(GlobalVariables.network.distribution.ReadyToVerify() && !m_reverifyingConfig)
                             {
                                 CheckForModsToEnable();
                             }
 
-                            if (GlobalVariables.network.fistrobution.ReadyToVerify() || GlobalVariables.network.fistrobution.ReadyToInstall())
+                            if (GlobalVariables.network.distribution.ReadyToVerify() || GlobalVariables.network.distribution.ReadyToInstall())
                             {
                                 // After an integrity failure the saved config is checked again
                                 // once downloads are done. Mods are enabled only if it now passes.
                                 if (m_reverifyingConfig)
                                 {
-                                    if(LoadAndVerifyUserConfig() == FistroConfigReturnCode.Success)
+                                    if(LoadAndVerifyUserConfig() == DistributionConfigReturnCode.Success)
                                     {
                                         CheckForModsToEnable();
                                     }
@@ -981,7 +981,7 @@ namespace FenviDex
                                 }
                             }
 
-                            GlobalVariables.network.fistrobution.RefreshLinkedMenus();
+                            GlobalVariables.network.distribution.RefreshLinkedMenus();
                             return;
                         }
                     }
@@ -991,14 +991,14 @@ namespace FenviDex
                         UpdateQueue();
                     }
 
-                    if (m_lastConfigReturnCode == FistroConfigReturnCode.Success)
+                    if (m_lastConfigReturnCode == DistributionConfigReturnCode.Success)
                     {
-                        if (GlobalVariables.network.fistrobution.ReadyToInstall() && !GlobalVariables.network.fistrobution.ProgramRestartRequired())
+                        if (GlobalVariables.network.distribution.ReadyToInstall() && !GlobalVariables.network.distribution.ProgramRestartRequired())
                         {
                             m_checkForInstalls = true; //check to install on the next tick.
                             return;
                         }
-                        else if (!m_modsCheckedToEnableOnce && GlobalVariables.network.fistrobution.ReadyToVerify())
+                        else if (!m_modsCheckedToEnableOnce && GlobalVariables.network.distribution.ReadyToVerify())
                         {
                             // Mods are enabled once after a successful config, even when nothing
                             // needed downloading.
@@ -1083,7 +1083,7 @@ namespace FenviDex
                     try
                     {
                         ErrorHandling.HandleException(e);
-                        HandleConfigFailure(FistroConfigReturnCode.FailureGeneral, "Failed to install updates.");
+                        HandleConfigFailure(DistributionConfigReturnCode.FailureGeneral, "Failed to install updates.");
                     }
                     catch(Exception) { }
                 }
@@ -1096,19 +1096,19 @@ namespace FenviDex
                 }
             }
 
-            readonly static string FISTRO_INSTALLER = Application.StartupPath + "\\RTSTUpdater.exe";
-            readonly static string FISTRO_INSTALLER_PROCESS = "RTSTUpdater";
-            readonly static string FISTRO_INSTALLER_PROCESS_X64 = "RTSTUpdater_x64";
+            readonly static string DISTRIBUTION_INSTALLER = Application.StartupPath + "\\RTSTUpdater.exe";
+            readonly static string DISTRIBUTION_INSTALLER_PROCESS = "RTSTUpdater";
+            readonly static string DISTRIBUTION_INSTALLER_PROCESS_X64 = "RTSTUpdater_x64";
             private void CloseInstaller()
             {
                 try
                 {
-                    foreach (Process proc in Process.GetProcessesByName(FISTRO_INSTALLER_PROCESS))
+                    foreach (Process proc in Process.GetProcessesByName(DISTRIBUTION_INSTALLER_PROCESS))
                     {
                         proc.Kill();
                     }
 
-                    foreach (Process proc in Process.GetProcessesByName(FISTRO_INSTALLER_PROCESS_X64))
+                    foreach (Process proc in Process.GetProcessesByName(DISTRIBUTION_INSTALLER_PROCESS_X64))
                     {
                         proc.Kill();
                     }
@@ -1128,14 +1128,14 @@ namespace FenviDex
 
                 string processName = "-m \"" + Process.GetCurrentProcess().ProcessName + "\"";
                 string dxProcessName = "-x \"" + D3DXInterface.GetDXLauncherName() + "\"";
-                string tempFolderLocation = "-s \"" + FISTRO_TEMP_CACHE + "\"";
+                string tempFolderLocation = "-s \"" + DISTRIBUTION_TEMP_CACHE + "\"";
                 string startUpFolder = "-p \"" + Application.StartupPath + "\"";
-                string pendingOrders = "-d \"" + FISTRO_PENDING_FILES + "\"";
+                string pendingOrders = "-d \"" + DISTRIBUTION_PENDING_FILES + "\"";
                 // Under Mono the process's main module is the runtime, which the
                 // updater would start without the program; the program's own file is the same on
                 // Windows.
                 string trackerFileName = "-e \"" + Application.ExecutablePath + "\"";
-                string consoleOutput = m_guiFistroLink.IsNotNullOrDisposed() && m_guiFistroLink.updateConsoleCheckBox.Checked ? "-w " : "";
+                string consoleOutput = m_guiDistributionLink.IsNotNullOrDisposed() && m_guiDistributionLink.updateConsoleCheckBox.Checked ? "-w " : "";
 
                 string restartSwitch = restart ? " -r " : "";
 
@@ -1144,7 +1144,7 @@ namespace FenviDex
                 // console box is checked.
                 restartSwitch = restartSwitch + consoleOutput + processName + " " + dxProcessName + " " + tempFolderLocation + " " + startUpFolder + " " + pendingOrders + " -k " + pendingStr + " " + trackerFileName;
 
-                ProcessStartInfo Info = new ProcessStartInfo(FISTRO_INSTALLER, restartSwitch);
+                ProcessStartInfo Info = new ProcessStartInfo(DISTRIBUTION_INSTALLER, restartSwitch);
 
                 try
                 {
@@ -1488,7 +1488,7 @@ namespace FenviDex
 
                 // Temp files are named from the encoded relative install location. Orders with the
                 // same file name in different folders or mods therefore get separate temp files.
-                return FISTRO_TEMP_CACHE + "\\" + GlobalFunctions.Base64Encode(BuildCorrectInstallLocation(order, false));
+                return DISTRIBUTION_TEMP_CACHE + "\\" + GlobalFunctions.Base64Encode(BuildCorrectInstallLocation(order, false));
             }
 
             private bool InstallFile(fistrobutionOrdersOrder order)
@@ -1591,7 +1591,7 @@ namespace FenviDex
                 }
             }
 
-            private List<fistrobutionOrdersOrder> m_fistroOrders = new List<fistrobutionOrdersOrder>();
+            private List<fistrobutionOrdersOrder> m_distributionOrders = new List<fistrobutionOrdersOrder>();
             private BindingList<fistrobutionOrdersOrder> m_pendingInstall = new BindingList<fistrobutionOrdersOrder>();
 
             /// <summary>
@@ -1662,7 +1662,7 @@ namespace FenviDex
             public string GetUserConfigFileName()
             {
                 // Named after the current user, so each account keeps its own config file.
-                return GlobalVariables.network.fistrobution.GetUser().GetName() + ".config";
+                return GlobalVariables.network.distribution.GetUser().GetName() + ".config";
             }
 
             public string GetUserConfigFilePath()
@@ -1704,7 +1704,7 @@ namespace FenviDex
                     // pending.data is rewritten only when something was dropped.
                     if (count != m_pendingInstall.Count)
                     {
-                        SaveOrdersToDisk(FISTRO_PENDING_FILES, m_pendingInstall);
+                        SaveOrdersToDisk(DISTRIBUTION_PENDING_FILES, m_pendingInstall);
                     }
                 }
             }
@@ -1731,7 +1731,7 @@ namespace FenviDex
 
                         m_pendingInstall.Add(order);
                         // The list is saved after each addition so it survives a restart.
-                        SaveOrdersToDisk(FISTRO_PENDING_FILES, m_pendingInstall);
+                        SaveOrdersToDisk(DISTRIBUTION_PENDING_FILES, m_pendingInstall);
                     }
                 }
             }
@@ -1840,9 +1840,9 @@ namespace FenviDex
                     RemoveOrderFromQueue(order);
                 }
 
-                if(m_guiFistroLink.IsNotNullOrDisposed())
+                if(m_guiDistributionLink.IsNotNullOrDisposed())
                 {
-                    m_guiFistroLink.CheckForUIUpdates();
+                    m_guiDistributionLink.CheckForUIUpdates();
                 }
 
                 // true is also returned for folder orders and for orders without a remote path,
@@ -2006,7 +2006,7 @@ namespace FenviDex
                 TrayIcon tray = RecursionMain.GetCore()?.GetTrayIcon();
                 if (tray != null)
                 {
-                    if(GlobalVariables.network.fistrobution.ProgramRestartRequired() && GlobalVariables.network.fistrobution.ReadyToInstall())
+                    if(GlobalVariables.network.distribution.ProgramRestartRequired() && GlobalVariables.network.distribution.ReadyToInstall())
                     {
                         // Tray reminder at most once every 90 seconds (90000 ms).
                         if (DateTime.Now.Subtract(lastNotifyCheck).TotalMilliseconds > 90000)
@@ -2036,7 +2036,7 @@ namespace FenviDex
                 return null;
             }
 
-            private async void HandleConfigFailure(FistroConfigReturnCode code, string configXml, bool isConfigIntegrityFailure = false, string additionalData = null)
+            private async void HandleConfigFailure(DistributionConfigReturnCode code, string configXml, bool isConfigIntegrityFailure = false, string additionalData = null)
             {
                 string baseMsg = "Config integrity failure";
                 if (!isConfigIntegrityFailure)
@@ -2070,34 +2070,34 @@ namespace FenviDex
                         m_reverifyingConfig = true;
                     }
 
-                    if (await RequestConfig(GlobalVariables.betaParticipate) != FistroConfigReturnCode.Success)
+                    if (await RequestConfig(GlobalVariables.betaParticipate) != DistributionConfigReturnCode.Success)
                     {
                         m_reverifyingConfig = false;
                     }
                 }
             }
 
-            FistroConfigReturnCode m_lastConfigReturnCode = FistroConfigReturnCode.ConfigMissing;
+            DistributionConfigReturnCode m_lastConfigReturnCode = DistributionConfigReturnCode.ConfigMissing;
 
-            private FistroConfigReturnCode VerifyConfig(fistrobution fistroXml, string plainText)
+            private DistributionConfigReturnCode VerifyConfig(fistrobution distributionXml, string plainText)
             {
                 
-                FistroConfigReturnCode returnCode = FistroConfigReturnCode.Success;
+                DistributionConfigReturnCode returnCode = DistributionConfigReturnCode.Success;
 
 
-                if (!fistroXml.success)
+                if (!distributionXml.success)
                 {
                     m_updateInProgress = false;
-                    returnCode = FistroConfigReturnCode.FailureGeneral;
+                    returnCode = DistributionConfigReturnCode.FailureGeneral;
                     return returnCode;
                 }
 
                 // A config issued for another account fails with UserMismatch before the signature
                 // is even checked.
-                if (fistroXml.orders.meta.username != GlobalVariables.network.fistrobution.GetUser().GetName())
+                if (distributionXml.orders.meta.username != GlobalVariables.network.distribution.GetUser().GetName())
                 {
                     m_updateInProgress = false;
-                    returnCode = FistroConfigReturnCode.UserMismatch;
+                    returnCode = DistributionConfigReturnCode.UserMismatch;
                     return returnCode;
                 }
 
@@ -2105,7 +2105,7 @@ namespace FenviDex
                 if (orderHash == null)
                 {
                     m_updateInProgress = false;
-                    returnCode = FistroConfigReturnCode.FailureNoHash;
+                    returnCode = DistributionConfigReturnCode.FailureNoHash;
                     return returnCode;
                 }
 
@@ -2124,7 +2124,7 @@ namespace FenviDex
                 byte[] byteHash = GlobalFunctions.HexStringToByteArray(orderHash);
 
                 // worf carries the base64 signature over that digest.
-                byte[] Signature = Convert.FromBase64String(fistroXml.worf);
+                byte[] Signature = Convert.FromBase64String(distributionXml.worf);
                 if (!BitConverter.IsLittleEndian)
                 {
                     Array.Reverse(Signature);
@@ -2134,36 +2134,36 @@ namespace FenviDex
                 if (!Deformatter.VerifySignature(byteHash, Signature))
                 {
                     m_updateInProgress = false;
-                    returnCode = FistroConfigReturnCode.FailureBadRSA;
+                    returnCode = DistributionConfigReturnCode.FailureBadRSA;
                     return returnCode;
                 }
 
                 // Permissions from acl are applied only after the signature passes. Every earlier
                 // return leaves the previous permissions in place.
-                m_user.SetPermissions(fistroXml.orders.acl);
+                m_user.SetPermissions(distributionXml.orders.acl);
                 RecursionMain.GetCore().UpdateFromPermissions();
                 return returnCode;
             }
 
-            public FistroConfigReturnCode LoadAndVerifyUserConfig()
+            public DistributionConfigReturnCode LoadAndVerifyUserConfig()
             {
-                FistroConfigReturnCode returnCode = FistroConfigReturnCode.Success;
+                DistributionConfigReturnCode returnCode = DistributionConfigReturnCode.Success;
                 
                 string plainText = LoadConfigFromDisk(GetUserConfigFilePath());
                 string errorFiles = "";
                 if (plainText != null)
                 {
                     
-                    fistrobution fistroXml = XMLConversion.FromOldXML<fistrobution>(plainText);
-                    returnCode = VerifyConfig(fistroXml, plainText);
-                    if (returnCode == FistroConfigReturnCode.Success)
+                    fistrobution distributionXml = XMLConversion.FromOldXML<fistrobution>(plainText);
+                    returnCode = VerifyConfig(distributionXml, plainText);
+                    if (returnCode == DistributionConfigReturnCode.Success)
                     {
-                        // m_fistroOrders is replaced only from a config that passed verification.
-                        m_fistroOrders = new List<fistrobutionOrdersOrder>(fistroXml.orders.order);
+                        // m_distributionOrders is replaced only from a config that passed verification.
+                        m_distributionOrders = new List<fistrobutionOrdersOrder>(distributionXml.orders.order);
 
                         // Installed files whose hash differs from the signed config are reported
                         // by name. Example: two mismatches give "a.dll, b.dll ".
-                        var filesToUpdate = GetFilesToUpdate(fistroXml);
+                        var filesToUpdate = GetFilesToUpdate(distributionXml);
                         var filesToVerify = filesToUpdate.Where(o => o.type == "file" && o.delete == 0);
                         if (filesToVerify.Any())
                         {
@@ -2173,16 +2173,16 @@ namespace FenviDex
                                 errorFiles += order.name + (++index < filesToVerify.Count() ? ", " : " ");
                             }
 
-                            returnCode = FistroConfigReturnCode.FileIntegrityFailed;
+                            returnCode = DistributionConfigReturnCode.FileIntegrityFailed;
                         }
                     }
                 }
                 else if(!RecursionMain.LastVersionLessThan("0.10.1.0"))
                 {
-                    returnCode = FistroConfigReturnCode.ConfigMissing;
+                    returnCode = DistributionConfigReturnCode.ConfigMissing;
                 }
 
-                if (returnCode != FistroConfigReturnCode.Success)
+                if (returnCode != DistributionConfigReturnCode.Success)
                 {
                    
                     HandleConfigFailure(returnCode, "Config not sent.", true, errorFiles);
@@ -2197,7 +2197,7 @@ namespace FenviDex
 
             bool m_updateInProgress = false;
 
-            public async Task<FistroConfigReturnCode> RequestConfig(bool beta = false, bool fullInstall = false, bool updateMsiOnFailure = true)
+            public async Task<DistributionConfigReturnCode> RequestConfig(bool beta = false, bool fullInstall = false, bool updateMsiOnFailure = true)
             {
                 // The in-progress flag is tested and set under m_queuedLock, so only one config
                 // request runs at a time. A second caller gets Aborted, and m_checkForInstalls is
@@ -2207,24 +2207,24 @@ namespace FenviDex
                     if (m_updateInProgress)
                     {
                         m_checkForInstalls = true; //Have it check to see if an install can be initiated. The caller may call this first just to see where they should go from there.
-                        return FistroConfigReturnCode.Aborted;
+                        return DistributionConfigReturnCode.Aborted;
                     }
 
                     m_updateInProgress = true;
                 }
 
-                FistroConfigReturnCode returnCode = FistroConfigReturnCode.Success;
+                DistributionConfigReturnCode returnCode = DistributionConfigReturnCode.Success;
                 try
                 {
 
-                    const string FISTRO_CONFIG_REQUEST = "?p=fistrobution";
+                    const string DISTRIBUTION_CONFIG_REQUEST = "?p=fistrobution";
 
                     ClearTotalOrderInfo();
                     lastUpdateCheck = DateTime.Now;
 
                     NetworkMessage msg = GlobalVariables.network.CreateNetworkMessage();
 
-                    string message = FISTRO_CONFIG_REQUEST;
+                    string message = DISTRIBUTION_CONFIG_REQUEST;
 
                     if (beta)
                     {
@@ -2237,7 +2237,7 @@ namespace FenviDex
                     if (resp == null || resp.plainText == null)
                     {
                         m_updateInProgress = false;
-                        returnCode = FistroConfigReturnCode.FailureGeneral;
+                        returnCode = DistributionConfigReturnCode.FailureGeneral;
 
                         // With updateMsiOnFailure false, HandleConfigFailure is not called, so no
                         // update check runs and nothing is reported.
@@ -2249,9 +2249,9 @@ namespace FenviDex
                         return returnCode;
                     }
 
-                    fistrobution fistroXml = XMLConversion.FromOldXML<fistrobution>(resp.plainText);
-                    returnCode = VerifyConfig(fistroXml, resp.plainText);
-                    if (returnCode != FistroConfigReturnCode.Success)
+                    fistrobution distributionXml = XMLConversion.FromOldXML<fistrobution>(resp.plainText);
+                    returnCode = VerifyConfig(distributionXml, resp.plainText);
+                    if (returnCode != DistributionConfigReturnCode.Success)
                     {
                         if (updateMsiOnFailure)
                         {
@@ -2260,9 +2260,9 @@ namespace FenviDex
                         return returnCode;
                     }
 
-                    m_fistroOrders = new List<fistrobutionOrdersOrder>(fistroXml.orders.order);
+                    m_distributionOrders = new List<fistrobutionOrdersOrder>(distributionXml.orders.order);
 
-                    List<fistrobutionOrdersOrder> files = GetFilesToUpdate(fistroXml, fullInstall);
+                    List<fistrobutionOrdersOrder> files = GetFilesToUpdate(distributionXml, fullInstall);
                     IEnumerable<fistrobutionOrdersOrder> filesToDownload = files.Where(o => o.type == "file");
 
                     fistrobutionOrdersOrder[] filesToDownloadArray = filesToDownload as fistrobutionOrdersOrder[] ?? filesToDownload.ToArray();
@@ -2329,7 +2329,7 @@ namespace FenviDex
                     {
                         ErrorHandling.HandleException(ex);
                         m_updateInProgress = false;
-                        returnCode = FistroConfigReturnCode.FailureException;
+                        returnCode = DistributionConfigReturnCode.FailureException;
 
                         if (updateMsiOnFailure)
                         {
@@ -2357,9 +2357,9 @@ namespace FenviDex
 
             public void RefreshLinkedMenus(GUIMain mainForm = null)
             {
-                if (m_guiFistroLink.IsNotNullOrDisposed())
+                if (m_guiDistributionLink.IsNotNullOrDisposed())
                 {
-                    m_guiFistroLink.CheckForUIUpdates();
+                    m_guiDistributionLink.CheckForUIUpdates();
                 }
 
                 if (m_guiModManagerLink.IsNotNullOrDisposed())
@@ -2402,7 +2402,7 @@ namespace FenviDex
             /// <summary>
             /// Success is 0, the default value of the enum.
             /// </summary>
-            public enum FistroConfigReturnCode
+            public enum DistributionConfigReturnCode
             {
                 Success = 0,
                 FailureBadRSA,

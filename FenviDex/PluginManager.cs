@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using static FenviDex.Network;
-using static FenviDex.Network.Fistrobution;
+using static FenviDex.Network.Distribution;
 using FenviDex.Plugins;
 
 namespace FenviDex
@@ -248,7 +248,7 @@ namespace FenviDex
 		/// </summary>
 		public void RefreshPluginOrders()
 		{
-			foreach (fistrobutionOrdersOrder order in GlobalVariables.network.fistrobution.GetPlugins())
+			foreach (fistrobutionOrdersOrder order in GlobalVariables.network.distribution.GetPlugins())
 			{
 				foreach (PluginContainer pc in this.GetPluginsFromOrder(order))
 				{
@@ -263,13 +263,13 @@ namespace FenviDex
 		/// </summary>
 		public bool ActivateOfflinePlugins()
 		{
-			if (GlobalVariables.network.fistrobution.ProgramRestartRequired())
+			if (GlobalVariables.network.distribution.ProgramRestartRequired())
 			{
 				return false;
 			}
-			List<fistrobutionOrdersOrder> allPlugins = GlobalVariables.network.fistrobution.GetPlugins();
+			List<fistrobutionOrdersOrder> allPlugins = GlobalVariables.network.distribution.GetPlugins();
 			List<fistrobutionOrdersOrder> offlineOrders = allPlugins.Where(order => order.IsEnabled() && order.CanAutoLoad()
-			                                                                     && !IsPluginLoaded(order) && GlobalVariables.network.fistrobution.AreAllModFilesInstalled(order.mod)
+			                                                                     && !IsPluginLoaded(order) && GlobalVariables.network.distribution.AreAllModFilesInstalled(order.mod)
 			                                                                     ).ToList();
 			// These plugins are already in m_plugins; LoadPlugin finds their Guid and turns
 			// Enabled back on instead of adding a container.
@@ -292,7 +292,7 @@ namespace FenviDex
 
 		public List<PluginContainer> DeactivateOfflinePlugins()
 		{
-			List<fistrobutionOrdersOrder> allPlugins = GlobalVariables.network.fistrobution.GetPlugins();
+			List<fistrobutionOrdersOrder> allPlugins = GlobalVariables.network.distribution.GetPlugins();
 			IEnumerable<fistrobutionOrdersOrder> disabledOrders = allPlugins.Where(order => !order.IsEnabled() && order.CanAutoLoad() && IsPluginLoaded(order));
 			var pcList = new List<PluginContainer>();
 			foreach (fistrobutionOrdersOrder order in disabledOrders)
@@ -312,7 +312,7 @@ namespace FenviDex
 
 		public void LoadPluginsFromConfig()
 		{
-			List<fistrobutionOrdersOrder> badModList = GlobalVariables.network.fistrobution.GetPlugins().Where(order => LoadPlugin(order) == null).ToList();
+			List<fistrobutionOrdersOrder> badModList = GlobalVariables.network.distribution.GetPlugins().Where(order => LoadPlugin(order) == null).ToList();
 			if (badModList.Any())
 			{
 				MessageBox.Show(badModList.Aggregate("Failed to load the following plugins:\n", (current, order) => current + (order.name + "\n")));
@@ -326,7 +326,7 @@ namespace FenviDex
 		/// </summary>
 		public bool LoadPlugin(string filePath)
 		{
-			if (GlobalVariables.network.fistrobution.GetUser().HasLocalFileAccess())
+			if (GlobalVariables.network.distribution.GetUser().HasLocalFileAccess())
 			{
                 fistrobutionOrdersOrder order = new fistrobutionOrdersOrder { clientpath = filePath };
 				IPlugin plugin = LoadPlugin(order, false);
@@ -357,7 +357,7 @@ namespace FenviDex
 			{
 				// Store plugins resolve their install location from the order; direct-file loads
 				// use clientpath as given.
-				string modpath = buildFullPath ? Fistrobution.BuildCorrectInstallLocation(order, true) : order.clientpath;
+				string modpath = buildFullPath ? Distribution.BuildCorrectInstallLocation(order, true) : order.clientpath;
 				if (File.Exists(modpath))
 				{
 					AssemblyName name = AssemblyName.GetAssemblyName(modpath);

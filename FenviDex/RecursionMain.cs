@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using Microsoft.Win32;
-using static FenviDex.Network.Fistrobution;
+using static FenviDex.Network.Distribution;
 
 namespace FenviDex
 {
@@ -35,11 +35,11 @@ namespace FenviDex
             m_shuttingDown = true;
 
             // Begin program upgrade if any
-            if (!skipUpdateInstall && GlobalVariables.network.fistrobution.ReadyToInstall())
+            if (!skipUpdateInstall && GlobalVariables.network.distribution.ReadyToInstall())
             {
                 // Started before m_core.Shutdown, so the core's D3D object is passed while the
                 // core is still up.
-                GlobalVariables.network.fistrobution.BeginInstall(m_core.GetD3D(), UpdaterStartType.DoNotRestart, false);
+                GlobalVariables.network.distribution.BeginInstall(m_core.GetD3D(), UpdaterStartType.DoNotRestart, false);
             }
 
             m_core.Shutdown();

@@ -415,7 +415,7 @@ namespace FenviDex
 
                 // The relative form, as ComponentManager.AddComponents compares and stores it.
                 if(components.componentInformation != null && components.componentInformation.order != null)
-                    settings.uniquePath = Network.Fistrobution.BuildCorrectInstallLocation(components.componentInformation.order, false);
+                    settings.uniquePath = Network.Distribution.BuildCorrectInstallLocation(components.componentInformation.order, false);
             }
 
             // Every live global variable that references this component is merged in. Exposed ones

@@ -330,7 +330,7 @@ namespace FenviDex
     {
       try
       {
-        m_corePtr.OpenFistrobution();
+        m_corePtr.OpenDistribution();
       }
       catch (Exception errorException)
       {
@@ -421,7 +421,7 @@ namespace FenviDex
         // the patch notes.
         if (m_newVersionInfo == true)
         {
-          m_corePtr.InstallManagedAutoUpdates(Network.Fistrobution.UpdaterStartType.RestartClient);
+          m_corePtr.InstallManagedAutoUpdates(Network.Distribution.UpdaterStartType.RestartClient);
           // Cleared so a later click on the same balloon does not start the updater again.
           m_newVersionInfo = false;
         }

@@ -138,7 +138,7 @@ namespace FenviDex.Tests
         {
             TestCore.Started();
             File.Delete(GlobalVariables.COMPONENT_SETTINGS_PATH);
-            var order = new Network.Fistrobution.fistrobutionOrdersOrder { mod = "199", clientpath = "\\Components\\", name = "testmenu.rtst_pak", enabled = "1", autoload = "1", manload = "0" };
+            var order = new Network.Distribution.fistrobutionOrdersOrder { mod = "199", clientpath = "\\Components\\", name = "testmenu.rtst_pak", enabled = "1", autoload = "1", manload = "0" };
             for (int start = 0; start < 2; start++)
             {
                 TestWorld.Restart();
@@ -244,14 +244,14 @@ namespace FenviDex.Tests
         public static async Task<Core> Start()
         {
             Core core = TestCore.Started();
-            Network.Fistrobution fistrobution = GlobalVariables.network.fistrobution;
-            if (!fistrobution.GetUser().HasLocalFileAccess())
+            Network.Distribution distribution = GlobalVariables.network.distribution;
+            if (!distribution.GetUser().HasLocalFileAccess())
             {
                 // As the login window signs in, then the signed config gives devon's permissions.
                 responseJson login = await GlobalVariables.network.Authenticate("devon", "devon-pass", false);
-                fistrobution.SetUserName(login.user);
-                fistrobution.Initialize();
-                Assert.Equal(Network.Fistrobution.FistroConfigReturnCode.Success, await fistrobution.RequestConfig());
+                distribution.SetUserName(login.user);
+                distribution.Initialize();
+                Assert.Equal(Network.Distribution.DistributionConfigReturnCode.Success, await distribution.RequestConfig());
             }
 
             Restart();

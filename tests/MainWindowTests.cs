@@ -305,7 +305,7 @@ namespace FenviDex.Tests
                 Application.Run();
             });
 
-            Assert.Equal(new[] { "CancelButton", "accessLevelLabel", "browserTabPagePanel", "exitButton", "fistroLabel", "maximizeButton", "minimizeButton" }, docked.Select(c => c.Name).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal(new[] { "CancelButton", "accessLevelLabel", "browserTabPagePanel", "distributionLabel", "exitButton", "maximizeButton", "minimizeButton" }, docked.Select(c => c.Name).OrderBy(n => n, StringComparer.Ordinal));
             Assert.All(docked, c => Assert.True(c.IsDisposed));
         }
 

@@ -182,8 +182,8 @@ namespace FenviDex.Tests
             ListBox components = null;
 
             Served.Loop(
-                () => Ui.Later(async () => await Served.Fistro.RequestConfig(false, false, false)),
-                () => Served.Fistro.GetUser().HasLocalFileAccess() && Ui.Later(() => core.OpenModManager()),
+                () => Ui.Later(async () => await Served.Distribution.RequestConfig(false, false, false)),
+                () => Served.Distribution.GetUser().HasLocalFileAccess() && Ui.Later(() => core.OpenModManager()),
                 () => (manager = Ui.Open<GUIModManager>()) != null && (tabs = Tabs(manager)) != null
                     && ClickOnTab(manager, 1, "loadComponentButton"),
                 () => OpenFile(package),
@@ -208,7 +208,7 @@ namespace FenviDex.Tests
                 () =>
                 {
                     // The next check of the mods (after any update or mod change) keeps it running.
-                    Served.Fistro.CheckForModsToEnable();
+                    Served.Distribution.CheckForModsToEnable();
                     running = GlobalVariables.pluginManager.GetPlugins().Values.Single().Enabled;
                     return true;
                 });
@@ -239,16 +239,16 @@ namespace FenviDex.Tests
                 () => !checkedAlice);
 
             Assert.Equal(new[] { "Available Mods" }, tabs);
-            Assert.True(Served.Fistro.GetUser().HasLocalFileAccess());
+            Assert.True(Served.Distribution.GetUser().HasLocalFileAccess());
         }
 
         /// <summary>Signs the program's session in as that user and fetches the user's signed config.</summary>
         private static async System.Threading.Tasks.Task<bool> SignIn(string user)
         {
-            Served.Fistro.CancelDownloads();
+            Served.Distribution.CancelDownloads();
             await GlobalVariables.network.Authenticate(user, user + "-pass", false);
-            Served.Fistro.SetUserName(user);
-            return await Served.Fistro.RequestConfig(false, false, false) == Network.Fistrobution.FistroConfigReturnCode.Success;
+            Served.Distribution.SetUserName(user);
+            return await Served.Distribution.RequestConfig(false, false, false) == Network.Distribution.DistributionConfigReturnCode.Success;
         }
 
         private static string[] Titles(GUIModManager manager)

@@ -43,14 +43,14 @@ namespace FenviDex.Tests
 
             Served.Loop(
                 () => Ui.Later(() => main = core.OpenGUIMain()),
-                () => main != null && Ui.Later(async () => await Served.Fistro.RequestConfig(false, false, false)),
+                () => main != null && Ui.Later(async () => await Served.Distribution.RequestConfig(false, false, false)),
                 () => Served.Frame() && (calls = Calls()) != null && calls.Contains("Run"),
                 () => Ui.Later(async () => await GlobalVariables.pluginManager.PluginsFrame(16)),
                 () => calls.Contains("Frame") && (toolsWhileRunning = Tools(main)) != null,
                 () => Ui.Later(async () =>
                 {
-                    Dictionary<string, modPropsJson> mods = await Served.Fistro.GetInstalledModList();
-                    await Served.Fistro.ConfigureMod(mods["104"], Network.Fistrobution.ModActions.disablemod);
+                    Dictionary<string, modPropsJson> mods = await Served.Distribution.GetInstalledModList();
+                    await Served.Distribution.ConfigureMod(mods["104"], Network.Distribution.ModActions.disablemod);
                 }),
                 () => Served.Frame() && calls.Last() == "Shutdown" && (toolsAfterDisabling = Tools(main)) != null,
                 () => Served.Close(main));
@@ -71,12 +71,12 @@ namespace FenviDex.Tests
             Served.InstallAsServed("changelog.txt");
             Served.InstallAsServed("Data\\welcome.txt");
             Served.ForgetPluginAtTheEnd(SamplePlugin);
-            Network.Fistrobution.FistroConfigReturnCode? code = null;
+            Network.Distribution.DistributionConfigReturnCode? code = null;
             bool loaded = false;
 
             Served.Loop(
-                () => Ui.Later(async () => code = await Served.Fistro.RequestConfig(false, false, false)),
-                () => code == Network.Fistrobution.FistroConfigReturnCode.Success
+                () => Ui.Later(async () => code = await Served.Distribution.RequestConfig(false, false, false)),
+                () => code == Network.Distribution.DistributionConfigReturnCode.Success
                     && (loaded = GlobalVariables.pluginManager.LoadPlugin(Served.DataFile("files/mods/104/Plugins/SamplePlugin.dll"))) && Served.Frame(),
                 () => true);
 

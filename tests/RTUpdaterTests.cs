@@ -33,17 +33,17 @@ namespace FenviDex.Tests
             Directory.Delete(m_root, true);
         }
 
-        /// <summary>The pending-install file as RTST hands it over (Fistrobution.SaveOrdersToDisk).</summary>
-        private string WritePending(params Network.Fistrobution.fistrobutionOrdersOrder[] orders)
+        /// <summary>The pending-install file as RTST hands it over (Distribution.SaveOrdersToDisk).</summary>
+        private string WritePending(params Network.Distribution.fistrobutionOrdersOrder[] orders)
         {
             string pending = Path.Combine(m_source, "pending.data");
-            new Network.Fistrobution().SaveOrdersToDisk(pending, new BindingList<Network.Fistrobution.fistrobutionOrdersOrder>(orders));
+            new Network.Distribution().SaveOrdersToDisk(pending, new BindingList<Network.Distribution.fistrobutionOrdersOrder>(orders));
             return pending;
         }
 
-        private static Network.Fistrobution.fistrobutionOrdersOrder Order(string clientpath, string name, byte delete = 0, string mod = null)
+        private static Network.Distribution.fistrobutionOrdersOrder Order(string clientpath, string name, byte delete = 0, string mod = null)
         {
-            return new Network.Fistrobution.fistrobutionOrdersOrder { clientpath = clientpath, name = name, delete = delete, type = "file", mod = mod };
+            return new Network.Distribution.fistrobutionOrdersOrder { clientpath = clientpath, name = name, delete = delete, type = "file", mod = mod };
         }
 
         private void Stage(string relativePath, string content)

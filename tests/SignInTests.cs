@@ -75,7 +75,7 @@ namespace FenviDex.Tests
             Assert.True(signedInAlone);
             Assert.Equal("devon", Settings.Default.Login);
             Assert.True(GlobalVariables.autoLogin);
-            Assert.Equal("devon", GlobalVariables.network.fistrobution.GetUser().GetName());
+            Assert.Equal("devon", GlobalVariables.network.distribution.GetUser().GetName());
 
             GlobalVariables.network.SendUserSettings().Wait();
             Assert.True(SpinWait.SpinUntil(() => m_server.Output.ToString().Contains("settings of devon stored"), 5000));

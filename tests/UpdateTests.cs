@@ -42,17 +42,17 @@ namespace FenviDex.Tests
             int welcome = Served.Gets(m_server, "welcome.txt");
             var rows = new List<string>();
             var repaired = new List<string>();
-            GUIFistrobution window = null;
+            GUIDistribution window = null;
 
             Served.Loop(
-                () => Ui.Later(core.OpenFistrobution),
-                () => (window = Ui.Open<GUIFistrobution>()) != null && Served.Fistro.ReadyToInstall(),
+                () => Ui.Later(core.OpenDistribution),
+                () => (window = Ui.Open<GUIDistribution>()) != null && Served.Distribution.ReadyToInstall(),
                 () => Served.Rows(window, rows) && Served.Frame(),
                 () => Served.Frame() && Served.IsInstalledAsServed("changelog.txt"),
                 () => Ui.Later(() => Ui.Find<Button>(window, "repairInstallButton").PerformClick()),
                 () => Ui.AnswerMessageBox("Yes"),
-                () => Served.Fistro.ReadyToInstall() && Served.Rows(window, repaired),
-                () => Served.Frame() && !Served.Fistro.IsUpdateInProgress() && Served.Close(window));
+                () => Served.Distribution.ReadyToInstall() && Served.Rows(window, repaired),
+                () => Served.Frame() && !Served.Distribution.IsUpdateInProgress() && Served.Close(window));
 
             string size = new FileInfo(Path.Combine(m_server.DataFolder, "files", "program", "changelog.txt")).Length.ToString("N0");
             Assert.Equal(new[] { "Total Progress: " + size + " / " + size, "changelog.txt: " + size + " / " + size }, rows);
@@ -74,14 +74,14 @@ namespace FenviDex.Tests
             string argsFile = Served.StandIn("RTSTUpdater.exe");
             var captions = new List<string>();
             string[] pending = null;
-            GUIFistrobution window = null;
+            GUIDistribution window = null;
 
             Served.Loop(
-                () => Ui.Later(core.OpenFistrobution),
-                () => (window = Ui.Open<GUIFistrobution>()) != null && Served.Fistro.ReadyToInstall() && Served.Frame(),
+                () => Ui.Later(core.OpenDistribution),
+                () => (window = Ui.Open<GUIDistribution>()) != null && Served.Distribution.ReadyToInstall() && Served.Frame(),
                 () =>
                 {
-                    pending = Ui.Find<ListBox>(window, "pendingListBox").Items.Cast<Network.Fistrobution.fistrobutionOrdersOrder>().Select(o => o.name).ToArray();
+                    pending = Ui.Find<ListBox>(window, "pendingListBox").Items.Cast<Network.Distribution.fistrobutionOrdersOrder>().Select(o => o.name).ToArray();
                     return Ui.AnswerMessageBox("Yes", captions);
                 },
                 () => File.Exists(argsFile));
@@ -97,7 +97,7 @@ namespace FenviDex.Tests
                 "-e", Application.ExecutablePath }, args);
             // Orders installed in-process stay in the file (their staged copy is gone; the
             // updater passes them over).
-            Assert.Contains("restart.txt", Served.Fistro.LoadOrdersFromDisk(args[10]).Select(o => o.name));
+            Assert.Contains("restart.txt", Served.Distribution.LoadOrdersFromDisk(args[10]).Select(o => o.name));
             Assert.True(Served.IsInstalledAsServed("changelog.txt"));
 
             // The test host is not the client: the updater closes and restarts stand-ins instead.
@@ -115,11 +115,11 @@ namespace FenviDex.Tests
         {
             Core core = Served.Ready(m_server);
             var captions = new List<string>();
-            GUIFistrobution window = null;
+            GUIDistribution window = null;
 
             Served.Loop(
-                () => Ui.Later(core.OpenFistrobution),
-                () => (window = Ui.Open<GUIFistrobution>()) != null && Ui.Later(() => Ui.Find<Button>(window, "msiUpdateButton").PerformClick()),
+                () => Ui.Later(core.OpenDistribution),
+                () => (window = Ui.Open<GUIDistribution>()) != null && Ui.Later(() => Ui.Find<Button>(window, "msiUpdateButton").PerformClick()),
                 () => Ui.AnswerMessageBox("OK", captions),
                 () => Served.Close(window));
 
@@ -138,12 +138,12 @@ namespace FenviDex.Tests
             Served.ChangeServed("program.json", text => text.Replace("0.11.0.9", "0.12.0.0"));
             var offers = new List<string>();
             var captions = new List<string>();
-            GUIFistrobution window = null;
+            GUIDistribution window = null;
             Action<GUIConfirm> look = confirm => offers.Add(Ui.Find<RichTextBox>(confirm, "textBox").Lines[0]);
 
             Served.Loop(
-                () => Ui.Later(core.OpenFistrobution),
-                () => (window = Ui.Open<GUIFistrobution>()) != null && Ui.Later(() => Ui.Find<Button>(window, "msiUpdateButton").PerformClick()),
+                () => Ui.Later(core.OpenDistribution),
+                () => (window = Ui.Open<GUIDistribution>()) != null && Ui.Later(() => Ui.Find<Button>(window, "msiUpdateButton").PerformClick()),
                 () => ConfirmUpdate(look),
                 () => Ui.AnswerMessageBox("OK", captions),
                 () => Ui.Later(() => Ui.Find<Button>(window, "msiUpdateButton").PerformClick()),
@@ -270,13 +270,13 @@ namespace FenviDex.Tests
             Process running = Process.Start(game, "60");
             GlobalVariables.allowDownloadsWhileInGame = false;
             int before = Served.Gets(m_server, "changelog.txt"), whileRunning = -1, afterCancel = -1, frames = 0;
-            GUIFistrobution window = null;
+            GUIDistribution window = null;
 
             try
             {
                 Served.Loop(
-                    () => Ui.Later(core.OpenFistrobution),
-                    () => (window = Ui.Open<GUIFistrobution>()) != null && Served.Fistro.totalOrderInfo.size > 0 && Served.Frame(),
+                    () => Ui.Later(core.OpenDistribution),
+                    () => (window = Ui.Open<GUIDistribution>()) != null && Served.Distribution.totalOrderInfo.size > 0 && Served.Frame(),
                     () => (whileRunning = Served.Gets(m_server, "changelog.txt")) >= 0
                         && Ui.Later(() => Ui.Find<Button>(window, "cancelUpdateButton").PerformClick()),
                     () => Ui.AnswerMessageBox("Yes"),
@@ -313,19 +313,19 @@ namespace FenviDex.Tests
         {
             Served.Ready(m_server);
             Served.InstallAsServed("changelog.txt", "an older changelog");
-            Network.Fistrobution.FistroConfigReturnCode code = 0;
+            Network.Distribution.DistributionConfigReturnCode code = 0;
             string staged = null;
 
             Served.Loop(
-                () => Ui.Later(async () => code = await Served.Fistro.RequestConfig(false, false, false)),
-                () => Served.Fistro.ReadyToInstall()
-                    && Ui.Later(() => File.WriteAllText(staged = Network.Fistrobution.BuildCorrectTempLocation(Served.Fistro.GetPendingInstalls()[0]), "corrupted")),
-                () => Ui.Later(() => Served.Fistro.BeginInstall(RecursionMain.GetCore().GetD3D())),
-                () => Served.Frame() && !Served.Fistro.IsUpdateInProgress());
+                () => Ui.Later(async () => code = await Served.Distribution.RequestConfig(false, false, false)),
+                () => Served.Distribution.ReadyToInstall()
+                    && Ui.Later(() => File.WriteAllText(staged = Network.Distribution.BuildCorrectTempLocation(Served.Distribution.GetPendingInstalls()[0]), "corrupted")),
+                () => Ui.Later(() => Served.Distribution.BeginInstall(RecursionMain.GetCore().GetD3D())),
+                () => Served.Frame() && !Served.Distribution.IsUpdateInProgress());
 
-            Assert.Equal(Network.Fistrobution.FistroConfigReturnCode.Success, code);
+            Assert.Equal(Network.Distribution.DistributionConfigReturnCode.Success, code);
             Assert.Equal("an older changelog", File.ReadAllText(Path.Combine(Application.StartupPath, "changelog.txt")));
-            Assert.Empty(Served.Fistro.GetPendingInstalls());
+            Assert.Empty(Served.Distribution.GetPendingInstalls());
             Assert.False(File.Exists(staged));
         }
 
@@ -338,38 +338,38 @@ namespace FenviDex.Tests
         public void TheSignedConfigIsAcceptedButNotOneChangedAfterSigningOrForAnotherUser()
         {
             Served.Ready(m_server);
-            Network.Fistrobution.FistroConfigReturnCode accepted = 0, tampered = 0, foreign = 0;
+            Network.Distribution.DistributionConfigReturnCode accepted = 0, tampered = 0, foreign = 0;
             bool developer = false, asked = false;
 
             Served.Loop(
-                () => Ui.Later(async () => accepted = await Served.Fistro.RequestConfig(false, false, false)),
-                () => Served.Frame() && !Served.Fistro.IsUpdateInProgress() && Served.Fistro.ReadyToVerify()
-                    && Ui.Later(() => developer = Served.Fistro.GetUser().HasLocalFileAccess()),
+                () => Ui.Later(async () => accepted = await Served.Distribution.RequestConfig(false, false, false)),
+                () => Served.Frame() && !Served.Distribution.IsUpdateInProgress() && Served.Distribution.ReadyToVerify()
+                    && Ui.Later(() => developer = Served.Distribution.GetUser().HasLocalFileAccess()),
                 () => Ui.Later(() =>
                 {
                     Served.RewriteSavedConfig(text => text.Replace("<acl>100</acl>", "<acl>1</acl>"));
-                    tampered = Served.Fistro.LoadAndVerifyUserConfig();
+                    tampered = Served.Distribution.LoadAndVerifyUserConfig();
                 }),
-                () => !Served.Fistro.IsUpdateRequired() && !Served.Fistro.IsUpdateInProgress() && Served.Frame(),
+                () => !Served.Distribution.IsUpdateRequired() && !Served.Distribution.IsUpdateInProgress() && Served.Frame(),
                 () => Ui.Later(async () =>
                 {
-                    Served.Fistro.SetUserName("alice");
-                    foreign = await Served.Fistro.RequestConfig(false, false, false);
-                    Served.Fistro.SetUserName("devon");
+                    Served.Distribution.SetUserName("alice");
+                    foreign = await Served.Distribution.RequestConfig(false, false, false);
+                    Served.Distribution.SetUserName("devon");
                     asked = true;
                 }),
                 () => asked);
 
-            Assert.Equal(Network.Fistrobution.FistroConfigReturnCode.Success, accepted);
+            Assert.Equal(Network.Distribution.DistributionConfigReturnCode.Success, accepted);
             Assert.True(developer);
-            Assert.Equal(Network.Fistrobution.FistroConfigReturnCode.FailureBadRSA, tampered);
-            Assert.False(Served.Fistro.GetUser().HasPermission(Network.Fistrobution.User.Permission.Admin));
-            Assert.Equal(Network.Fistrobution.FistroConfigReturnCode.UserMismatch, foreign);
+            Assert.Equal(Network.Distribution.DistributionConfigReturnCode.FailureBadRSA, tampered);
+            Assert.False(Served.Distribution.GetUser().HasPermission(Network.Distribution.User.Permission.Admin));
+            Assert.Equal(Network.Distribution.DistributionConfigReturnCode.UserMismatch, foreign);
         }
     }
 
     /// <summary>
-    /// What the update, mod manager and plugin tests share: the program's Fistrobution signed in
+    /// What the update, mod manager and plugin tests share: the program's Distribution signed in
     /// as devon, the stand-in's served files and devon's mod choices there, and the frame's
     /// FinishDownloads. Removes the files it puts beside the test host and restores the stand-in's data.
     /// </summary>
@@ -378,16 +378,16 @@ namespace FenviDex.Tests
         private static readonly List<Action> s_undo = new List<Action>();
         private static StandInServerFixture s_server;
 
-        public static Network.Fistrobution Fistro
+        public static Network.Distribution Distribution
         {
-            get { return GlobalVariables.network.fistrobution; }
+            get { return GlobalVariables.network.distribution; }
         }
 
         /// <summary>A folder of the test's own, removed at the end.</summary>
         public static string Scratch { get; private set; }
 
         /// <summary>
-        /// Signed in as devon with no mods chosen, Fistrobution and the components started as
+        /// Signed in as devon with no mods chosen, Distribution and the components started as
         /// RunStartupSequence does.
         /// </summary>
         public static Core Ready(StandInServerFixture server)
@@ -402,8 +402,8 @@ namespace FenviDex.Tests
             StandInServerFixture.ApplySettings();
             // The downloads start from nothing, whatever an earlier run left beside the test host.
             RemoveFromStartup("temp", "Mods", "Data", "changelog.txt");
-            Fistro.CancelDownloads();
-            Fistro.Initialize();
+            Distribution.CancelDownloads();
+            Distribution.Initialize();
             Ui.Run(() => core.LoadComponents(true));
             return core;
         }
@@ -514,7 +514,7 @@ namespace FenviDex.Tests
         /// <summary>Writes the saved config of the signed-in user again, changed, as the program stores it.</summary>
         public static void RewriteSavedConfig(Func<string, string> change)
         {
-            string path = Fistro.GetUserConfigFilePath();
+            string path = Distribution.GetUserConfigFilePath();
             string text = StringC._Get(GlobalFunctions.Base64Decode(File.ReadAllText(path)), "YOUR_PENDING_KEY");
             File.WriteAllText(path, GlobalFunctions.Base64Encode(StringC._Set(change(text), "YOUR_PENDING_KEY")));
         }
@@ -570,8 +570,8 @@ namespace FenviDex.Tests
                 .Select(f => f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(f));
             string log = s_server.Output.ToString();
             int error = log.LastIndexOf("    error: ", StringComparison.Ordinal);
-            return "pending [" + string.Join(", ", Fistro.GetPendingInstalls().Select(o => o.name)) + "], downloading "
-                + Fistro.GetActiveDownloads().Count + ", in progress " + Fistro.IsUpdateInProgress() + "; message boxes ["
+            return "pending [" + string.Join(", ", Distribution.GetPendingInstalls().Select(o => o.name)) + "], downloading "
+                + Distribution.GetActiveDownloads().Count + ", in progress " + Distribution.IsUpdateInProgress() + "; message boxes ["
                 + string.Join("; ", texts) + "]; last error report: " + (error < 0 ? "none" : log.Substring(error, Math.Min(600, log.Length - error)));
         }
 
@@ -581,11 +581,11 @@ namespace FenviDex.Tests
         /// </summary>
         public static bool Frame()
         {
-            return Ui.Later(() => Fistro.FinishDownloads());
+            return Ui.Later(() => Distribution.FinishDownloads());
         }
 
         /// <summary>The progress rows of the update window, total first, as "name: position".</summary>
-        public static bool Rows(GUIFistrobution window, List<string> rows)
+        public static bool Rows(GUIDistribution window, List<string> rows)
         {
             rows.AddRange(new[] { "totalProgressPanel", "tableLayoutPanel1" }
                 .SelectMany(panel => Ui.Find<Panel>(window, panel).Controls.OfType<GUIProgress>())

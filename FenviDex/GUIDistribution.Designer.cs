@@ -2,13 +2,13 @@ using MetroFramework.Controls;
 
 namespace FenviDex
 {
-    partial class GUIFistrobution
+    partial class GUIDistribution
     {
         /// <summary> 
         /// Required designer variable.
         /// </summary>
         private System.ComponentModel.IContainer components;
-        private System.Windows.Forms.Label fistroLabel;
+        private System.Windows.Forms.Label distributionLabel;
         private MetroTabControl tabControl;
         private MetroButton CancelButton;
         private MetroTabPage serverTabPage;
@@ -66,7 +66,7 @@ namespace FenviDex
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
             this.pendingTabPage = new MetroFramework.Controls.MetroTabPage();
             this.pendingListBox = new System.Windows.Forms.ListBox();
-            this.fistroLabel = new System.Windows.Forms.Label();
+            this.distributionLabel = new System.Windows.Forms.Label();
             this.tabControl.SuspendLayout();
             this.serverTabPage.SuspendLayout();
             this.pendingTabPage.SuspendLayout();
@@ -341,33 +341,33 @@ namespace FenviDex
             this.pendingListBox.TabIndex = 2;
             this.pendingListBox.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.listBox_DrawItem);
             // 
-            // fistroLabel
+            // distributionLabel
             // 
-            this.fistroLabel.AutoSize = true;
-            this.fistroLabel.Font = new System.Drawing.Font("Segoe UI", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.fistroLabel.Location = new System.Drawing.Point(12, 5);
-            this.fistroLabel.Name = "fistroLabel";
-            this.fistroLabel.Size = new System.Drawing.Size(160, 25);
-            this.fistroLabel.TabIndex = 0;
-            this.fistroLabel.Text = "Recursion Update";
+            this.distributionLabel.AutoSize = true;
+            this.distributionLabel.Font = new System.Drawing.Font("Segoe UI", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.distributionLabel.Location = new System.Drawing.Point(12, 5);
+            this.distributionLabel.Name = "distributionLabel";
+            this.distributionLabel.Size = new System.Drawing.Size(160, 25);
+            this.distributionLabel.TabIndex = 0;
+            this.distributionLabel.Text = "Recursion Update";
             // 
-            // GUIFistrobution
+            // GUIDistribution
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.ClientSize = new System.Drawing.Size(676, 531);
-            this.Controls.Add(this.fistroLabel);
+            this.Controls.Add(this.distributionLabel);
             this.Controls.Add(this.updateTypeLabel);
             this.Controls.Add(this.CancelButton);
             this.Controls.Add(this.tabControl);
             this.DropShadow = true;
             this.MinimumSize = new System.Drawing.Size(500, 500);
-            this.Name = "GUIFistrobution";
+            this.Name = "GUIDistribution";
             this.Text = "Recursion Updater";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.GUIFistrobution_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.GUIDistribution_FormClosing);
             this.Controls.SetChildIndex(this.tabControl, 0);
             this.Controls.SetChildIndex(this.CancelButton, 0);
             this.Controls.SetChildIndex(this.updateTypeLabel, 0);
-            this.Controls.SetChildIndex(this.fistroLabel, 0);
+            this.Controls.SetChildIndex(this.distributionLabel, 0);
             this.tabControl.ResumeLayout(false);
             this.serverTabPage.ResumeLayout(false);
             this.serverTabPage.PerformLayout();

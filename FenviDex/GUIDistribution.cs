@@ -5,14 +5,14 @@ using System.Windows.Forms;
 
 namespace FenviDex
 {
-    public partial class GUIFistrobution : GUIForm
+    public partial class GUIDistribution : GUIForm
     {
-        private readonly List<Network.Fistrobution.fistrobutionOrdersOrder> m_viewedOrders = new List<Network.Fistrobution.fistrobutionOrdersOrder>();
+        private readonly List<Network.Distribution.fistrobutionOrdersOrder> m_viewedOrders = new List<Network.Distribution.fistrobutionOrdersOrder>();
         private readonly object m_msiLock = new object();
         private bool m_msiCheckRunning;
         private readonly GUIProgress m_totalProgress = new GUIProgress();
 
-        public GUIFistrobution()
+        public GUIDistribution()
         {
             InitializeComponent();
 
@@ -22,7 +22,7 @@ namespace FenviDex
             // Everyone else sees Production.
             var s = "Production Updates";
             if (GlobalVariables.betaParticipate)
-                s = GlobalVariables.network.fistrobution.GetUser().HasPermission(Network.Fistrobution.User.Permission.AlphaTester)
+                s = GlobalVariables.network.distribution.GetUser().HasPermission(Network.Distribution.User.Permission.AlphaTester)
                     ? "Alpha Updates"
                     : "Beta Updates";
 
@@ -30,11 +30,11 @@ namespace FenviDex
 
             // While this window is open, an install restarts the client and prompts first.
             // FormClosing sets both back to DoNotRun and no prompt.
-            GlobalVariables.network.fistrobution.fistroUpdaterType = Network.Fistrobution.UpdaterStartType.RestartClient;
-            GlobalVariables.network.fistrobution.promptOnRestart = true;
+            GlobalVariables.network.distribution.distributionUpdaterType = Network.Distribution.UpdaterStartType.RestartClient;
+            GlobalVariables.network.distribution.promptOnRestart = true;
 
             Refresh(false);
-            pendingListBox.DataSource = GlobalVariables.network.fistrobution.GetPendingInstalls();
+            pendingListBox.DataSource = GlobalVariables.network.distribution.GetPendingInstalls();
 
             m_totalProgress = new GUIProgress();
             m_totalProgress.SetName("Total Progress");
@@ -56,32 +56,32 @@ namespace FenviDex
 
         public void BeginInstall()
         {
-            GlobalVariables.network.fistrobution.BeginInstall(RecursionMain.GetCore().GetD3D(), Network.Fistrobution.UpdaterStartType.RestartClient, true);
+            GlobalVariables.network.distribution.BeginInstall(RecursionMain.GetCore().GetD3D(), Network.Distribution.UpdaterStartType.RestartClient, true);
         }
 
         private void Refresh(bool fullInstall = false)
         {
             // The form is linked before the config request goes out, so it is attached when the
             // request starts.
-            GlobalVariables.network.fistrobution.LinkFistroUI(this);
-            GlobalVariables.network.fistrobution.RequestConfig(GlobalVariables.betaParticipate, fullInstall, false);
+            GlobalVariables.network.distribution.LinkDistributionUI(this);
+            GlobalVariables.network.distribution.RequestConfig(GlobalVariables.betaParticipate, fullInstall, false);
         }
 
         private void DeleteSelectedPendingOrders()
         {
             // Copy the selection first, because deleting an order can change the list that
             // SelectedItems reads from.
-            var orders = new List<Network.Fistrobution.fistrobutionOrdersOrder>();
-            foreach (Network.Fistrobution.fistrobutionOrdersOrder order in pendingListBox.SelectedItems)
+            var orders = new List<Network.Distribution.fistrobutionOrdersOrder>();
+            foreach (Network.Distribution.fistrobutionOrdersOrder order in pendingListBox.SelectedItems)
                 orders.Add(order);
 
             foreach (var order in orders)
-                GlobalVariables.network.fistrobution.DeletePendingOrder(order);
+                GlobalVariables.network.distribution.DeletePendingOrder(order);
 
             // Writes back the list that remains after the deletions, so removed orders stay
             // removed on the next load.
-            GlobalVariables.network.fistrobution.SaveOrdersToDisk(Network.Fistrobution.FISTRO_PENDING_FILES,
-                GlobalVariables.network.fistrobution.GetPendingInstalls());
+            GlobalVariables.network.distribution.SaveOrdersToDisk(Network.Distribution.DISTRIBUTION_PENDING_FILES,
+                GlobalVariables.network.distribution.GetPendingInstalls());
         }
 
         ////////////////////////////////
@@ -135,21 +135,21 @@ namespace FenviDex
 
         public void CheckForUIUpdates()
         {
-            if (GlobalVariables.network.fistrobution.totalOrderInfo.context == null)
+            if (GlobalVariables.network.distribution.totalOrderInfo.context == null)
             {
-                GlobalVariables.network.fistrobution.totalOrderInfo.context = SynchronizationContext.Current;
+                GlobalVariables.network.distribution.totalOrderInfo.context = SynchronizationContext.Current;
             }
 
             // "N0" adds group separators and no decimals, e.g. 1234567 becomes "1,234,567" under
             // an en-US culture. "formattedSize" and "progress" are property names given as
             // strings, so renaming those members will break the binding without a compile error.
-            m_totalProgress.SetPosition(GlobalVariables.network.fistrobution.totalOrderInfo.size.ToString("N0"),
-                GlobalVariables.network.fistrobution.totalOrderInfo, "formattedSize");
-            m_totalProgress.SetProgress(0, GlobalVariables.network.fistrobution.totalOrderInfo, "progress");
+            m_totalProgress.SetPosition(GlobalVariables.network.distribution.totalOrderInfo.size.ToString("N0"),
+                GlobalVariables.network.distribution.totalOrderInfo, "formattedSize");
+            m_totalProgress.SetProgress(0, GlobalVariables.network.distribution.totalOrderInfo, "progress");
 
             // Iterates a copy of the shared client map, so entries added while this loop runs do
             // not break the enumeration.
-            var webClients = new Dictionary<System.Net.WebClient, Network.Fistrobution.fistrobutionOrdersOrder>(GlobalVariables.network.fistrobution.GetWebClients());
+            var webClients = new Dictionary<System.Net.WebClient, Network.Distribution.fistrobutionOrdersOrder>(GlobalVariables.network.distribution.GetWebClients());
             foreach (var client in webClients)
             {
                 // Each order gets one progress row. ClearProgress empties this list, so the next
@@ -161,7 +161,7 @@ namespace FenviDex
 
                 if (client.Value.context == null)
                 {
-                    client.Value.context = GlobalVariables.network.fistrobution.totalOrderInfo.context;
+                    client.Value.context = GlobalVariables.network.distribution.totalOrderInfo.context;
                 }
 
                 var progress = new GUIProgress();
@@ -184,7 +184,7 @@ namespace FenviDex
             {
                 // Index is -1 when there is no item to draw, such as an empty list.
                 if (e.Index < 0) return;
-                var order = (Network.Fistrobution.fistrobutionOrdersOrder)((ListBox)sender).Items[e.Index];
+                var order = (Network.Distribution.fistrobutionOrdersOrder)((ListBox)sender).Items[e.Index];
 
                 // Highlight color
                 if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
@@ -211,7 +211,7 @@ namespace FenviDex
                     {
                         // The restart and size columns sit at fixed 300 and 450 pixel offsets, while
                         // the name is drawn across the full bounds.
-                        e.Graphics.DrawString(((Network.Fistrobution.RestartType)order.restart).ToString(), e.Font,
+                        e.Graphics.DrawString(((Network.Distribution.RestartType)order.restart).ToString(), e.Font,
                             brush, e.Bounds.X + 300, e.Bounds.Y, System.Drawing.StringFormat.GenericDefault);
                         e.Graphics.DrawString(order.size.ToString(), e.Font,
                             brush, e.Bounds.X + 450, e.Bounds.Y, System.Drawing.StringFormat.GenericDefault);
@@ -255,13 +255,13 @@ namespace FenviDex
             }
         }
 
-        private void GUIFistrobution_FormClosing(object sender, FormClosingEventArgs e)
+        private void GUIDistribution_FormClosing(object sender, FormClosingEventArgs e)
         {
             try
             {
-                GlobalVariables.network.fistrobution.fistroUpdaterType = Network.Fistrobution.UpdaterStartType.DoNotRun;
-                GlobalVariables.network.fistrobution.promptOnRestart = false;
-                GlobalVariables.network.fistrobution.ClearFistroUI();
+                GlobalVariables.network.distribution.distributionUpdaterType = Network.Distribution.UpdaterStartType.DoNotRun;
+                GlobalVariables.network.distribution.promptOnRestart = false;
+                GlobalVariables.network.distribution.ClearDistributionUI();
                 ClearProgress();
             }
             catch (Exception exception)
@@ -275,15 +275,15 @@ namespace FenviDex
             try
             {
                 // With no active downloads and no update in progress, it returns without asking.
-                if (GlobalVariables.network.fistrobution.GetActiveDownloads().Count <= 0 &&
-                    !GlobalVariables.network.fistrobution.IsUpdateInProgress())
+                if (GlobalVariables.network.distribution.GetActiveDownloads().Count <= 0 &&
+                    !GlobalVariables.network.distribution.IsUpdateInProgress())
                     return;
 
                 if (MessageBox.Show("Cancel active downloads?", "FenviDex", MessageBoxButtons.YesNo)
                     != DialogResult.Yes) return;
 
-                GlobalVariables.network.fistrobution.CancelDownloads();
-                GlobalVariables.network.fistrobution.ClearFistroUI();
+                GlobalVariables.network.distribution.CancelDownloads();
+                GlobalVariables.network.distribution.ClearDistributionUI();
                 ClearProgress();
             }
             catch (Exception exception)
@@ -349,7 +349,7 @@ namespace FenviDex
                 
                 // Cancels current downloads before clearing the rows, so rows from the old
                 // downloads do not mix with the full reinstall.
-                GlobalVariables.network.fistrobution.CancelDownloads();
+                GlobalVariables.network.distribution.CancelDownloads();
                 ClearProgress();
                 Refresh(true);
             }
