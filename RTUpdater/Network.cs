@@ -8,9 +8,9 @@ namespace RTUpdater
         {
         }
 
-        public class Fistrobution
+        public class Distribution
         {
-            public Fistrobution()
+            public Distribution()
             {
             }
 

@@ -144,7 +144,7 @@ namespace RTUpdater
             return encodedStr;
         }
 
-        static BindingList<Network.Fistrobution.fistrobutionOrdersOrder> LoadPendingInstallsFromDisk(string fileLoc)
+        static BindingList<Network.Distribution.fistrobutionOrdersOrder> LoadPendingInstallsFromDisk(string fileLoc)
         {
             Console.WriteLine("Loading pending installs from " + fileLoc);
             if (File.Exists(fileLoc))
@@ -157,7 +157,7 @@ namespace RTUpdater
                     // decoding layers come before decryption.
                     string decrypted = StringC._Get(base64Dec, commandOptions.key);
 
-                    return XMLConversion.FromXML<BindingList<Network.Fistrobution.fistrobutionOrdersOrder>>(decrypted);
+                    return XMLConversion.FromXML<BindingList<Network.Distribution.fistrobutionOrdersOrder>>(decrypted);
                 }
             }
             else
@@ -296,7 +296,7 @@ namespace RTUpdater
             return str;
         }
 
-        public static string BuildCorrectInstallDirectory(Network.Fistrobution.fistrobutionOrdersOrder order, bool fullPath = true)
+        public static string BuildCorrectInstallDirectory(Network.Distribution.fistrobutionOrdersOrder order, bool fullPath = true)
         {
             // either this file exists in the mod directory or the /Mods folder
             string modDirectory = null;
@@ -340,7 +340,7 @@ namespace RTUpdater
             }
         }
 
-        public static string BuildCorrectInstallLocation(Network.Fistrobution.fistrobutionOrdersOrder order, bool fullPath = true)
+        public static string BuildCorrectInstallLocation(Network.Distribution.fistrobutionOrdersOrder order, bool fullPath = true)
         {
             string installDir = BuildCorrectInstallDirectory(order, fullPath);
             // The name is appended without a separator, which relies on the directory ending in
@@ -348,7 +348,7 @@ namespace RTUpdater
             return installDir + order.name;
         }
 
-        public static string BuildCorrectTempLocation(Network.Fistrobution.fistrobutionOrdersOrder order)
+        public static string BuildCorrectTempLocation(Network.Distribution.fistrobutionOrdersOrder order)
         {
             // Staged files are named by the Base64 of the relative install path, so two files with
             // the same name in different folders can both be staged. Otherwise it falls back to
@@ -363,7 +363,7 @@ namespace RTUpdater
             return commandOptions.sourceLocation + "\\" + order.name;
         }
 
-        static bool InstallFile(Network.Fistrobution.fistrobutionOrdersOrder order, ref int tryCount)
+        static bool InstallFile(Network.Distribution.fistrobutionOrdersOrder order, ref int tryCount)
         {
             try
             {
@@ -455,7 +455,7 @@ namespace RTUpdater
             return true;
         }
 
-        static bool InstallAllFiles(IEnumerable<Network.Fistrobution.fistrobutionOrdersOrder> files)
+        static bool InstallAllFiles(IEnumerable<Network.Distribution.fistrobutionOrdersOrder> files)
         {
             bool success = true;
             foreach (var order in files)
@@ -551,7 +551,7 @@ namespace RTUpdater
                         }
 
                         // Load pending installs
-                        BindingList<Network.Fistrobution.fistrobutionOrdersOrder> installQueue = LoadPendingInstallsFromDisk(commandOptions.pendingData);
+                        BindingList<Network.Distribution.fistrobutionOrdersOrder> installQueue = LoadPendingInstallsFromDisk(commandOptions.pendingData);
                         bool success = false;
                         // A missing pending-data file yields null, which is treated as a failed
                         // install and so triggers the elevated retry.
