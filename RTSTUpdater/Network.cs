@@ -4,7 +4,7 @@ namespace FenviDex
 {
     public class Network
     {
-        public class Fistrobution
+        public class Distribution
         {
             /// <summary>
             /// One file entry of the update manifest, with every value read from an XML attribute.

@@ -1,4 +1,4 @@
-using static FenviDex.Network.Fistrobution;
+using static FenviDex.Network.Distribution;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
